@@ -1,0 +1,7 @@
+public class LaserHitBuff : BaseBuff
+{
+	public override string Name()
+	{
+		return "LaserHitBuff";
+	}
+}
