@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
+#pragma warning disable SYSLIB0050 // Unity-style serialization checks use the Serializable/NonSerialized flags
+
 namespace UnityEngine
 {
     public class Object
