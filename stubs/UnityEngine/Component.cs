@@ -8,7 +8,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject mGameObject;
-        internal bool mAwake, mLive, mStarted, mEnabledSent;
+        internal bool mAwake, mAwaking, mLive, mStarted, mEnabledSent;
 
         public GameObject gameObject { get { return mGameObject; } }
         public Transform transform { get { return mGameObject.transform; } }
@@ -50,7 +50,7 @@ namespace UnityEngine
             {
                 if (mEnabled == value) return;
                 mEnabled = value;
-                if (mGameObject != null) EngineLoop.Refresh(mGameObject);
+                if (mGameObject != null) EngineLoop.Refresh(this);
             }
         }
         public bool isActiveAndEnabled { get { return mEnabled && mLive; } }

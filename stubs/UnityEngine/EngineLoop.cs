@@ -136,26 +136,31 @@ namespace UnityEngine
         internal static void Refresh(GameObject go)
         {
             if (sDefer > 0 || go.mDestroyed || go.mDying) return;
-            foreach (Component c in go.mComponents.ToArray())
-            {
-                if (c.mDestroyed) continue;
-                bool live = go.mInScene && !go.mDying && go.activeInHierarchy;
-                if (live && !c.mAwake && c is MonoBehaviour)
-                {
-                    c.mAwake = true; c.mLive = true;
-                    Send((MonoBehaviour)c, "Awake", null, false);
-                    live = go.mInScene && !go.mDestroyed && !go.mDying && !c.mDestroyed && go.activeInHierarchy;
-                }
-                c.mLive = live;
-                bool enable = live && (!(c is Behaviour b) || b.mEnabled);
-                if (enable != c.mEnabledSent)
-                {
-                    c.mEnabledSent = enable;
-                    if (c is MonoBehaviour mb) Send(mb, enable ? "OnEnable" : "OnDisable", null, false);
-                }
-                if (!live && c is MonoBehaviour m) StopCoroutines(m, x => true);
-            }
+            foreach (Component c in go.mComponents.ToArray()) Refresh(c);
             foreach (Transform t in go.transform.mChildren.ToArray()) Refresh(t.gameObject);
+        }
+
+        internal static void Refresh(Component c)
+        {
+            GameObject go = c.mGameObject;
+            if (sDefer > 0 || c.mDestroyed || c.mAwaking || go.mDestroyed || go.mDying) return;
+            bool live = go.mInScene && go.activeInHierarchy;
+            if (live && !c.mAwake && c is MonoBehaviour)
+            {
+                c.mAwake = true; c.mLive = true; c.mAwaking = true;
+                try { Send((MonoBehaviour)c, "Awake", null, false); }
+                finally { c.mAwaking = false; }
+                if (c.mDestroyed || go.mDestroyed || go.mDying) return;
+                live = go.mInScene && go.activeInHierarchy;
+            }
+            c.mLive = live;
+            bool enable = live && (!(c is Behaviour b) || b.mEnabled);
+            if (enable != c.mEnabledSent)
+            {
+                c.mEnabledSent = enable;
+                if (c is MonoBehaviour mb) Send(mb, enable ? "OnEnable" : "OnDisable", null, false);
+            }
+            if (!live && c is MonoBehaviour m) StopCoroutines(m, x => true);
         }
 
         // ---- messages ----

@@ -56,7 +56,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.mGameObject = this;
             mComponents.Add(c);
-            EngineLoop.Refresh(this);
+            EngineLoop.Refresh(c);
             return c;
         }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

@@ -62,7 +62,10 @@ namespace UnityEngine
                 Vector3 ps = p == null ? Vector3.one : p.lossyScale;
                 mLocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
-            if (p != null && gameObject.mInScene != p.gameObject.mInScene) EngineLoop.EnterScene(gameObject);
+            if (p != null && gameObject.mInScene != p.gameObject.mInScene)
+            {
+                if (p.gameObject.mInScene) EngineLoop.EnterScene(gameObject); else EngineLoop.LeaveScene(gameObject);
+            }
             else EngineLoop.Refresh(gameObject);
         }
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
