@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine API (Input, Touch, KeyCode): no devices; the host sets the mouse position,
-// touches, buttons and key presses (host setters are not Unity's).
+// Stand-in for the Unity engine API (Input, Touch, KeyCode): no devices; the host sets the mouse position and
+// buttons, touches, virtual buttons and key presses (host setters are not Unity's).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,6 +28,7 @@ namespace UnityEngine
     {
         static Touch[] sTouches = new Touch[0];
         static readonly HashSet<string> sButtons = new HashSet<string>();
+        static readonly HashSet<int> sMouseHeld = new HashSet<int>();
         static HashSet<KeyCode> sPending = new HashSet<KeyCode>(), sDown = new HashSet<KeyCode>();
 
         /// <summary>Settable by the host.</summary>
@@ -39,6 +40,8 @@ namespace UnityEngine
 
         public static bool GetButton(string buttonName) { return sButtons.Contains(buttonName); }
         public static bool GetKeyDown(KeyCode key) { return sDown.Contains(key); }
+        public static bool GetMouseButton(int button) { return sMouseHeld.Contains(button); }
+        public static bool GetMouseButtonDown(int button) { return sDown.Contains(KeyCode.Mouse0 + button); }
 
         /// <summary>Host: the fingers now on the screen (none = all lifted).</summary>
         public static void SetTouches(params Vector2[] positions)
@@ -63,6 +66,13 @@ namespace UnityEngine
             if (down) sButtons.Add(buttonName); else sButtons.Remove(buttonName);
         }
 
+        /// <summary>Host: presses (GetMouseButtonDown true during the next frame only) or releases a mouse button.</summary>
+        public static void SetMouseButton(int button, bool down)
+        {
+            if (down && sMouseHeld.Add(button)) PressKey(KeyCode.Mouse0 + button);
+            if (!down) sMouseHeld.Remove(button);
+        }
+
         /// <summary>Host: GetKeyDown(key) is true during the next frame only.</summary>
         public static void PressKey(KeyCode key) { sPending.Add(key); }
 
@@ -74,12 +84,21 @@ namespace UnityEngine
             sPending.Clear();
         }
 
-        internal static void EndFrame() { sDown.Clear(); }
+        // A touch is Began/Moved during the frame after SetTouches only, then Stationary.
+        internal static void EndFrame()
+        {
+            sDown.Clear();
+            for (int i = 0; i < sTouches.Length; i++)
+            {
+                sTouches[i].phase = TouchPhase.Stationary;
+                sTouches[i].deltaPosition = Vector2.zero;
+            }
+        }
 
         internal static void Reset()
         {
             sTouches = new Touch[0];
-            sButtons.Clear(); sPending.Clear(); sDown.Clear();
+            sButtons.Clear(); sMouseHeld.Clear(); sPending.Clear(); sDown.Clear();
             mousePosition = Vector3.zero;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine API (Resources, TextAsset, Texture/Texture2D, Material, AudioClip, AudioSource,
+// Stand-in for the Unity engine API (Resources, ScriptableObject, TextAsset, Texture/Texture2D, Material, AudioClip, AudioSource,
 // AudioListener): no rendering or sound. Resources.Load finds assets registered by code (host API
 // Resources.Register) or files under Resources/ beside the build.
 using System;
@@ -60,6 +60,12 @@ namespace UnityEngine
         }
 
         public static void UnloadUnusedAssets() { }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 
     public class TextAsset : Object
