@@ -23,7 +23,7 @@ public class CountDownProgress : MonoBehaviour
     /// <summary>
     /// 计时器
     /// </summary>
-    Timer timer;
+    System.Timers.Timer timer;
 
     void Start()
     {

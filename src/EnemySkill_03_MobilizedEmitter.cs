@@ -223,9 +223,4 @@ public class EnemySkill_03_MobilizedEmitter : Ability
 
 }
 
-public class EnemySkill_03_Schedule{
-	public int Id;
-	public string Emitter;
-	public float InitVelocity;
 
-}

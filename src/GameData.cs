@@ -502,6 +502,7 @@ public class GameData
 		dataContainerList.Add(mWaveItemContainer);
 		dataContainerList.Add(mEnemySettingContainer);
 		dataContainerList.Add(materialPackage);
+		dataContainerList.Add(popConfigContainer);
 		dataContainerList.Add(bcContainer);
 		dataContainerList.Add(gcContainer);
 		

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using GameScene;
+using static GameScene;
 using System.Collections.Generic;
 
 public class PathLibraryContainer : DataLoder

@@ -8,6 +8,7 @@
 namespace CsvHelper
 {
 	using System;
+	using Version = global::Version;
 	using System.Collections;
 	using System.Collections.Generic;
 	public class CsvMgr

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using Microsoft.Data.Sqlite;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+	/// <summary>
+	/// Runs the Player in its own process (the game's singletons live for one start, as on a
+	/// device) and returns its console output.
+	/// </summary>
+	private static string RunPlayer(string saveDir, int frames)
+	{
+		string dll = Path.Combine(AppContext.BaseDirectory, "Player.dll");
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
+		psi.ArgumentList.Add(dll);
+		psi.ArgumentList.Add(saveDir);
+		psi.ArgumentList.Add(frames.ToString());
+		psi.RedirectStandardOutput = true;
+		psi.RedirectStandardError = true;
+		psi.WorkingDirectory = AppContext.BaseDirectory;
+		using (Process p = Process.Start(psi))
+		{
+			System.Threading.Tasks.Task<string> err = p.StandardError.ReadToEndAsync();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output + err.Result;
+		}
+	}
+
+	private static List<string> Column(string dbFile, string sql)
+	{
+		List<string> rows = new List<string>();
+		using (SqliteConnection c = new SqliteConnection("Data Source=" + dbFile + ";Pooling=False"))
+		{
+			c.Open();
+			SqliteCommand cmd = c.CreateCommand();
+			cmd.CommandText = sql;
+			using (SqliteDataReader r = cmd.ExecuteReader())
+			{
+				while (r.Read())
+				{
+					rows.Add(r.GetValue(0).ToString());
+				}
+			}
+		}
+		return rows;
+	}
+
+	[Fact]
+	public void FirstStartLoadsTheTablesCreatesThePlayerAndSwitchesToLogo_SecondStartReadsTheCache()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "start_" + Guid.NewGuid().ToString("N"));
+
+		string first = RunPlayer(save, 90);
+		int logo = first.IndexOf("Game state: Login");
+		Assert.True(logo > 0, first);
+		string initializing = first.Substring(0, logo);
+		Assert.Contains("load csv end", initializing);
+		Assert.DoesNotContain("Exception", initializing);
+
+		string db = Path.Combine(save, DbUtil.DB_NAME);
+		List<string> tables = Column(db, "SELECT name FROM sqlite_master WHERE type = 'table'");
+		Assert.Contains(DbUtil.TABLE_PLAYER, tables);
+		Assert.Contains(DbUtil.TABLE_BATTLE_BOSS, tables);
+		Assert.Single(Column(db, "SELECT CurStamina FROM " + DbUtil.TABLE_PLAYER));
+		Assert.True(File.Exists(Path.Combine(save, "Version.csv")));
+		Assert.True(File.Exists(Path.Combine(save, "Sign.csv")));
+
+		string second = RunPlayer(save, 90);
+		Assert.Contains("Game state: Login", second);
+		Assert.Single(Column(db, "SELECT CurStamina FROM " + DbUtil.TABLE_PLAYER));
+		Directory.Delete(save, true);
+	}
+}
