@@ -1,0 +1,4 @@
+// NGUI stand-in: UIRoot marks the top of a scene's UI hierarchy.
+using UnityEngine;
+
+public class UIRoot : MonoBehaviour { }

@@ -1,0 +1,2 @@
+// NGUI stand-in: UISlider, a progress bar the player can drag.
+public class UISlider : UIProgressBar { }
