@@ -147,6 +147,8 @@ public class KXDialog : KXPanel
 		CLOSE,
 		CLICK_BTN,
 		REFRESH_UI,
+		INIT,
+		Hide,
 	}
 
 	#region 初始化

@@ -47,7 +47,7 @@ public class Title {
     /// <summary>
     /// bs controls the back button, cs the close button; text is a sprite name, not shown text.
     /// </summary>
-    public Title(bool bs, string text, bool cs) {
+    public Title(bool bs, string text, bool cs = false) {
         backStatus = bs;
         this.text = text;
         closeStatus = cs;

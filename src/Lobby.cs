@@ -435,7 +435,7 @@ public class Lobby : GameState {
 		}
 	}
 
-	public void SwitchArmorDemoEnum(ArmorDemo.DemoType type,int SuperManID,int PetId){
+	public void SwitchArmorDemoEnum(ArmorDemo.DemoType type,int SuperManID = 0,int PetId = 0){
 		mArmorDemo.ChangeArmor(type,SuperManID,PetId);
 	}
 
