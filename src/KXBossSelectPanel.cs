@@ -166,16 +166,16 @@ public class KXBossSelectPanel : KXPanel{
     }
 
     /// <summary>
-    /// The cost is charged before the challenge count is checked, so a player with no challenges
-    /// left still pays. The count itself is decreased only on the result screen after a win.
+    /// The challenge count is checked before the cost is charged. The count itself is decreased
+    /// only on the result screen after a win.
     /// </summary>
     private void BossFight(BossConfig bc)
     {
         if (bc != null)
         {
-            if (mLobby.Purchase(bc.ExpenseType, bc.ExpenseCost, "打boss消耗 : " + bc.BossId))
+            if (GameData.Singleton.BossChallengeCount > 0)
             {
-                if (GameData.Singleton.BossChallengeCount > 0)
+                if (mLobby.Purchase(bc.ExpenseType, bc.ExpenseCost, "打boss消耗 : " + bc.BossId))
                 {
                     GameData.Singleton.CurrentBC = bc;
                     Game._GameMode = Game.GameMode.BossMode;
@@ -184,10 +184,10 @@ public class KXBossSelectPanel : KXPanel{
                     GameScene.Singleton.OnGameUninitialize();
                     Game.Singleton.SwitchSceneAsyncWaitSignal("Battle", GameScene.Singleton.ResetSignal, GameScene.Singleton.SignalCheck, true);
                 }
-                else
-                {
-                    ShowToast("今日挑战次数已用完!");
-                }
+            }
+            else
+            {
+                ShowToast("今日挑战次数已用完!");
             }
         }
         else
