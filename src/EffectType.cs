@@ -1,0 +1,8 @@
+/// <summary>
+/// Kind of a SpecialEffect (SpecialEffect.GetActorType).
+/// </summary>
+public enum EffectType
+{
+    Particle,
+    SpineAnimation,
+}
