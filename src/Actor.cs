@@ -32,10 +32,7 @@ public class Actor : MonoBehaviour
 
     public enum BehaviorType
     {
-        Fly = AITStates.Fly,
-        Idle = AITStates.Idle,
-        Attack = AITStates.Attack,
-        FlyAttack = AITStates.FlyAttack,
+        Idle = (int)AITStates.Idle,
     }
 
     protected ActorBehaviorFSM mBehaviorFSM;

@@ -545,7 +545,7 @@ public class GameScene
 					Emitter emitter = emitterObj.GetComponent<Emitter>();
 					if (emitter != null) {
 						emitter.SetOwner(sm);
-						emitter.Initialize(isPlayerEmitter : true);
+						emitter.Initialize(true);
 						sm.InitialAddEmiter(emitter);
 						ass.Emitter = emitter;
 					}
@@ -625,7 +625,7 @@ public class GameScene
 					Emitter emitter = emitterObj.GetComponent<Emitter>();
 					if (emitter != null) {
 						emitter.SetOwner(p);
-						emitter.Initialize(isPlayerEmitter : true);
+						emitter.Initialize(true);
 						p.InitialAddEmiter(emitter);
 						ass.Emitter = emitter;
 					}
