@@ -82,8 +82,7 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
     protected bool      mGameEventTriggered = false;
 
     /// <summary>
-    /// Filled only by reference; InternalGameEventDel builds a local snapshot, so mGameEventId here
-    /// stays at its initial value unless a subclass sets it.
+    /// InternalGameEventDel records the awaited game event here; InternalEvent_S clears it.
     /// </summary>
     protected GameEventSnapshot mGameEventSnapshot = new GameEventSnapshot();
 
@@ -470,7 +469,7 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
 
     private void InternalGameEventDel(GameEvent ge)
     {
-        GameEventSnapshot snap = new GameEventSnapshot();
+        GameEventSnapshot snap = mGameEventSnapshot;
         snap.mGameEventId = ge.GetEventType();
     }
 
@@ -580,6 +579,7 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
         }
 
         mGameEventSnapshot.mExpectedGameEventId = 0;    // 0 表示没有需要监视的游戏事件
+        mGameEventSnapshot.mGameEventId = 0;
          if (e.mMethod == TutorialEvent.PredMethod.GameEvent
              || e.mMethod == TutorialEvent.PredMethod.Both)
          {
