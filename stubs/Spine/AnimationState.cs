@@ -82,8 +82,19 @@ namespace Spine
 		public float Duration { get { return 0; } }
 	}
 
+	public class Skeleton
+	{
+		public readonly List<Bone> Bones = new List<Bone>();
+
+		public Bone FindBone(string boneName)
+		{
+			return Bones.Find(b => b.Name == boneName);
+		}
+	}
+
 	public class Bone
 	{
+		public string Name;
 		public float worldX, worldY;
 
 		public float WorldX { get { return worldX; } }

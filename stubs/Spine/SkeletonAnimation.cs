@@ -9,6 +9,8 @@ using UnityEngine;
 public class SkeletonRenderer : MonoBehaviour
 {
 	public SkeletonDataAsset skeletonDataAsset;
+	/// <summary>The posed skeleton; null, as this renderer has no skeleton data.</summary>
+	public Spine.Skeleton skeleton;
 
 	public virtual void Reset()
 	{
