@@ -3,7 +3,8 @@
  * folder (streamingAssetsPath), builds the first scene (a GameObject with Game and one with
  * Initializing) and runs frames paced in real time until Application.Quit, Ctrl+C or a frame
  * limit. Application.LoadLevel builds the named scene from Scenes.
- * usage: dotnet run --project stubs/Player [saveFolder] [frameLimit]
+ * usage: dotnet run --project stubs/Player [--online] [saveFolder] [frameLimit]
+ * --online starts the server stand-in and maps the game's hosts to it (else the game runs offline).
  */
 using System;
 using System.Collections.Generic;
@@ -34,11 +35,17 @@ public static partial class Program
 
 	public static int Main(string[] args)
 	{
+		bool online = Array.IndexOf(args, "--online") >= 0;
+		args = Array.FindAll(args, a => a != "--online");
 		string saveDir = args.Length > 0 ? args[0] : "save";
 		int frameLimit = args.Length > 1 ? int.Parse(args[1]) : 0;
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; sCancel = true; };
 
 		Start(saveDir);
+		if (online)
+		{
+			GoOnline(Server.GameServer.Start());
+		}
 		int frames = Run(frameLimit, true, null);
 		Console.WriteLine("Player: stopped after " + frames + " frames" + (EngineLoop.QuitRequested ? " (Application.Quit)" : ""));
 		return 0;
@@ -57,6 +64,17 @@ public static partial class Program
 		Screen.height = ScreenHeight;
 		EngineLoop.SceneBuilder = BuildScene;
 		BuildScene(FirstScene);
+	}
+
+	/// <summary>
+	/// Points the hosts the scripts name at the server stand-in on 127.0.0.1:port.
+	/// </summary>
+	public static void GoOnline(int port)
+	{
+		foreach (string host in new[] { "203.0.113.10", "game.example", "redeem.example" })
+		{
+			WWW.HostMap[host] = "127.0.0.1:" + port;
+		}
 	}
 
 	public static void BuildScene(string name)
