@@ -89,4 +89,13 @@ namespace Spine
 		public float WorldX { get { return worldX; } }
 		public float WorldY { get { return worldY; } }
 	}
+
+	// A skeleton without data: it has no bones.
+	public class Skeleton
+	{
+		public Bone FindBone(string boneName)
+		{
+			return null;
+		}
+	}
 }

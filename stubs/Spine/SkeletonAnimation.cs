@@ -9,6 +9,7 @@ using UnityEngine;
 public class SkeletonRenderer : MonoBehaviour
 {
 	public SkeletonDataAsset skeletonDataAsset;
+	public Spine.Skeleton skeleton = new Spine.Skeleton();
 
 	public virtual void Reset()
 	{
