@@ -68,7 +68,7 @@ public static partial class Program
 		}
 		else
 		{
-			Debug.LogError("Player: no scene named " + name);
+			UnityEngine.Debug.LogError("Player: no scene named " + name);
 		}
 	}
 
