@@ -82,22 +82,20 @@ namespace Spine
 		public float Duration { get { return 0; } }
 	}
 
-	public class Skeleton
-	{
-		public readonly List<Bone> Bones = new List<Bone>();
-
-		public Bone FindBone(string boneName)
-		{
-			return Bones.Find(b => b.Name == boneName);
-		}
-	}
-
 	public class Bone
 	{
-		public string Name;
 		public float worldX, worldY;
 
 		public float WorldX { get { return worldX; } }
 		public float WorldY { get { return worldY; } }
+	}
+
+	// A skeleton without data: it has no bones.
+	public class Skeleton
+	{
+		public Bone FindBone(string boneName)
+		{
+			return null;
+		}
 	}
 }

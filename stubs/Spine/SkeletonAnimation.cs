@@ -9,8 +9,7 @@ using UnityEngine;
 public class SkeletonRenderer : MonoBehaviour
 {
 	public SkeletonDataAsset skeletonDataAsset;
-	/// <summary>The posed skeleton; null, as this renderer has no skeleton data.</summary>
-	public Spine.Skeleton skeleton;
+	public Spine.Skeleton skeleton = new Spine.Skeleton();
 
 	public virtual void Reset()
 	{
