@@ -164,15 +164,22 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        static readonly Dictionary<(Type, string), MethodInfo[]> sMethods = new Dictionary<(Type, string), MethodInfo[]>();
+        sealed class Message { public MethodInfo Method; public Type Param; }
+        static readonly Dictionary<(Type, string), Message[]> sMethods = new Dictionary<(Type, string), Message[]>();
+        static readonly object[] sNoArgs = new object[0];
 
-        static MethodInfo[] MethodsOf(Type type, string name)
+        static Message[] MethodsOf(Type type, string name)
         {
-            if (sMethods.TryGetValue((type, name), out MethodInfo[] ms)) return ms;
-            var list = new List<MethodInfo>();
+            Message[] ms;
+            if (sMethods.TryGetValue((type, name), out ms)) return ms;
+            var list = new List<Message>();
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition) list.Add(m);
+                {
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (m.Name == name && ps.Length <= 1 && !m.IsGenericMethodDefinition)
+                        list.Add(new Message { Method = m, Param = ps.Length == 1 ? ps[0].ParameterType : null });
+                }
             return sMethods[(type, name)] = list.ToArray();
         }
 
@@ -180,19 +187,16 @@ namespace UnityEngine
         /// takes one argument; returns what it returned. Exceptions are logged.</summary>
         internal static object Call(MonoBehaviour target, string name, object value)
         {
-            MethodInfo[] ms = MethodsOf(target.GetType(), name);
-            if (ms.Length == 0) return null;
-            MethodInfo pick = null;
-            foreach (MethodInfo m in ms)
+            Message pick = null;
+            foreach (Message m in MethodsOf(target.GetType(), name))
             {
-                ParameterInfo[] ps = m.GetParameters();
-                if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value))) { pick = m; break; }
-                if (ps.Length == 0 && pick == null) pick = m;
+                if (m.Param != null && (value == null ? !m.Param.IsValueType : m.Param.IsInstanceOfType(value))) { pick = m; break; }
+                if (m.Param == null && pick == null) pick = m;
             }
             if (pick == null) return null;
             try
             {
-                return pick.Invoke(target, pick.GetParameters().Length == 1 ? new[] { value } : null);
+                return pick.Method.Invoke(target, pick.Param != null ? new[] { value } : sNoArgs);
             }
             catch (TargetInvocationException e)
             {
