@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine API (the player loop; host API, not Unity's): keeps the scene's objects and
-// runs frames -- Awake/OnEnable at creation, Start, Update, coroutines, Invokes, LateUpdate, trigger messages,
+// runs frames -- Awake/OnEnable at creation, Start, Update, coroutines, Invokes, LateUpdate, rigidbody motion,
+// trigger messages (Unity's rule: a trigger and a rigidbody in the pair),
 // destroys, level loads with OnLevelWasLoaded. Exceptions in scripts are logged and the frame goes on.
 using System;
 using System.Collections;
@@ -337,22 +338,30 @@ namespace UnityEngine
         }
 
         // ---- triggers ----
+        sealed class Shape { public Collider col; public Bounds bounds; public bool body; }
+
+        // As in Unity, a pair reports trigger contacts when one of the two is a trigger and one of the two
+        // has a Rigidbody (on its object or a parent).
         static void RunTriggers()
         {
-            var cols = new List<KeyValuePair<Collider, Bounds>>();
+            var cols = new List<Shape>();
             foreach (GameObject g in SceneObjects())
                 if (g.activeInHierarchy)
                     foreach (Component c in g.mComponents)
-                        if (c is Collider col && col.enabled && !col.mDestroyed) cols.Add(new KeyValuePair<Collider, Bounds>(col, col.bounds));
-            cols.Sort((a, b) => a.Value.min.x.CompareTo(b.Value.min.x));
+                        if (c is Collider col && col.mEnabled && !col.mDestroyed)
+                            cols.Add(new Shape { col = col, bounds = col.bounds, body = col.attachedRigidbody != null });
+            cols.Sort((a, b) => a.bounds.min.x.CompareTo(b.bounds.min.x));
             var now = new Dictionary<long, KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < cols.Count; i++)
             {
-                float maxX = cols[i].Value.max.x;
-                for (int j = i + 1; j < cols.Count && cols[j].Value.min.x <= maxX; j++)
+                Shape si = cols[i];
+                float maxX = si.bounds.max.x;
+                for (int j = i + 1; j < cols.Count && cols[j].bounds.min.x <= maxX; j++)
                 {
-                    Collider a = cols[i].Key, b = cols[j].Key;
-                    if (a.gameObject == b.gameObject || !Physics.Overlap(a, cols[i].Value, b, cols[j].Value)) continue;
+                    Shape sj = cols[j];
+                    Collider a = si.col, b = sj.col;
+                    if (!(a.isTrigger || b.isTrigger) || !(si.body || sj.body) || a.gameObject == b.gameObject
+                        || !Physics.Overlap(a, si.bounds, b, sj.bounds)) continue;
                     if (a.GetInstanceID() > b.GetInstanceID()) { Collider t = a; a = b; b = t; }
                     now[((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID()] = new KeyValuePair<Collider, Collider>(a, b);
                 }
