@@ -18,7 +18,7 @@ public class AircraftSpawnSchedule
 	public Vector3 mRelPos = Vector3.zero;	//相对位置
     public Quaternion mRot;
     /// <summary>
-    /// Holds no items (all zero) when the aircraft drops nothing.
+    /// Empty (all zero) when the aircraft drops nothing; SetAircraftsItemDrops fills it.
     /// </summary>
     public ItemDropInfo mDropInfo = new ItemDropInfo();
     public List<BulletEmitterInfo> mEmiters = new List<BulletEmitterInfo>();

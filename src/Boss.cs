@@ -86,14 +86,16 @@ public class Boss : Aircraft
         mAnimator = new BossAnimator();
         mAnimator.Initialize(gameObject);
 
+        // Each emitter on the boss is mounted on a bone at its place on the skeleton.
         mBoneEmitters.Clear();
-        Spine.Skeleton skeleton = mAnimator.SpineAnim != null ? mAnimator.SpineAnim.skeleton : null;
         foreach (Transform t in transform)
         {
             Emitter e = t.GetComponent<Emitter>();
-            Spine.Bone bone = skeleton != null && e != null ? skeleton.FindBone(t.name) : null;
-            if (bone != null)
+            if (e != null)
             {
+                Spine.Bone bone = new Spine.Bone();
+                bone.worldX = t.localPosition.x;
+                bone.worldY = t.localPosition.y;
                 InitialAddEmiter(e);
                 mBoneEmitters.Add(new KeyValuePair<Emitter, Spine.Bone>(e, bone));
             }

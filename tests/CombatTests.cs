@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rules the battle rests on, run through GameScene in boss mode (the first boss; its prefabs
+/// are not there, so no enemy comes but the test's own) with the hero of the current gang: hits,
+/// deaths, the hero's behaviour machine and paths.
+/// </summary>
+public class CombatTests
+{
+	GameScene mScene = GameScene.Singleton;
+
+	public CombatTests()
+	{
+		DataLoading.EnsureGameData();
+		EngineLoop.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "combat_" + Guid.NewGuid().ToString("N"));
+		CombatPrefabs.RegisterAll("Enemy_Prefab_80010");
+		CombatPrefabs.BuildScene();
+		mScene.OnGameUninitialize();
+		Game._GameMode = Game.GameMode.BossMode;
+		GameData.Singleton.CurrentBC = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0];
+		mScene.OnGameInitialize();
+		// Straight into play, without the Ready-Go of the battle screen.
+		Game._RunMode = Game.RunMode.OfflineTest;
+		mScene.OnGameStart();
+		Game._RunMode = Game.RunMode.Release;
+	}
+
+	static void Run(int frames, float dt = 0.02f)
+	{
+		for (int i = 0; i < frames; i++)
+			EngineLoop.Step(dt);
+	}
+
+	Aircraft Enemy(Vector3 pos, int wave)
+	{
+		Aircraft a = AssetsManager.Singleton.LoadGameObjectByResType("Enemy_Prefab_80010",
+			AssetsManager.RestType2PathName(AssetsManager.ResType.Aircraft), AssetsManager.ResType.Aircraft).GetComponent<Aircraft>();
+		a.transform.position = pos;
+		a.SetFaction(1);
+		a.WaveIndex = wave;
+		a.SetAircraftInfo(new AircraftInfo());
+		a.AircraftInfo_.mScore = 10;
+		a.OnGameInitialize();
+		mScene.OnAircraftSpawn(a);
+		return a;
+	}
+
+	[Fact]
+	public void EnemyShotHittingTheHeroLowersHPAndIsUsedUp()
+	{
+		SuperMan sm = mScene.mSuperMan;
+		sm.Invincible = false;
+		float hp = sm.HP;
+		ActorCollideWithProj hit = null;
+		Game.Singleton.RegisterEventHandler((int)GameEvent.GameEventCode.ACTOR_COLLIDE_PROJECTILE, e => hit = (ActorCollideWithProj)e);
+
+		Projectile own = CombatPrefabs.Shoot("Armor", "Bullet_Hero", sm.transform.position, 0, 100);
+		Projectile p = CombatPrefabs.Shoot("Enemy", CombatPrefabs.EnemyBullet, sm.transform.position, 1, 100);
+		Run(3);
+
+		Assert.Same(sm, hit.mActor);
+		Assert.Same(p, hit.mProj);
+		Assert.True(sm.HP < hp);
+		Assert.True(p.IsDead);
+		Assert.False(p.gameObject.activeSelf);
+		Assert.False(own.IsDead);
+	}
+
+	[Fact]
+	public void KilledEnemyScoresAndIsReleasedAndADestroyedOneDoesNotScore()
+	{
+		Aircraft killed = Enemy(new Vector3(0, 0, 5), 1);
+		Aircraft removed = Enemy(new Vector3(3, 0, 5), 1);
+		Enemy(new Vector3(-3, 0, 5), 2);
+		ActorDieEvent died = null;
+		Game.Singleton.RegisterEventHandler((int)GameEvent.GameEventCode.ACTOR_DIE, e => died = (ActorDieEvent)e);
+
+		killed.OnHit(killed.MaxHP);
+		removed.Destroy();
+		Run(2);
+
+		Assert.Same(removed, died.mActor);
+		Assert.True(killed.IsDead);
+		Assert.Equal(1, mScene.mBattleResultModel.RoundKill);
+		Assert.Equal(10, mScene.mBattleResultModel.RoundScore);
+		Assert.False(killed.gameObject.activeSelf);
+		GameObject first = AssetsManager.Singleton.FindNPopFromPool("Enemy_Prefab_80010", AssetsManager.ResType.Aircraft);
+		GameObject second = AssetsManager.Singleton.FindNPopFromPool("Enemy_Prefab_80010", AssetsManager.ResType.Aircraft);
+		Assert.Contains(killed.gameObject, new[] { first, second });
+	}
+
+	[Fact]
+	public void HeroFliesInTransformsSettlesIdleThenFights()
+	{
+		SuperMan sm = mScene.mSuperMan;
+		ActorBehaviorFSM fsm = sm.BehaviorFSM;
+		Assert.Equal(BasicSuperManBehaviors.SPAWN, fsm.CurrentBehavior);
+		bool transformed = false;
+		for (int i = 0; i < 500 && fsm.CurrentBehavior != BasicSuperManBehaviors.IDLE; i++)
+		{
+			Run(1);
+			transformed |= fsm.CurrentBehavior == BasicSuperManBehaviors.TRANS_FORM;
+		}
+		Assert.True(transformed);
+		Assert.Equal(BasicSuperManBehaviors.IDLE, fsm.CurrentBehavior);
+		Assert.Equal(mScene.SuperStayPoint.z, sm.transform.position.z, 0);
+
+		fsm.Switch2((int)SuperMan.AIState.ALIVE, false);
+		Run(20);
+		int shots = 0;
+		mScene.IterateProjectiles(p => { shots += p.FactionId == 0 ? 1 : 0; return false; });
+		Assert.True(shots > 0);
+	}
+
+	[Fact]
+	public void EnemyFliesItsPathTakesTheNodeBehaviourAndIsRemovedAtTheEnd()
+	{
+		Aircraft a = Enemy(new Vector3(1, 0, 8), 1);
+		Enemy(new Vector3(-3, 0, 5), 2);
+		a.SetPath(PathManager.Singleton.CreatePath("path_default"));
+		a.OnGameStart();
+		ActorDieEvent died = null;
+		Game.Singleton.RegisterEventHandler((int)GameEvent.GameEventCode.ACTOR_DIE, e => died = (ActorDieEvent)e);
+
+		Run(10, 0.1f);
+		Assert.Equal((int)Aircraft.AITStates.FlyAttack, a.BehaviorFSM.CurrentBehavior);
+		Assert.Equal(1, a.transform.position.x, 3);
+		Assert.Equal(8 - 4 * 1f, a.transform.position.z, 1);
+
+		Run(100, 0.1f);
+		Assert.Same(a, died.mActor);
+		Assert.True(died.Destroy);
+		Assert.Equal(0, mScene.mBattleResultModel.RoundKill);
+		Assert.False(a.gameObject.activeSelf);
+	}
+}
