@@ -1,31 +1,19 @@
 /*
- * The pointer as the battle reads it: the first touch on a touch screen, else the mouse (button
- * "Fire1"). The pressed state is sampled once per frame so a new press shows for one frame.
+ * The pointer as the battle reads it: the first touch on a touch screen, else the left mouse
+ * button.
  */
 using UnityEngine;
 
 public static class RawInput
 {
-    static int msFrame = -1;
-    static bool msDown;
-    static bool msWasDown;
-
-    static void Sample()
-    {
-        if (msFrame == Time.frameCount)
-            return;
-        msFrame = Time.frameCount;
-        msWasDown = msDown;
-        msDown = Input.touchCount > 0 || Input.GetButton("Fire1");
-    }
-
     /// <summary>
     /// Pressed down this frame.
     /// </summary>
     public static bool IsPressed()
     {
-        Sample();
-        return msDown && !msWasDown;
+        if (Input.touchCount > 0)
+            return Input.GetTouch(0).phase == TouchPhase.Began;
+        return Input.GetMouseButtonDown(0);
     }
 
     /// <summary>
@@ -33,8 +21,9 @@ public static class RawInput
     /// </summary>
     public static bool IsPressing()
     {
-        Sample();
-        return msDown;
+        if (Input.touchCount > 0)
+            return true;
+        return Input.GetMouseButton(0);
     }
 
     public static Vector2 GetFingerPos()
