@@ -164,6 +164,16 @@ public static class CombatPrefabs
 		Register("Prefabs/Effect/SpeedLine_Effect", go);
 	}
 
+	/// <summary>
+	/// The burst shown where enemy shots are cleared.
+	/// </summary>
+	static void BulletExplosion()
+	{
+		GameObject go = Prefab("BulletExplosion");
+		go.AddComponent<SpecialEffect>().Duration = 0.5f;
+		Register("Prefabs/Effect/BulletExplosion", go);
+	}
+
 	static void Stone(int id)
 	{
 		GameObject go = Prefab("Item_Prefab_" + id);
@@ -188,6 +198,7 @@ public static class CombatPrefabs
 			Enemy(name);
 		Lifebar();
 		SpeedLine();
+		BulletExplosion();
 		for (int id = 10008; id <= 10012; id++)
 			Stone(id);
 	}

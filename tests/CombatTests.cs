@@ -137,4 +137,37 @@ public class CombatTests
 		Assert.Equal(0, mScene.mBattleResultModel.RoundKill);
 		Assert.False(a.gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void BossEntersInvincibleThenFightsAndIsReportedDeadOnlyAfterItsExplosions()
+	{
+		CombatPrefabs.Boss(GameData.Singleton.CurrentBC.BossId);
+		mScene.mBattle = new GameObject("Battle UI").AddComponent<Battle>();
+		mScene.mBattle.Shade = new GameObject("Shade");
+		ActorDieEvent died = null;
+		Game.Singleton.RegisterEventHandler((int)GameEvent.GameEventCode.ACTOR_DIE, e => died = (ActorDieEvent)e);
+		Boss boss = null;
+		for (int i = 0; i < 50 && boss == null; i++)
+		{
+			Run(1);
+			mScene.IterateActors(a => (boss = a as Boss) != null);
+		}
+		Assert.Equal(BasicBossBehaviors.SPAWN, boss.BehaviorFSM.CurrentBehavior);
+		Assert.True(boss.Invincible);
+
+		Run(100);
+		Assert.Equal(BasicBossBehaviors.MOVE_ATTACK, boss.BehaviorFSM.CurrentBehavior);
+		Assert.False(boss.Invincible);
+		int shots = 0;
+		mScene.IterateProjectiles(p => { shots += p.FactionId == 1 ? 1 : 0; return false; });
+		Assert.True(shots > 0);
+
+		boss.OnHit(boss.MaxHP * 2);
+		Run(150);
+		Assert.Equal(BasicBossBehaviors.DIE, boss.BehaviorFSM.CurrentBehavior);
+		Assert.Null(died);
+		Run(50);
+		Assert.Same(boss, died.mActor);
+		Assert.Equal(1, mScene.mBattleResultModel.RoundBossDeath);
+	}
 }
