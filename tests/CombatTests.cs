@@ -112,7 +112,7 @@ public class CombatTests
 		fsm.Switch2((int)SuperMan.AIState.ALIVE, false);
 		Run(20);
 		int shots = 0;
-		mScene.IterateProjectiles(p => { shots += p.FactionId == 0 ? 1 : 0; return false; });
+		mScene.IterateProjectiles(p => { shots += p.FactionId == 0 && p.transform.position.z > sm.transform.position.z + 1 ? 1 : 0; return false; });
 		Assert.True(shots > 0);
 	}
 
