@@ -153,8 +153,81 @@ public static partial class Program
 		new GameObject("Lobby").AddComponent<Lobby>();
 	}
 
+	private static GameObject Child(GameObject parent, string path)
+	{
+		GameObject go = parent;
+		foreach (string name in path.Split('/'))
+		{
+			Transform t = go.transform.Find(name);
+			if (t == null)
+			{
+				t = new GameObject(name).transform;
+				t.parent = go.transform;
+			}
+			go = t.gameObject;
+		}
+		return go;
+	}
+
+	/// <summary>
+	/// Battle: the top-down orthographic main camera over the ground plane, the background
+	/// scroller, the HUD GameScene finds under "UI Root", the battle tutorial and the Battle state
+	/// with its shade, debug labels, gift panel, diamond shop and revive dialog (the last three
+	/// start hidden).
+	/// </summary>
 	private static void BuildBattle()
 	{
-		BuildUIRoot();
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>().orthographic = true;
+		cam.GetComponent<Camera>().orthographicSize = 10;
+		cam.transform.position = new Vector3(0, 20, 0);
+		cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+		new GameObject("Background").AddComponent<BGScroller>().tileSizeZ = 10;
+
+		GameObject root = BuildUIRoot();
+		foreach (string path in new[] { "player/score_desc/score", "player/level/value", "Distance", "skill_bg/time", "shield_bg/time" })
+		{
+			Child(root, path).AddComponent<UILabel>();
+		}
+		foreach (string path in new[] { "player/head/icon", "skill_bg", "shield_bg", "skill_bg/time/cd", "shield_bg/time/cd" })
+		{
+			Child(root, path).AddComponent<UISprite>();
+		}
+		Child(root, "Pasue");
+		Child(root, "ReadyGo").AddComponent<SkeletonAnimation>().AnimationName = "animation";
+		Child(root, "ReadyGo").SetActive(false);
+		new GameObject("BattleTutorial").AddComponent<BattleTutorial>();
+
+		Battle battle = new GameObject("Battle").AddComponent<Battle>();
+		UIEventListener.Get(Child(root, "skill_bg")).onClick = go => battle.UseBomb();
+		UIEventListener.Get(Child(root, "shield_bg")).onClick = go => battle.UseShield();
+		battle.Shade = Child(root, "Shade");
+		battle.Shade.SetActive(false);
+		battle.mTest = Child(root, "Test");
+		Child(battle.mTest, "LevelInfo").AddComponent<UILabel>();
+		Child(battle.mTest, "PlayerInfo").AddComponent<UILabel>();
+
+		GameObject gift = Child(root, "GiftPackage");
+		battle.KXGiftPackagePanel = gift.AddComponent<KXGiftPackagePanel>();
+		battle.KXGiftPackagePanel.bCollider = gift.AddComponent<BoxCollider>();
+		battle.KXGiftPackagePanel.closeGo = Child(gift, "Close");
+		battle.KXGiftPackagePanel.fingerGo = Child(gift, "Finger");
+		KXGiftbagitem item = battle.KXGiftPackagePanel.gItem = Child(gift, "Item").AddComponent<KXGiftbagitem>();
+		item.ItemSprite = Child(gift, "Item/Item").AddComponent<UISprite>();
+		item.QtySprite = Child(gift, "Item/Qty").AddComponent<UISprite>();
+		item.ItemText = Child(gift, "Item/Text").AddComponent<UILabel>();
+
+		GameObject shop = Child(root, "BattlePurchase");
+		shop.SetActive(false);
+		battle.BattlePurchase = shop.AddComponent<BattlePurchase>();
+
+		GameObject revive = Child(root, "Revive");
+		revive.SetActive(false);
+		battle.Revive = revive.AddComponent<Revive>();
+		battle.Revive.FirstRevive = Child(revive, "FirstRevive");
+		battle.Revive.NormalRevive = Child(revive, "NormalRevive");
+		battle.Revive.SuperRevive = Child(revive, "SuperRevive");
+		Child(revive, "NormalRevive/Icon_Diamond/Label").AddComponent<UILabel>();
 	}
 }
