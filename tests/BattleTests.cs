@@ -1,0 +1,161 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A battle from its start in the lobby's way (SwitchSceneAsyncWaitSignal to the Player's Battle
+/// scene) to its end in the Lobby, with the battle's prefabs built by CombatPrefabs: story win on
+/// a shipped stage, loss and revive, boss-mode win; and the wave rules of a shipped level file.
+/// </summary>
+public class BattleTests
+{
+	GameScene mScene = GameScene.Singleton;
+
+	public BattleTests()
+	{
+		DataLoading.EnsureGameData();
+		EngineLoop.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "battle_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Application.persistentDataPath);
+		CombatPrefabs.RegisterAll("Enemy_Prefab_80010", "Enemy_Prefab_81020");
+		CombatPrefabs.Bullet("Boss", "Bullet_Boss");
+		CombatPrefabs.Boss(90010);
+		GameObject warning = CombatPrefabs.Prefab("Warning_Prefab_86010");
+		warning.AddComponent<Aircraft>().DieEffect = string.Empty;
+		CombatPrefabs.Register("Prefabs/Boss/Warning_Prefab_86010", warning);
+		EngineLoop.SceneBuilder = Program.BuildScene;
+		new GameObject("Game").AddComponent<Game>();
+		EngineLoop.Step(0.02f);
+	}
+
+	void StartStory(string level)
+	{
+		Game._GameMode = Game.GameMode.Story;
+		GameData.Singleton.CurrentStage = GameData.Singleton.EastStageContainer.StageList[0] as StageInfo;
+		Battle.SetLevelName(level);
+		mScene.OnGameUninitialize();
+		Game.Singleton.SwitchSceneAsyncWaitSignal("Battle", mScene.ResetSignal, mScene.SignalCheck, true);
+	}
+
+	static bool InState(GameState.States s)
+	{
+		return Game.Singleton.CurrentState != null && Game.Singleton.CurrentState.GetStateEnum() == s;
+	}
+
+	static void Run(Func<bool> until, int frames = 3000)
+	{
+		for (int i = 0; i < frames && !until(); i++)
+			EngineLoop.Step(0.02f);
+	}
+
+	int Aircrafts()
+	{
+		int n = 0;
+		mScene.IterateActors(a => { n++; return false; });
+		return n;
+	}
+
+	void KillAll()
+	{
+		mScene.IterateActors(a => { if (a.IsAlive) a.SetHP(0); return false; });
+	}
+
+	// Runs until the hero fights (after the Ready-Go) and keeps him out of harm.
+	void RunToPlay()
+	{
+		Run(() => InState(GameState.States.Battle) && mScene.mSuperMan != null
+			&& mScene.mSuperMan.BehaviorFSM.CurrentBehavior == (int)SuperMan.AIState.ALIVE);
+		Assert.Equal((int)SuperMan.AIState.ALIVE, mScene.mSuperMan.BehaviorFSM.CurrentBehavior);
+	}
+
+	[Fact]
+	public void StoryStageWonByKillingAllWavesEndsInTheLobbyCardFlipWithTheResult()
+	{
+		StartStory("Ep001");
+		RunToPlay();
+		SuperMan sm = mScene.mSuperMan;
+		int frames = 0;
+		Run(() =>
+		{
+			sm.SetHP(sm.MaxHP * 0.6f);
+			KillAll();
+			return ++frames > 2000 || InState(GameState.States.Lobby);
+		});
+
+		Assert.True(InState(GameState.States.Lobby));
+		Assert.Equal(Lobby.ROUND_REWARD, Lobby.UIID);
+		BattleResultModel r = GameData.Singleton.BattleResultModel;
+		Assert.Equal(BattleResultModel.Status.Success, r.BattleStatus);
+		Assert.Equal(4, r.RoundKill);
+		Assert.Equal(2, r.RoundStars);
+		Assert.True(r.RoundTotalCoin > 0);
+	}
+
+	[Fact]
+	public void HeroKilledOffersReviveForDiamondsAndGivingUpOpensTheFailResult()
+	{
+		StartStory("Ep001");
+		RunToPlay();
+		Battle battle = UnityEngine.Object.FindObjectOfType<Battle>();
+		SuperMan sm = mScene.mSuperMan;
+		sm.SetHP(0);
+		Run(() => battle.Revive.gameObject.activeSelf, 50);
+		Assert.Equal(BattleResultModel.Status.Fail, GameData.Singleton.BattleResultModel.BattleStatus);
+
+		PlayerInfo.Singleton.TotalDiamond = battle.Revive.ExpendDiamondCount;
+		battle.FirstRevive();
+		Assert.True(battle.Revive.gameObject.activeSelf);
+		battle.NormalRevive();
+		Assert.False(battle.Revive.gameObject.activeSelf);
+		Assert.True(sm.IsAlive);
+		Assert.Equal(0, PlayerInfo.Singleton.TotalDiamond);
+		Assert.Equal(1, mScene.mBattleResultModel.RoundResurrect);
+
+		sm.SetHP(0);
+		Run(() => battle.Revive.gameObject.activeSelf, 50);
+		battle.GiveUp();
+		Run(() => InState(GameState.States.Lobby), 50);
+		Assert.True(InState(GameState.States.Lobby));
+		Assert.Equal(Lobby.BATTLE_RESULT, Lobby.UIID);
+	}
+
+	[Fact]
+	public void BossModeWonAfterTheWarningEndsInTheLobbyResult()
+	{
+		Game._GameMode = Game.GameMode.BossMode;
+		GameData.Singleton.CurrentBC = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0];
+		Battle.SetLevelName(null);
+		mScene.OnGameUninitialize();
+		Game.Singleton.SwitchSceneAsyncWaitSignal("Battle", mScene.ResetSignal, mScene.SignalCheck, true);
+		RunToPlay();
+		Run(() => { KillAll(); return InState(GameState.States.Lobby); });
+
+		Assert.Equal(Lobby.BATTLE_RESULT, Lobby.UIID);
+		Assert.Equal(BattleResultModel.Status.Success, GameData.Singleton.BattleResultModel.BattleStatus);
+		Assert.Equal(1, GameData.Singleton.BattleResultModel.RoundBossDeath);
+	}
+
+	[Fact]
+	public void WavesComeOnTimeThenWhenTheWaveBeforeIsGoneThenOnTheirTimerAfterTheirWave()
+	{
+		StartStory("Ep001");
+		RunToPlay();
+		// The hero holds fire, so only the test kills.
+		mScene.mSuperMan.BehaviorFSM.Switch2((int)SuperMan.AIState.EXIT, false);
+		Run(() => Aircrafts() > 0, 25);
+		Assert.Equal(0, Aircrafts());
+		Run(() => Aircrafts() == 2, 100);
+		Assert.Equal(2, Aircrafts());
+		Run(() => false, 100);
+		Assert.Equal(2, Aircrafts());
+
+		KillAll();
+		Run(() => Aircrafts() == 1, 10);
+		Assert.Equal(1, Aircrafts());
+		Run(() => Aircrafts() == 2, 90);
+		Assert.Equal(1, Aircrafts());
+		Run(() => Aircrafts() == 2, 20);
+		Assert.Equal(2, Aircrafts());
+	}
+}
