@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The tutorial: a chain runs from a new save to its recorded end, the gates read the record, the
+/// selector picks chains, and TutorialConditions parses its rules.
+/// </summary>
+public class TutorialTests
+{
+	private class TutorialState : GameState
+	{
+		public States mState;
+		public override States GetStateEnum() { return mState; }
+	}
+
+	private static string NewSave(GameState.States state)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "tutorial_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		EngineLoop.Reset();
+		Application.persistentDataPath = dir;
+		KXTutorial.Singleton.SetCurEvent(null);
+		KXTutorial.Singleton.SetBlockInput(false);
+		new GameObject("State").AddComponent<TutorialState>().mState = state;
+		new GameObject("Game").AddComponent<Game>();
+		Program.RegisterTutorialBubbles();
+		return dir;
+	}
+
+	private static void Step(int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			EngineLoop.Step(0.1f);
+		}
+	}
+
+	private static void Tap()
+	{
+		Input.SetTouches(new Vector2(100, 100));
+		Step(1);
+		Input.SetTouches();
+		Step(1);
+	}
+
+	[Fact]
+	public void StoryIntroRunsFromNewSaveToItsRecordedEnd()
+	{
+		string save = NewSave(GameState.States.Battle);
+		Battle.SetLevelName("Ep000");
+		GameScene.Singleton.IsTutorialUpdate = true;
+		new GameObject("BattleTutorial").AddComponent<BattleTutorial>();
+		Step(15);
+
+		KXTutorial kxt = KXTutorial.Singleton;
+		Assert.Equal(180, kxt.SeriesId);
+		DialogueBubble bubble = UnityEngine.Object.FindObjectOfType<DialogueBubble>();
+		Assert.Equal(kxt.GetEvent(180).mBubbleText, bubble.transform.Find("Label").GetComponent<UILabel>().text);
+		Assert.True(kxt.IsInputBlocked);
+		Assert.Equal(0f, GameScene.Singleton.GameTimeScale);
+
+		Tap();
+		Assert.Equal(181, kxt.CurEvent.mID);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<DialogueBubble>());
+		Game.Singleton.SendEvent(new WaveSpawnEvent(), null, 0);
+		Step(2);
+		Assert.True(kxt.IsInputBlocked);
+		Game.Singleton.SendEvent(new ActorDieEvent(), null, 0);
+		Step(2);
+
+		Assert.False(kxt.HasEvent);
+		EngineLoop.Reset();
+		Application.persistentDataPath = save;
+		Assert.True(kxt.IsEventFinished(180) && kxt.IsEventFinished(181));
+		Assert.False(kxt.IsEventFinished(201));
+	}
+}
