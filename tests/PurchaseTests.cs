@@ -170,6 +170,23 @@ public class PurchaseTests
 		Assert.False(PlayerInfo.Singleton.GetVipReward());
 		Assert.Equal(diamonds + 30 * 80, PlayerInfo.Singleton.TotalDiamond);
 		Assert.False(PlayerInfo.Singleton.IsVip());
+		Assert.True(GameData.Singleton.BossModeEnabled);
+	}
+
+	[Fact]
+	public void ExchangesSpendDiamondsOrCoinsAndRefuseWhenShort()
+	{
+		Lobby lobby = NewLobby();
+		PlayerInfo.Singleton.TotalDiamond = 15;
+		PlayerInfo.Singleton.TotalCoin = 100;
+
+		Assert.True(lobby.Purchase(10007, 10, "兑换金币"));
+		Assert.False(lobby.Purchase(10007, 10, "兑换金币"));
+		Assert.True(lobby.Purchase(10003, 60, "升级"));
+		Assert.False(lobby.Purchase(10003, 60, "升级"));
+		Assert.Equal(5, PlayerInfo.Singleton.TotalDiamond);
+		Assert.Equal(40, PlayerInfo.Singleton.TotalCoin);
+		Assert.Equal(new[] { "钻石不足" }, Toasts());
 	}
 
 	[Fact]
