@@ -67,12 +67,14 @@ public class StartTests
 		Assert.Contains(DbUtil.TABLE_PLAYER, tables);
 		Assert.Contains(DbUtil.TABLE_BATTLE_BOSS, tables);
 		Assert.Single(Column(db, "SELECT CurStamina FROM " + DbUtil.TABLE_PLAYER));
+		Assert.Single(Column(db, "SELECT * FROM " + DbUtil.TABLE_PLAYER_PACKAGE_1));
 		Assert.True(File.Exists(Path.Combine(save, "Version.csv")));
 		Assert.True(File.Exists(Path.Combine(save, "Sign.csv")));
 
 		string second = RunPlayer(save, 90);
 		Assert.Contains("Game state: Login", second);
 		Assert.Single(Column(db, "SELECT CurStamina FROM " + DbUtil.TABLE_PLAYER));
+		Assert.Single(Column(db, "SELECT * FROM " + DbUtil.TABLE_PLAYER_PACKAGE_1));
 		Directory.Delete(save, true);
 	}
 }

@@ -130,6 +130,28 @@ public static partial class Program
 	}
 
 	/// <summary>
+	/// Top-down main camera over the ground plane (y = 0), which the lobby's hangar demo and the
+	/// battle look at.
+	/// </summary>
+	private static void BuildMainCamera()
+	{
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		Camera camera = cam.AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 10;
+		cam.transform.position = new Vector3(0, 20, 0);
+		cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+	}
+
+	private static GameObject NewUIChild(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>
 	/// Logo: the version label and the title Spine animation, whose end starts the login work.
 	/// </summary>
 	private static void BuildLogo()
@@ -147,10 +169,26 @@ public static partial class Program
 		logo.mTitleLogoSpineAnimation.AnimationName = "animation";
 	}
 
+	/// <summary>
+	/// Lobby: the main camera and background scroller of the hangar demo, the UI Root with the
+	/// distance label the scroller finds, the loading indicator, and the lobby tutorial.
+	/// </summary>
 	private static void BuildLobby()
 	{
-		BuildUIRoot();
-		new GameObject("Lobby").AddComponent<Lobby>();
+		BuildMainCamera();
+		new GameObject("Background").AddComponent<BGScroller>();
+		GameObject root = BuildUIRoot();
+		GameObject distance = new GameObject("Distance");
+		distance.transform.parent = root.transform;
+		distance.AddComponent<UILabel>();
+		new GameObject("LobbyTutorial").AddComponent<LobbyTutorial>();
+
+		Lobby lobby = new GameObject("Lobby").AddComponent<Lobby>();
+		lobby.KXUIRoot = root.GetComponent<UIRoot>();
+		lobby.KXLoadingGo = new GameObject("Loading");
+		lobby.KXLoadingGo.transform.parent = root.transform;
+		lobby.LobbyDialog = NewUIChild(root, "Dialog").AddComponent<KXDialog>();
+		lobby.GiftPackagePanel = NewUIChild(root, "GiftPackage").AddComponent<KXGiftPackagePanel>();
 	}
 
 	private static void BuildBattle()
