@@ -162,13 +162,6 @@ public static partial class Program
 		cam.transform.rotation = Quaternion.Euler(90, 0, 0);
 	}
 
-	private static GameObject NewUIChild(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	/// <summary>
 	/// Logo: the version label and the title Spine animation, whose end starts the login work.
 	/// </summary>
@@ -196,17 +189,14 @@ public static partial class Program
 		BuildMainCamera();
 		new GameObject("Background").AddComponent<BGScroller>();
 		GameObject root = BuildUIRoot();
-		GameObject distance = new GameObject("Distance");
-		distance.transform.parent = root.transform;
-		distance.AddComponent<UILabel>();
+		Child(root, "Distance").AddComponent<UILabel>();
 		new GameObject("LobbyTutorial").AddComponent<LobbyTutorial>();
 
 		Lobby lobby = new GameObject("Lobby").AddComponent<Lobby>();
 		lobby.KXUIRoot = root.GetComponent<UIRoot>();
-		lobby.KXLoadingGo = new GameObject("Loading");
-		lobby.KXLoadingGo.transform.parent = root.transform;
-		lobby.LobbyDialog = NewUIChild(root, "Dialog").AddComponent<KXDialog>();
-		lobby.GiftPackagePanel = NewUIChild(root, "GiftPackage").AddComponent<KXGiftPackagePanel>();
+		lobby.KXLoadingGo = Child(root, "Loading");
+		lobby.LobbyDialog = Child(root, "Dialog").AddComponent<KXDialog>();
+		lobby.GiftPackagePanel = Child(root, "GiftPackage").AddComponent<KXGiftPackagePanel>();
 	}
 
 	private static GameObject Child(GameObject parent, string path)
