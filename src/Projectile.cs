@@ -24,7 +24,6 @@ public class Projectile : MonoBehaviour
     public GameObject Target;
 
     protected float mLife;
-    protected Emitter mEmitter;
 
     float mVelocity;
     float mAcc;
@@ -51,7 +50,6 @@ public class Projectile : MonoBehaviour
     /// </summary>
     public virtual void OnSpawn(Emitter e)
     {
-        mEmitter = e;
         if (e != null)
             mPenetrate = e.Penetrate;
         SetLocomotion(InitialVeloc, Acc, 1f);
