@@ -71,7 +71,7 @@ public class GamePreload
         GetList(t.Key, t.Value).Add(go);
         if (t.Value == AssetsManager.ResType.Boss)
         {
-            Aircraft a = go.GetComponent<Aircraft>();
+            Boss a = go.GetComponent<Boss>();
             if (a != null)
                 mBosss.Add(a);
         }
