@@ -1,0 +1,240 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The lobby jobs, each started by its panel's own handler on the lobby scene as LobbyScene
+/// builds it, checked in PlayerInfo, the save tables and the prefs; then the rules they rest on.
+/// The shipped data is loaded once per process, so each test sets the balances it spends.
+/// </summary>
+public class LobbyTests
+{
+	static PlayerInfo P { get { return PlayerInfo.Singleton; } }
+
+	static int Cards(int id) { return GameData.Singleton.MaterialPackage.GetQtyById(id); }
+
+	[Fact]
+	public void LobbyShowsTheBalancesAndFollowsStaminaChanges()
+	{
+		LobbyScene s = LobbyScene.Open();
+		KXPlayerPropertyPanel bar = s.Panel<KXPlayerPropertyPanel>();
+		Assert.Equal(P.TotalCoin.ToString(), bar.Coin.transform.Find("Num").GetComponent<UILabel>().text);
+		Assert.Equal(P.TotalDiamond.ToString(), bar.Diamond.transform.Find("Num").GetComponent<UILabel>().text);
+
+		P.CurStamina = PlayerInfo.DefaultStamina;
+		GameData.Singleton.ConsumeStamina(3);
+		s.Frames(12);
+		Assert.Equal((PlayerInfo.DefaultStamina - 3).ToString(), bar.Stamina.transform.Find("Num").GetComponent<UILabel>().text);
+		Assert.True(bar.TimeUILabel.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void CheckInClaimsTheDaysGoodsAndMarksTheDaySigned()
+	{
+		DataLoading.EnsureGameData();
+		P.ContinuousSign = 1;
+		int coins = P.TotalCoin;
+		LobbyScene s = LobbyScene.Open(true);
+		KXSignPanel sign = s.Panel<KXSignPanel>();
+		Assert.Equal(KXUI.ShowV3X, (int)sign.transform.localPosition.x);
+
+		sign.Taken();
+		s.Frames(20);
+
+		SignModel day1 = (SignModel)GameData.Singleton.SignContainer.SignList[0];
+		Assert.Equal(coins + day1.qty, P.TotalCoin);
+		Assert.Equal(P.TotalCoin.ToString(), LobbyScene.Saved("TotalCoin"));
+		Assert.Equal(1, PlayerPrefs.GetInt("isSign"));
+		Assert.Equal(0, PlayerPrefs.GetInt("lucky_draw_one", 1));
+		Assert.True(sign == null);
+		Assert.Equal(KXUI.ShowV3X, (int)s.Panel<KXMainPanel>().transform.localPosition.x);
+	}
+
+	[Fact]
+	public void StaminaBuyTurnsTenDiamondsIntoThirtyStamina()
+	{
+		LobbyScene s = LobbyScene.Open();
+		P.TotalDiamond = 15;
+		P.CurStamina = 2;
+		s.Panel<KXPlayerPropertyPanel>().AddStamina();
+		s.DialogItem<KXDialogItemFast>().OKClick();
+		s.Frames(2);
+
+		Assert.Equal(5, P.TotalDiamond);
+		Assert.Equal(32, P.CurStamina);
+		Assert.Equal("32", LobbyScene.Saved("CurStamina"));
+	}
+
+	[Fact]
+	public void StageStartSpendsStaminaAndSwitchesToBattle()
+	{
+		LobbyScene s = LobbyScene.Open();
+		PlayerPrefs.SetInt(KXTutorial.TUTORIAL_FINISHED + 180, 1);
+		P.CurStamina = 20;
+		s.Panel<KXMainPanel>().Go2StoryMode();
+		s.Frames(3);
+		KXStageItem first = s.Panel<KXStageSelectPanel>().mScrollViews[0].GetComponentInChildren<KXStageItem>();
+		string loaded = null;
+		EngineLoop.SceneBuilder = name => loaded = name;
+
+		first.OnClickListener();
+		s.Lobby.LobbyDialog.ButtonOnClick();
+		s.Frames(20);
+
+		Assert.Equal(20 - first.StageInfo.RequiredStamina, P.CurStamina);
+		Assert.Equal("Battle", loaded);
+		Assert.Same(first.StageInfo, GameData.Singleton.CurrentStage);
+		Assert.Equal("Ep001", Battle.LevelName);
+	}
+
+	[Fact]
+	public void ArmorHangarUpgradesWithExpCardsAndBuysWithCoins()
+	{
+		LobbyScene s = LobbyScene.Open();
+		Gang g = GameData.Singleton.CurrentGang;
+		g.SetArmorLevel(1);
+		g.UpdateExpLeft(0);
+		GameData.Singleton.MaterialPackage.SetMaterialQty(30301, 2);
+		KXArmorUpgradePanel armor = s.Open<KXArmorUpgradePanel>(Lobby.ARMOR_UPGRADE);
+
+		armor.Upgrade();
+		armor.Upgrade();
+		s.Frames(2);
+		Assert.Equal(2, g.ArmorM.Level);
+		Assert.Equal(0, Cards(30301));
+		Assert.Equal("2", LobbyScene.Saved(DbUtil.TABLE_PLAYER_PACKAGE_1, g.Id.ToString(), 2));
+
+		armor.ScrollViewUtil.OnRightClick();
+		Gang next = (Gang)GameData.Singleton.GangContainer.GangList[1];
+		P.TotalCoin = (int)next.Price + 7;
+		armor.Buy();
+		s.Frames(2);
+		Assert.True(next.IsBuy);
+		Assert.Equal(7, P.TotalCoin);
+		Assert.NotNull(LobbyScene.Saved(DbUtil.TABLE_PLAYER_PACKAGE_1, next.Id.ToString(), 0));
+	}
+
+	[Fact]
+	public void SkillUpgradeSpendsDiamondsAndRaisesTheBombLevel()
+	{
+		LobbyScene s = LobbyScene.Open();
+		Gang g = GameData.Singleton.CurrentGang;
+		g.SetSkillLevel(1);
+		P.TotalDiamond = 12;
+		KXArmorUpgradePanel armor = s.Open<KXArmorUpgradePanel>(Lobby.ARMOR_UPGRADE);
+
+		armor.SkillOnClick();
+		s.DialogItem<KXDialogItemUpgradeSkill>().Upgrade();
+		s.Frames(2);
+
+		Assert.Equal(2, g.SkillM.Level);
+		Assert.Equal(12 - 5, P.TotalDiamond);
+		Assert.Equal("2", LobbyScene.Saved(DbUtil.TABLE_PLAYER_PACKAGE_1, g.Id.ToString(), 1));
+	}
+
+	[Fact]
+	public void PetIsBoughtPickedAndLevelledUp()
+	{
+		LobbyScene s = LobbyScene.Open();
+		KXPetUpgradePanel pets = s.Open<KXPetUpgradePanel>(Lobby.PET_UPGRADE);
+		PetModel p = (PetModel)GameData.Singleton.GangContainer.PetList[GameData.Singleton.GangContainer.GetCurrentPetIndexById() == -1 ? 0 : GameData.Singleton.GangContainer.GetCurrentPetIndexById()];
+		P.TotalCoin = (int)p.Price;
+		if (!p.IsBuy)
+		{
+			pets.Buy();
+		}
+		Assert.True(p.IsBuy);
+		pets.CheckClick();
+		Assert.Equal(p.Id, P.CurPetId);
+
+		int level = p.Level;
+		P.TotalCoin = p.UpgradePrice;
+		pets.Upgrade();
+		s.Frames(2);
+		Assert.Equal(level + 1, p.Level);
+		Assert.Equal(0, P.TotalCoin);
+		Assert.Equal((level + 1).ToString(), LobbyScene.Saved(DbUtil.TABLE_PLAYER_PACKAGE_2, p.Id.ToString(), 1));
+	}
+
+	[Fact]
+	public void LuckyDrawIsFreeOnceAfterCheckInThenCostsDiamonds()
+	{
+		LobbyScene s = LobbyScene.Open();
+		P.TotalDiamond = 10;
+		int coins = P.TotalCoin;
+		int cards = Cards(30301);
+		KXLuckyDrawPanel draw = s.Open<KXLuckyDrawPanel>(Lobby.LUCKY_DRAW);
+
+		draw.OneStep2();
+		s.Frames(20);
+		Assert.Equal(10, P.TotalDiamond);
+		Assert.Equal(1, PlayerPrefs.GetInt("lucky_draw_one"));
+		Assert.Equal(1, (P.TotalCoin - coins) / 1000 + Cards(30301) - cards);
+
+		draw.OneMore();
+		s.Frames(20);
+		Assert.Equal(0, P.TotalDiamond);
+		Assert.Equal(2, (P.TotalCoin - coins) / 1000 + Cards(30301) - cards);
+	}
+
+	[Fact]
+	public void MissionRewardIsClaimedOnce()
+	{
+		LobbyScene s = LobbyScene.Open();
+		MissionModel mm = (MissionModel)GameData.Singleton.MissionContainer.getMissionList(MissionContainer.MAIN_MISSION)[0];
+		mm.Complete();
+		int diamonds = P.TotalDiamond;
+		KXMissionPanel missions = s.Open<KXMissionPanel>(Lobby.MISSION);
+		KXMissionItem item = missions.MainMC.Grid.GetComponentInChildren<KXMissionItem>();
+		Assert.Same(mm, item.MissionModel);
+		Assert.True(item.TakenGameObject.activeSelf);
+
+		item.Taken();
+		item.Taken();
+		s.Frames(2);
+		Assert.Equal(diamonds + mm.Qty, P.TotalDiamond);
+		Assert.True(mm.IsGetReward);
+		Assert.Equal("1", LobbyScene.Saved(DbUtil.TABLE_MISSION, mm.MissionId.ToString(), 2));
+	}
+
+	[Fact]
+	public void BossChallengeSpendsItsCostAndSwitchesToBattle()
+	{
+		DataLoading.EnsureGameData();
+		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+		Gang g = GameData.Singleton.CurrentGang;
+		g.SetArmorLevel(g.ArmorM.MaxLevel);
+		g.Count();
+		LobbyScene s = LobbyScene.Open();
+		GameData.Singleton.BossChallengeCount = 3;
+		KXBossSelectPanel boss = s.Open<KXBossSelectPanel>(Lobby.BOSS_MODE);
+		BossConfig bc = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0];
+		P.TotalCoin = bc.ExpenseCost;
+		string loaded = null;
+		EngineLoop.SceneBuilder = name => loaded = name;
+
+		boss.ChallengeItems[0].BtnClick();
+		s.Lobby.LobbyDialog.ButtonOnClick();
+		s.Frames(3);
+
+		Assert.Equal(0, P.TotalCoin);
+		Assert.Equal("Battle", loaded);
+		Assert.Same(bc, GameData.Singleton.CurrentBC);
+		Assert.Equal(Game.GameMode.BossMode, Game._GameMode);
+	}
+
+	[Fact]
+	public void SettingsToggleTheMusicAndEscapeOnTheMainPanelQuits()
+	{
+		LobbyScene s = LobbyScene.Open();
+		KXMainPanel main = s.Panel<KXMainPanel>();
+		main.ChangeAudio();
+		Assert.True(AudioListener.pause);
+		Assert.Equal("Subtn_Sound_Off", main.SoundSprite.spriteName);
+
+		Input.PressKey(KeyCode.Escape);
+		s.Frames(2);
+		Assert.True(EngineLoop.QuitRequested);
+	}
+}
