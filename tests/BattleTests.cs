@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -7,10 +8,12 @@ using Xunit;
 /// A battle from its start in the lobby's way (SwitchSceneAsyncWaitSignal to the Player's Battle
 /// scene) to its end in the Lobby, with the battle's prefabs built by CombatPrefabs: story win on
 /// a shipped stage, loss and revive, boss-mode win; and the wave rules of a shipped level file.
+/// The lobby that follows is LobbyScene's with the result panel and the card flip added.
 /// </summary>
 public class BattleTests
 {
 	GameScene mScene = GameScene.Singleton;
+	LobbyScene mLobby;
 
 	public BattleTests()
 	{
@@ -24,9 +27,41 @@ public class BattleTests
 		GameObject warning = CombatPrefabs.Prefab("Warning_Prefab_86010");
 		warning.AddComponent<Aircraft>().DieEffect = string.Empty;
 		CombatPrefabs.Register("Prefabs/Boss/Warning_Prefab_86010", warning);
-		EngineLoop.SceneBuilder = Program.BuildScene;
+		EngineLoop.SceneBuilder = BuildScene;
 		new GameObject("Game").AddComponent<Game>();
 		EngineLoop.Step(0.02f);
+	}
+
+	void BuildScene(string name)
+	{
+		if (name != "Lobby")
+		{
+			Program.BuildScene(name);
+			return;
+		}
+		typeof(LobbyScene).GetMethod("RegisterPrefabs", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		mLobby = new LobbyScene();
+		typeof(LobbyScene).GetMethod("Build", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mLobby, null);
+		KXBattleResultPanel result = Child(mLobby.UIRoot, "BattleResultPanel").AddComponent<KXBattleResultPanel>();
+		mLobby.Lobby.BattleResultPanel = result;
+		result.mStoryWinCount = Child(result.gameObject, "Story");
+		result.mBossWinCount = Child(result.gameObject, "Boss");
+		result.mFail = Child(result.gameObject, "Fail");
+		foreach (string path in new[] { "Story/Result/CompleteTime/TimeText", "Story/Result/KillEnemy/KillText", "Story/Result/ScoreAddition/Num",
+			"Story/Result/CoinIcon/CoinText", "Story/Result/CoinAddition/Num", "Story/Score/Group/ScoreText", "Story/Coin/Group/Text",
+			"Boss/Result/CompleteTime/TimeText", "Boss/Result/BaseScore/Text", "Boss/Result/ScoreAddition/Num", "Boss/Score/Group/ScoreText",
+			"Boss/Buttons/RewardIcon/RewardName", "Boss/Buttons/RewardIcon/RewardQty" })
+			Child(result.gameObject, path).AddComponent<UILabel>();
+		Child(result.gameObject, "Boss/Buttons/RewardIcon").AddComponent<UISprite>();
+		foreach (string path in new[] { "Story/Star/1/star", "Story/Star/2/star", "Story/Star/3/star", "Story/Buttons", "Boss/ChallengeSuccess/Vip", "Boss/Double" })
+			Child(result.gameObject, path);
+	}
+
+	static GameObject Child(GameObject parent, string path)
+	{
+		foreach (string name in path.Split('/'))
+			parent = (parent.transform.Find(name) ?? new GameObject(name) { transform = { parent = parent.transform } }.transform).gameObject;
+		return parent;
 	}
 
 	void StartStory(string level)
@@ -89,7 +124,25 @@ public class BattleTests
 		Assert.Equal(BattleResultModel.Status.Success, r.BattleStatus);
 		Assert.Equal(4, r.RoundKill);
 		Assert.Equal(2, r.RoundStars);
-		Assert.True(r.RoundTotalCoin > 0);
+		Assert.True(r.RoundCoin > 0);
+
+		// Leaving the result panel saves the round.
+		StageInfo stage = GameData.Singleton.CurrentStage;
+		Gang g = GameData.Singleton.CurrentGang;
+		int coin = PlayerInfo.Singleton.TotalCoin, kills = PlayerInfo.Singleton.TotalKill;
+		int replayed = stage.Result == null ? 0 : stage.Result.StageReplayed;
+		float exp = g.ArmorM.Level * 10000 + g.ExpLeft;
+		mLobby.Open<KXBattleResultPanel>(Lobby.BATTLE_RESULT).BackHome();
+		mLobby.Frames(30);
+		Assert.Equal(coin + r.RoundCoin, PlayerInfo.Singleton.TotalCoin);
+		Assert.Equal((coin + r.RoundCoin).ToString(), LobbyScene.Saved("TotalCoin"));
+		Assert.Equal(kills + 4, PlayerInfo.Singleton.TotalKill);
+		Assert.Equal((replayed + 1).ToString(), LobbyScene.Saved(DbUtil.TABLE_BATTLE_RESULT_EASY, "1", 12));
+		Assert.True(GameData.Singleton.EastStageContainer.MaxStage >= 1);
+		Assert.NotEqual(exp, g.ArmorM.Level * 10000 + g.ExpLeft);
+		foreach (MissionModel m in GameData.Singleton.MissionContainer.getMissionList(MissionContainer.ACHIEVE_MISSION))
+			if (m.ActionID == MissionContainer.ACHIEVE_TOTAL_KILL_ENEMY)
+				Assert.True(m.IsComplete || m.CompleteProgress == PlayerInfo.Singleton.TotalKill);
 	}
 
 	[Fact]
@@ -118,6 +171,8 @@ public class BattleTests
 		Run(() => InState(GameState.States.Lobby), 50);
 		Assert.True(InState(GameState.States.Lobby));
 		Assert.Equal(Lobby.BATTLE_RESULT, Lobby.UIID);
+		mLobby.Frames(3);
+		Assert.NotNull(mLobby.DialogItem<KXDialogItemFast>());
 	}
 
 	[Fact]
@@ -128,12 +183,18 @@ public class BattleTests
 		Battle.SetLevelName(null);
 		mScene.OnGameUninitialize();
 		Game.Singleton.SwitchSceneAsyncWaitSignal("Battle", mScene.ResetSignal, mScene.SignalCheck, true);
+		GameData.Singleton.BossChallengeCount = 3;
+		BossConfig b = GameData.Singleton.CurrentBC;
+		int reward = GameData.Singleton.MaterialPackage.GetQtyById(b.RewardItem);
 		RunToPlay();
 		Run(() => { KillAll(); return InState(GameState.States.Lobby); });
 
 		Assert.Equal(Lobby.BATTLE_RESULT, Lobby.UIID);
 		Assert.Equal(BattleResultModel.Status.Success, GameData.Singleton.BattleResultModel.BattleStatus);
 		Assert.Equal(1, GameData.Singleton.BattleResultModel.RoundBossDeath);
+		mLobby.Frames(3);
+		Assert.Equal(2, GameData.Singleton.BossChallengeCount);
+		Assert.Equal(reward + b.RewardQty, GameData.Singleton.MaterialPackage.GetQtyById(b.RewardItem));
 	}
 
 	[Fact]
