@@ -63,6 +63,7 @@ public static partial class Program
 		Screen.width = ScreenWidth;
 		Screen.height = ScreenHeight;
 		EngineLoop.SceneBuilder = BuildScene;
+		RegisterTutorialBubbles();
 		BuildScene(FirstScene);
 	}
 
@@ -169,6 +170,7 @@ public static partial class Program
 	{
 		BuildUIRoot();
 		new GameObject("Lobby").AddComponent<Lobby>();
+		new GameObject("LobbyTutorial").AddComponent<LobbyTutorial>();
 	}
 
 	private static GameObject Child(GameObject parent, string path)
