@@ -76,4 +76,44 @@ public class TutorialTests
 		Assert.True(kxt.IsEventFinished(180) && kxt.IsEventFinished(181));
 		Assert.False(kxt.IsEventFinished(201));
 	}
+
+	[Fact]
+	public void SelectorStartsTheFirstUnfinishedChainAtTheLocationAndWalksIt()
+	{
+		NewSave(GameState.States.Lobby);
+		LobbyTutorial proc = new GameObject("LobbyTutorial").AddComponent<LobbyTutorial>();
+		HardcodeTutorialEventSelector selector = new HardcodeTutorialEventSelector();
+		Lobby.LocationName = "1";
+		Assert.Null(selector.SelectSeries(proc));
+
+		Lobby.LocationName = "29";
+		TutorialEvent first = selector.SelectSeries(proc);
+		Assert.Equal(201, first.mID);
+		Assert.Equal(430, selector.Next(first).mID);
+		Assert.Null(selector.Next(selector.Next(first)));
+
+		PlayerPrefs.SetInt(KXTutorial.TUTORIAL_FINISHED + 201, 1);
+		Assert.Null(selector.SelectSeries(proc));
+	}
+
+	[Theory]
+	[InlineData("RountHitCount>3", 4, 100, true)]
+	[InlineData("RountHitCount>3", 3, 100, false)]
+	[InlineData("RountHitCount>=3", 3, 100, true)]
+	[InlineData("RountHitCount>3|SuperManHPRatio<30", 0, 29.9f, true)]
+	[InlineData("RountHitCount>3|SuperManHPRatio<30", 0, 30, false)]
+	[InlineData("SuperManHPRatio[float]<29.5", 0, 29.9f, false)]
+	[InlineData("RountHitCount3", 9, 100, false)]
+	[InlineData("EnemyCount>3", 9, 100, false)]
+	public void ConditionsHoldWhenAnyParsedRuleHolds(string rules, int hits, float hp, bool holds)
+	{
+		NewSave(GameState.States.Battle);
+		GameScene.Singleton.mBattleResultModel = new BattleResultModel();
+		GameScene.Singleton.mBattleResultModel.RoundHitCount = hits;
+		GameScene.Singleton.mSuperMan = new GameObject("Hero").AddComponent<SuperMan>();
+		GameScene.Singleton.mSuperMan.SetMaxHP(100);
+		GameScene.Singleton.mSuperMan.SetHP(hp);
+
+		Assert.Equal(holds, new TutorialConditions(rules).Satisfy());
+	}
 }
