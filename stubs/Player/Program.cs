@@ -63,6 +63,7 @@ public static partial class Program
 		Screen.width = ScreenWidth;
 		Screen.height = ScreenHeight;
 		EngineLoop.SceneBuilder = BuildScene;
+		RegisterTutorialBubbles();
 		BuildScene(FirstScene);
 	}
 
