@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -212,7 +213,7 @@ public class LobbyScene
 
 	/// <summary>
 	/// Gives each unset public field that holds a scene object (a GameObject, a widget or a
-	/// script, or an array of them) a child object of that type, named after the field.
+	/// script, or an array or list of them) a child object of that type, named after the field.
 	/// </summary>
 	static void Fill(Component c, int depth)
 	{
@@ -235,6 +236,15 @@ public class LobbyScene
 					a.SetValue(Make(c.gameObject, f.Name + i, t.GetElementType(), depth), i);
 				}
 				f.SetValue(c, a);
+			}
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && typeof(Component).IsAssignableFrom(t.GetGenericArguments()[0]))
+			{
+				IList list = (IList)Activator.CreateInstance(t);
+				for (int i = 0; i < 3; i++)
+				{
+					list.Add(Make(c.gameObject, f.Name + i, t.GetGenericArguments()[0], depth));
+				}
+				f.SetValue(c, list);
 			}
 			else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && t != typeof(Transform))
 			{

@@ -237,4 +237,95 @@ public class LobbyTests
 		s.Frames(2);
 		Assert.True(EngineLoop.QuitRequested);
 	}
+
+	// ---- the rules the jobs rest on ----
+
+	[Fact]
+	public void PurchaseShortOfCoinsOrDiamondsChargesNothingAndOffersTheExchange()
+	{
+		LobbyScene s = LobbyScene.Open();
+		P.TotalCoin = 9;
+		P.TotalDiamond = 9;
+		Assert.False(s.Lobby.Purchase(10003, 10, "test"));
+		Assert.Equal(Lobby.DIALOG + KXDialog.Style.EXCHANGE_COIN.ToString(), Lobby.LocationName);
+		Assert.False(s.Lobby.Purchase(10007, 10, "test"));
+		Assert.Equal(Lobby.DIALOG + KXDialog.Style.PURCHASE_DIAMOND.ToString(), Lobby.LocationName);
+		Assert.Equal(9, P.TotalCoin);
+		Assert.Equal(9, P.TotalDiamond);
+		Assert.True(s.Lobby.Purchase(10003, 9, "test"));
+		Assert.Equal(0, P.TotalCoin);
+	}
+
+	[Fact]
+	public void StageShortOfStaminaOffersStaminaAndLockedStagesIgnoreClicks()
+	{
+		LobbyScene s = LobbyScene.Open();
+		PlayerPrefs.SetInt(KXTutorial.TUTORIAL_FINISHED + 180, 1);
+		s.Panel<KXMainPanel>().Go2StoryMode();
+		s.Frames(3);
+		KXStageItem[] items = s.Panel<KXStageSelectPanel>().mScrollViews[0].GetComponentsInChildren<KXStageItem>();
+		string loaded = null;
+		EngineLoop.SceneBuilder = name => loaded = name;
+
+		items[items.Length - 1].OnClickListener();
+		Assert.Equal(Lobby.STAGE_SELECT.ToString(), Lobby.LocationName);
+
+		P.CurStamina = items[0].StageInfo.RequiredStamina - 1;
+		items[0].OnClickListener();
+		s.Lobby.LobbyDialog.ButtonOnClick();
+		s.Frames(20);
+		Assert.Equal(Lobby.DIALOG + KXDialog.Style.PURCHASE_STAMINA.ToString(), Lobby.LocationName);
+		Assert.Equal(items[0].StageInfo.RequiredStamina - 1, P.CurStamina);
+		Assert.Null(loaded);
+		Assert.Equal(PlayerPrefsKeyUtil.KX_TRUE, PlayerPrefs.GetString(PlayerPrefsKeyUtil.FAST_PURCHASE_STAMINA_ENABLE));
+
+		// With fast purchase on, the next shortfall charges at once.
+		P.TotalDiamond = 10;
+		s.Lobby.ShowPurchaseStaminaDialog();
+		Assert.Equal(0, P.TotalDiamond);
+		Assert.Equal(items[0].StageInfo.RequiredStamina - 1 + KXPrice.FAST_RESUME_STAMINA, P.CurStamina);
+	}
+
+	[Fact]
+	public void BossChallengeWithNoChallengesLeftChargesNothing()
+	{
+		DataLoading.EnsureGameData();
+		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+		Gang g = GameData.Singleton.CurrentGang;
+		g.SetArmorLevel(g.ArmorM.MaxLevel);
+		g.Count();
+		LobbyScene s = LobbyScene.Open();
+		GameData.Singleton.BossChallengeCount = 0;
+		KXBossSelectPanel boss = s.Open<KXBossSelectPanel>(Lobby.BOSS_MODE);
+		P.TotalCoin = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0].ExpenseCost;
+		string loaded = null;
+		EngineLoop.SceneBuilder = name => loaded = name;
+
+		boss.ChallengeItems[0].BtnClick();
+		s.Lobby.LobbyDialog.ButtonOnClick();
+		s.Frames(3);
+
+		Assert.Equal(GameData.Singleton.BcContainer.ConfigList[0].DiffList[0].ExpenseCost, P.TotalCoin);
+		Assert.Null(loaded);
+	}
+
+	[Fact]
+	public void CheckInCalendarActivatesTheStreaksDayAndVipClaimsDailyDiamonds()
+	{
+		DataLoading.EnsureGameData();
+		P.ContinuousSign = 9;
+		LobbyScene s = LobbyScene.Open(true);
+		KXSignItem[] days = s.Panel<KXSignPanel>().ItemTotal.GetComponentsInChildren<KXSignItem>();
+		Assert.Equal("box_taken", days[0].BoxSprite.spriteName);
+		Assert.Equal("box_active", days[1].BoxSprite.spriteName);
+		Assert.Equal("box_locked", days[2].BoxSprite.spriteName);
+
+		P.VipDueDate = 2;
+		P.TotalDiamond = 0;
+		Assert.True(P.GetVipReward());
+		Assert.Equal(KXPrice.VIP_EVERYDAY_ADD_DIAMOND, P.TotalDiamond);
+		Assert.Equal(1, P.VipDueDate);
+		P.VipDueDate = 0;
+		Assert.False(P.GetVipReward());
+	}
 }
