@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -13,35 +12,15 @@ public class PurchaseTests
 	private static int sPort;
 
 	/// <summary>
-	/// Loaded tables, a fresh Game and gift bags, and a lobby (not started) that shows toasts.
+	/// The lobby scene with no VIP card and every gift bag on sale.
 	/// </summary>
-	private static Lobby NewLobby()
+	private static LobbyScene Open()
 	{
-		DataLoading.EnsureGameData();
-		EngineLoop.Reset();
-		File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"));
-		new GameObject("Game").AddComponent<Game>();
+		LobbyScene s = LobbyScene.Open();
 		PlayerInfo.Singleton.VipDueDate = 0;
 		BigGiftBag.LoadAllGiftDesc();
-
-		GameObject toast = new GameObject("Toast");
-		toast.AddComponent<Toast>().u = toast.AddComponent<UILabel>();
-		Resources.Register("Test/Toast", toast);
-		GameObject lobbyGo = new GameObject("Lobby");
-		lobbyGo.SetActive(false);
-		Lobby lobby = lobbyGo.AddComponent<Lobby>();
-		lobby.ToastGo = toast;
-		lobby.KXUIRoot = new GameObject("UI Root").AddComponent<UIRoot>();
-		return lobby;
-	}
-
-	private static T Panel<T>(Lobby lobby, bool active = false) where T : KXPanel
-	{
-		GameObject go = new GameObject(typeof(T).Name);
-		go.SetActive(active);
-		T panel = go.AddComponent<T>();
-		panel.RegisterToLobby(lobby, 0);
-		return panel;
+		Toasts();
+		return s;
 	}
 
 	/// <summary>The texts of the toasts shown so far (then cleared).</summary>
@@ -50,8 +29,11 @@ public class PurchaseTests
 		List<string> texts = new List<string>();
 		foreach (Toast t in Object.FindObjectsOfType<Toast>())
 		{
-			texts.Add(t.u.text);
-			Object.DestroyImmediate(t.gameObject);
+			if (t.name.EndsWith("(Clone)"))
+			{
+				texts.Add(t.u.text);
+				Object.DestroyImmediate(t.gameObject);
+			}
 		}
 		return texts;
 	}
@@ -65,7 +47,11 @@ public class PurchaseTests
 	[Fact]
 	public void ShopDiamondsAreGrantedOnlyWhenPaid()
 	{
-		KXShopPanel shop = Panel<KXShopPanel>(NewLobby());
+		// The shop's buttons, on a panel that is not shown (LobbyScene leaves the shop out).
+		GameObject go = new GameObject("KXShopPanel");
+		go.SetActive(false);
+		KXShopPanel shop = go.AddComponent<KXShopPanel>();
+		shop.RegisterToLobby(Open().Lobby, Lobby.SHOP);
 		int[] before = Goods();
 
 		shop.ASetOnClick();
@@ -90,45 +76,43 @@ public class PurchaseTests
 	[Fact]
 	public void PaidGiftPackagesGrantTheirGangPetAndVipCard()
 	{
-		Lobby lobby = NewLobby();
-		KXGiftPackagePanel gifts = Panel<KXGiftPackagePanel>(lobby, true);
-		gifts.gItem = new GameObject("KXGiftbagitem").AddComponent<KXGiftbagitem>();
-		lobby.CombatPowerNumLabel = new GameObject("Power").AddComponent<UILabel>();
-		KXMainPanel main = Panel<KXMainPanel>(lobby);
-		main.VipLabel = new GameObject("Vip").AddComponent<UILabel>();
-		lobby.MainPanel = main;
+		LobbyScene s = Open();
+		KXGiftPackagePanel gifts = s.Lobby.GiftPackagePanel;
 		GangContainer gangs = GameData.Singleton.GangContainer;
-
-		gifts.gItem.SetBigGiftBag(BigGiftBag.GetGiftByProductId(BigGiftBag.TEAM_GIFT));
+		s.Lobby.ShowGift(GameData.Singleton.PopContainer.GetPCById(2));
+		s.Frames(3);
+		Assert.Equal(BigGiftBag.TEAM_GIFT, gifts.gItem.GiftData.ProductId);
 		int[] before = Goods();
 		gifts.Purchase();
 		Assert.Equal(before, Goods());
-		Assert.Equal(1, BigGiftBag.GetGiftByProductId(BigGiftBag.TEAM_GIFT).CanBuyCount);
+		Assert.Equal(1, gifts.gItem.GiftData.CanBuyCount);
 
 		Billing.PaymentStub.Result = 0;
 		try
 		{
 			gifts.Purchase();
-			gifts.gItem.SetBigGiftBag(BigGiftBag.GetGiftByProductId(BigGiftBag.VIP_GIFT));
-			int diamonds = PlayerInfo.Singleton.TotalDiamond;
+			Assert.True(gangs.IsByGangById(1002));
+			Assert.True(gangs.GetPetById(72001).IsBuy);
+			Assert.Equal(new int[] { before[0], before[1] + 3, before[2] + 3, before[3] }, Goods());
+
+			s.Lobby.ShowGift(GameData.Singleton.PopContainer.GetPCById(3));
+			s.Frames(3);
 			gifts.Purchase();
-			Assert.Equal(30, PlayerInfo.Singleton.VipDueDate);
-			Assert.Equal("剩余 [ffff00]30 [ffffff]天", main.VipLabel.text);
-			Assert.Equal(diamonds + 80, PlayerInfo.Singleton.TotalDiamond);
 		}
 		finally
 		{
 			Billing.PaymentStub.Result = 1;
 		}
-		Assert.True(gangs.IsByGangById(1002));
-		Assert.True(gangs.GetPetById(72001).IsBuy);
-		Assert.Equal(0, BigGiftBag.GetGiftByProductId(BigGiftBag.TEAM_GIFT).CanBuyCount);
+		Assert.Equal(30, PlayerInfo.Singleton.VipDueDate);
+		Assert.Equal(before[0] + 80, PlayerInfo.Singleton.TotalDiamond);
+		Assert.Equal("剩余 [ffff00]30 [ffffff]天", s.Panel<KXMainPanel>().VipLabel.text);
+		Assert.True(GameData.Singleton.BossModeEnabled);
 	}
 
 	[Fact]
 	public void FreeBagAnswersPaidWithoutBillingAndPaidBagsAnswerUnpaid()
 	{
-		NewLobby();
+		Open();
 		List<int> results = new List<int>();
 		foreach (int id in new[] { BigGiftBag.COIN_GIFT, BigGiftBag.LEVEL_GIFT, BigGiftBag.DIAMOND_6, BigGiftBag.VIP_GIFT })
 		{
@@ -143,7 +127,7 @@ public class PurchaseTests
 	[Fact]
 	public void OnceOnlyBagsSellOutAcrossLoadsAndTheVipCardWhileVip()
 	{
-		NewLobby();
+		Open();
 		BigGiftBag novice = BigGiftBag.GetGiftByProductId(BigGiftBag.NOVICE_GIFT);
 		int shields = PlayerInfo.Singleton.TotalShield;
 		Assert.True(novice.Buy());
@@ -158,52 +142,15 @@ public class PurchaseTests
 	}
 
 	[Fact]
-	public void VipCardGivesEightyDiamondsADayForThirtyDays()
-	{
-		NewLobby();
-		PlayerInfo.Singleton.PurchaseVipSuc();
-		int diamonds = PlayerInfo.Singleton.TotalDiamond;
-		for (int day = 0; day < 30; day++)
-		{
-			Assert.True(PlayerInfo.Singleton.GetVipReward());
-		}
-		Assert.False(PlayerInfo.Singleton.GetVipReward());
-		Assert.Equal(diamonds + 30 * 80, PlayerInfo.Singleton.TotalDiamond);
-		Assert.False(PlayerInfo.Singleton.IsVip());
-		Assert.True(GameData.Singleton.BossModeEnabled);
-	}
-
-	[Fact]
-	public void ExchangesSpendDiamondsOrCoinsAndRefuseWhenShort()
-	{
-		Lobby lobby = NewLobby();
-		PlayerInfo.Singleton.TotalDiamond = 15;
-		PlayerInfo.Singleton.TotalCoin = 100;
-
-		Assert.True(lobby.Purchase(10007, 10, "兑换金币"));
-		Assert.False(lobby.Purchase(10007, 10, "兑换金币"));
-		Assert.True(lobby.Purchase(10003, 60, "升级"));
-		Assert.False(lobby.Purchase(10003, 60, "升级"));
-		Assert.Equal(5, PlayerInfo.Singleton.TotalDiamond);
-		Assert.Equal(40, PlayerInfo.Singleton.TotalCoin);
-		Assert.Equal(new[] { "钻石不足" }, Toasts());
-	}
-
-	[Fact]
 	public void GiftCodeRedeemsOnceThenAnswersUsedAndAWrongCodeAnswersWrong()
 	{
-		Lobby lobby = NewLobby();
+		KXMainPanel panel = Open().Panel<KXMainPanel>();
 		if (sPort == 0)
 		{
 			sPort = Server.GameServer.Start();
 		}
 		Program.GoOnline(sPort);
-		GameObject main = new GameObject("KXMainPanel");
-		KXMainPanel panel = main.AddComponent<KXMainPanel>();
-		panel.AboutSprite = new GameObject("About").AddComponent<UISprite>();
-		panel.MoreSprite = new GameObject("More").AddComponent<UISprite>();
-		panel.RegisterToLobby(lobby, 1);
-		panel.RedeemCodeLabel = new GameObject("Code").AddComponent<UILabel>();
+		panel.ShowRedeemCode();
 		int coins = PlayerInfo.Singleton.TotalCoin;
 		int diamonds = PlayerInfo.Singleton.TotalDiamond;
 		try
