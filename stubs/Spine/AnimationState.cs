@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Spine runtime's animation state (part of the Spine renderer stand-in, see
  * SkeletonAnimation.cs): tracks of named animations with no skeleton data, so every animation has
- * Duration 0. Update ends a non-looping track that has played one update and raises End.
+ * Duration 0. The next Update ends a non-looping track and raises End.
  */
 using System.Collections.Generic;
 
@@ -45,21 +45,15 @@ namespace Spine
 				current.Time += delta;
 				if (current.Loop)
 					continue;
-				if (current.Played)
-				{
-					tracks[i] = null;
-					if (End != null)
-						End(this, i);
-				}
-				current.Played = true;
+				tracks[i] = null;
+				if (End != null)
+					End(this, i);
 			}
 		}
 	}
 
 	public class TrackEntry
 	{
-		internal bool Played;
-
 		public TrackEntry(Animation animation, bool loop)
 		{
 			Animation = animation;

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Spine runtime's SkeletonRenderer/SkeletonAnimation components. It is a renderer
  * without skeleton data: the animation named by AnimationName (or state.SetAnimation) "plays" with
- * no length, so a non-looping one ends on the next Update after it played and raises state.End;
+ * no length, so a non-looping one ends on the next Update and raises state.End;
  * a looping one keeps playing.
  */
 using UnityEngine;
