@@ -135,7 +135,13 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(LogType.Error, message, null); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.ToString()); }
+        public static void LogException(Exception e)
+        {
+            var stack = new System.Text.StringBuilder();
+            foreach (string line in e.ToString().Split('\n'))
+                if (!line.Contains("System.Reflection.") && !line.Contains("InvokeStub_")) stack.Append(line.TrimEnd('\r')).Append('\n');
+            Write(LogType.Exception, e.GetType().Name + ": " + e.Message, stack.ToString().TrimEnd());
+        }
         public static void LogException(Exception e, Object context) { LogException(e); }
 
         public static void DrawLine(Vector3 start, Vector3 end) { }

@@ -116,7 +116,8 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal)) return true;
             if (typeof(Object).IsAssignableFrom(t)) return true;
-            if (typeof(Delegate).IsAssignableFrom(t) || t.IsPointer || t.IsInterface || t.IsAbstract || t.IsGenericType) return false;
+            if (typeof(Delegate).IsAssignableFrom(t) || t.IsPointer || t.IsInterface || t.IsAbstract || t.IsGenericType
+                || (t.Namespace != null && t.Namespace.StartsWith("System"))) return false;
             return t.IsValueType || (t.Attributes & TypeAttributes.Serializable) != 0;
         }
 
