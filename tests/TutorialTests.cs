@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The tutorial: a chain runs from a new save to its recorded end, the gates read the record, the
+/// selector picks chains, and TutorialConditions parses its rules.
+/// </summary>
+public class TutorialTests
+{
+	private class TutorialState : GameState
+	{
+		public States mState;
+		public override States GetStateEnum() { return mState; }
+	}
+
+	private static string NewSave(GameState.States state)
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "tutorial_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		EngineLoop.Reset();
+		Application.persistentDataPath = dir;
+		KXTutorial.Singleton.SetCurEvent(null);
+		KXTutorial.Singleton.SetBlockInput(false);
+		new GameObject("State").AddComponent<TutorialState>().mState = state;
+		new GameObject("Game").AddComponent<Game>();
+		Program.RegisterTutorialBubbles();
+		return dir;
+	}
+
+	private static void Step(int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			EngineLoop.Step(0.1f);
+		}
+	}
+
+	private static void Tap()
+	{
+		Input.SetTouches(new Vector2(100, 100));
+		Step(1);
+		Input.SetTouches();
+		Step(1);
+	}
+
+	[Fact]
+	public void StoryIntroRunsFromNewSaveToItsRecordedEnd()
+	{
+		string save = NewSave(GameState.States.Battle);
+		Battle.SetLevelName("Ep000");
+		GameScene.Singleton.IsTutorialUpdate = true;
+		new GameObject("BattleTutorial").AddComponent<BattleTutorial>();
+		Step(15);
+
+		KXTutorial kxt = KXTutorial.Singleton;
+		Assert.Equal(180, kxt.SeriesId);
+		DialogueBubble bubble = UnityEngine.Object.FindObjectOfType<DialogueBubble>();
+		Assert.Equal(kxt.GetEvent(180).mBubbleText, bubble.transform.Find("Label").GetComponent<UILabel>().text);
+		Assert.True(kxt.IsInputBlocked);
+		Assert.Equal(0f, GameScene.Singleton.GameTimeScale);
+
+		Tap();
+		Assert.Equal(181, kxt.CurEvent.mID);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<DialogueBubble>());
+		Game.Singleton.SendEvent(new WaveSpawnEvent(), null, 0);
+		Step(2);
+		Assert.True(kxt.IsInputBlocked);
+		Game.Singleton.SendEvent(new ActorDieEvent(), null, 0);
+		Step(2);
+
+		Assert.False(kxt.HasEvent);
+		EngineLoop.Reset();
+		Application.persistentDataPath = save;
+		Assert.True(kxt.IsEventFinished(180) && kxt.IsEventFinished(181));
+		Assert.False(kxt.IsEventFinished(201));
+	}
+
+	[Fact]
+	public void SelectorStartsTheFirstUnfinishedChainAtTheLocationAndWalksIt()
+	{
+		NewSave(GameState.States.Lobby);
+		LobbyTutorial proc = new GameObject("LobbyTutorial").AddComponent<LobbyTutorial>();
+		HardcodeTutorialEventSelector selector = new HardcodeTutorialEventSelector();
+		Lobby.LocationName = "1";
+		Assert.Null(selector.SelectSeries(proc));
+
+		Lobby.LocationName = "29";
+		TutorialEvent first = selector.SelectSeries(proc);
+		Assert.Equal(201, first.mID);
+		Assert.Equal(430, selector.Next(first).mID);
+		Assert.Null(selector.Next(selector.Next(first)));
+
+		PlayerPrefs.SetInt(KXTutorial.TUTORIAL_FINISHED + 201, 1);
+		Assert.Null(selector.SelectSeries(proc));
+	}
+
+	[Theory]
+	[InlineData("RountHitCount>3", 4, 100, true)]
+	[InlineData("RountHitCount>3", 3, 100, false)]
+	[InlineData("RountHitCount>=3", 3, 100, true)]
+	[InlineData("RountHitCount>3|SuperManHPRatio<30", 0, 29.9f, true)]
+	[InlineData("RountHitCount>3|SuperManHPRatio<30", 0, 30, false)]
+	[InlineData("SuperManHPRatio[float]<29.5", 0, 29.9f, false)]
+	[InlineData("RountHitCount3", 9, 100, false)]
+	[InlineData("EnemyCount>3", 9, 100, false)]
+	public void ConditionsHoldWhenAnyParsedRuleHolds(string rules, int hits, float hp, bool holds)
+	{
+		NewSave(GameState.States.Battle);
+		GameScene.Singleton.mBattleResultModel = new BattleResultModel();
+		GameScene.Singleton.mBattleResultModel.RoundHitCount = hits;
+		GameScene.Singleton.mSuperMan = new GameObject("Hero").AddComponent<SuperMan>();
+		GameScene.Singleton.mSuperMan.SetMaxHP(100);
+		GameScene.Singleton.mSuperMan.SetHP(hp);
+
+		Assert.Equal(holds, new TutorialConditions(rules).Satisfy());
+	}
+}
