@@ -18,7 +18,7 @@ public class DataTests
 		Assert.True(mgr.checkAllCsvLoadComplete());
 		Assert.True(gd.IsLoad);
 		Assert.Equal(7, gd.SignContainer.SignList.Count);
-		Assert.Equal(1001, gd.CurrentGang.Id);
+		Assert.True(gd.GangContainer.IsByGangById(1001));
 		Assert.Equal(46, ((ArrayList)mgr.CsvParserCollection["ArmorUpgRequirement.csv"]).Count);
 		foreach (StageContainer sc in new[] { gd.EastStageContainer, gd.NormalStageContainer, gd.HardStageContainer })
 		{
