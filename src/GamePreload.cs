@@ -1,8 +1,9 @@
 /*
  * Loads the battle's prefabs ahead of play. Load tasks (name, type) are queued, then executed all
  * at once or a batch per call while the scene polls SignalCheck; each makes an inactive instance
- * kept for FetchPreloadedItem. Preloaded bosses are listed in Bosss so their skill sets can be
- * read before play. A fetch with nothing preloaded loads a new instance.
+ * kept for FetchPreloadedItem. Preloaded bosses (Boss-typed tasks with a Boss on them; the
+ * warning sign is not one) are listed in Bosss so their skill sets can be read before play. A
+ * fetch with nothing preloaded loads a new instance.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,9 +14,9 @@ public class GamePreload
 
     private List<KeyValuePair<string, AssetsManager.ResType>> mTasks = new List<KeyValuePair<string, AssetsManager.ResType>>();
     private Dictionary<string, List<GameObject>> mPreloaded = new Dictionary<string, List<GameObject>>();
-    private List<Aircraft> mBosss = new List<Aircraft>();
+    private List<Boss> mBosss = new List<Boss>();
 
-    public List<Aircraft> Bosss { get { return mBosss; } }
+    public List<Boss> Bosss { get { return mBosss; } }
 
     public bool AllTaskFinished { get { return mTasks.Count == 0; } }
 
@@ -71,9 +72,9 @@ public class GamePreload
         GetList(t.Key, t.Value).Add(go);
         if (t.Value == AssetsManager.ResType.Boss)
         {
-            Aircraft a = go.GetComponent<Aircraft>();
-            if (a != null)
-                mBosss.Add(a);
+            Boss b = go.GetComponent<Boss>();
+            if (b != null)
+                mBosss.Add(b);
         }
     }
 
