@@ -39,9 +39,13 @@ public class BattleTests
 			Program.BuildScene(name);
 			return;
 		}
-		typeof(LobbyScene).GetMethod("RegisterPrefabs", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		LobbyCall("RegisterPrefabs");
+		LobbyCall("Prefab", KXItemUIStruct.PREFAB_UI_ITEM_LOTTERY_CARD, typeof(KXLotteryCardItem));
 		mLobby = new LobbyScene();
 		typeof(LobbyScene).GetMethod("Build", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mLobby, null);
+		KXLotteryCardPanel cards = Child(mLobby.UIRoot, "RoundRewardPanel").AddComponent<KXLotteryCardPanel>();
+		LobbyCall("Fill", cards, 0);
+		mLobby.Lobby.RoundRewardPanel = cards;
 		KXBattleResultPanel result = Child(mLobby.UIRoot, "BattleResultPanel").AddComponent<KXBattleResultPanel>();
 		mLobby.Lobby.BattleResultPanel = result;
 		result.mStoryWinCount = Child(result.gameObject, "Story");
@@ -55,6 +59,18 @@ public class BattleTests
 		Child(result.gameObject, "Boss/Buttons/RewardIcon").AddComponent<UISprite>();
 		foreach (string path in new[] { "Story/Star/1/star", "Story/Star/2/star", "Story/Star/3/star", "Story/Buttons", "Boss/ChallengeSuccess/Vip", "Boss/Double" })
 			Child(result.gameObject, path);
+	}
+
+	static void LobbyCall(string method, params object[] args)
+	{
+		typeof(LobbyScene).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+	}
+
+	static int Owned(int goods)
+	{
+		PlayerInfo p = PlayerInfo.Singleton;
+		return goods == 10003 ? p.TotalCoin : goods == 10004 ? p.TotalShield : goods == 10006 ? p.TotalBomb
+			: goods == 10007 ? p.TotalDiamond : GameData.Singleton.MaterialPackage.GetQtyById(goods);
 	}
 
 	static GameObject Child(GameObject parent, string path)
@@ -126,6 +142,14 @@ public class BattleTests
 		Assert.Equal(2, r.RoundStars);
 		Assert.True(r.RoundCoin > 0);
 
+		// A card flipped in the card panel is granted with the round when leaving the result panel.
+		mLobby.Frames(3);
+		GameObject card = mLobby.Panel<KXLotteryCardPanel>().GoItems.GetComponentInChildren<KXLotteryCardItem>().gameObject;
+		UIEventListener.Get(card).onClick(card);
+		Assert.Single(GameData.Singleton.LotteryCard.LotteryList);
+		RewardModel won = (RewardModel)GameData.Singleton.LotteryCard.LotteryList[0];
+		int owned = Owned(won.ItemId);
+
 		// Leaving the result panel saves the round.
 		StageInfo stage = GameData.Singleton.CurrentStage;
 		Gang g = GameData.Singleton.CurrentGang;
@@ -134,6 +158,9 @@ public class BattleTests
 		float exp = g.ArmorM.Level * 10000 + g.ExpLeft;
 		mLobby.Open<KXBattleResultPanel>(Lobby.BATTLE_RESULT).BackHome();
 		mLobby.Frames(30);
+		Assert.Empty(GameData.Singleton.LotteryCard.LotteryList);
+		coin += won.ItemId == 10003 ? won.Qty : 0;
+		Assert.Equal(owned + won.Qty + (won.ItemId == 10003 ? r.RoundCoin : 0), Owned(won.ItemId));
 		Assert.Equal(coin + r.RoundCoin, PlayerInfo.Singleton.TotalCoin);
 		Assert.Equal((coin + r.RoundCoin).ToString(), LobbyScene.Saved("TotalCoin"));
 		Assert.Equal(kills + 4, PlayerInfo.Singleton.TotalKill);
