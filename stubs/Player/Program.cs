@@ -63,6 +63,7 @@ public static partial class Program
 		Screen.width = ScreenWidth;
 		Screen.height = ScreenHeight;
 		EngineLoop.SceneBuilder = BuildScene;
+		RegisterTutorialBubbles();
 		BuildScene(FirstScene);
 	}
 
@@ -148,6 +149,21 @@ public static partial class Program
 	}
 
 	/// <summary>
+	/// Top-down main camera over the ground plane (y = 0), which the lobby's hangar demo and the
+	/// battle look at.
+	/// </summary>
+	private static void BuildMainCamera()
+	{
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		Camera camera = cam.AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 10;
+		cam.transform.position = new Vector3(0, 20, 0);
+		cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+	}
+
+	/// <summary>
 	/// Logo: the version label and the title Spine animation, whose end starts the login work.
 	/// </summary>
 	private static void BuildLogo()
@@ -165,10 +181,23 @@ public static partial class Program
 		logo.mTitleLogoSpineAnimation.AnimationName = "animation";
 	}
 
+	/// <summary>
+	/// Lobby: the main camera and background scroller of the hangar demo, the UI Root with the
+	/// distance label the scroller finds, the loading indicator, and the lobby tutorial.
+	/// </summary>
 	private static void BuildLobby()
 	{
-		BuildUIRoot();
-		new GameObject("Lobby").AddComponent<Lobby>();
+		BuildMainCamera();
+		new GameObject("Background").AddComponent<BGScroller>();
+		GameObject root = BuildUIRoot();
+		Child(root, "Distance").AddComponent<UILabel>();
+		new GameObject("LobbyTutorial").AddComponent<LobbyTutorial>();
+
+		Lobby lobby = new GameObject("Lobby").AddComponent<Lobby>();
+		lobby.KXUIRoot = root.GetComponent<UIRoot>();
+		lobby.KXLoadingGo = Child(root, "Loading");
+		lobby.LobbyDialog = Child(root, "Dialog").AddComponent<KXDialog>();
+		lobby.GiftPackagePanel = Child(root, "GiftPackage").AddComponent<KXGiftPackagePanel>();
 	}
 
 	private static GameObject Child(GameObject parent, string path)
