@@ -225,6 +225,29 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void StageExpRaisesTheArmorLevelByTheTableKeepingTheRestAndAPassedStageOpensTheNext()
+	{
+		Gang g = GameData.Singleton.CurrentGang;
+		g.SetArmorLevel(1);
+		g.UpdateExpLeft(10);
+		Game._GameMode = Game.GameMode.Story;
+		GameData.Singleton.CurrentStage = new StageInfo { StageID = 3, ChapterID = 1, SDifficulty = StageDifficulty.EASY, ExpAccquired = 540 };
+		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Success;
+		Lobby.UIID = Lobby.BATTLE_RESULT;
+		Application.LoadLevel("Lobby");
+		Run(() => InState(GameState.States.Lobby), 5);
+		mLobby.Frames(3);
+		mLobby.Panel<KXBattleResultPanel>().BackHome();
+		mLobby.Frames(30);
+
+		// Level 1 needs 200 and level 2 needs 300 (ArmorUpgRequirement.csv): 550 gives level 3 and 50.
+		Assert.Equal(3, g.ArmorM.Level);
+		Assert.Equal(50, g.ExpLeft);
+		Assert.True(PlayerInfo.Singleton.StageClearedEasy >= 3);
+		Assert.Equal(PlayerInfo.Singleton.StageClearedEasy.ToString(), LobbyScene.Saved("StageClearedEasy"));
+	}
+
+	[Fact]
 	public void WavesComeOnTimeThenWhenTheWaveBeforeIsGoneThenOnTheirTimerAfterTheirWave()
 	{
 		StartStory("Ep001");
