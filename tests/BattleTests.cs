@@ -225,6 +225,23 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void FirstStoryStartFliesTheTutorialStageEp000WithoutPauseSkillOrShield()
+	{
+		Lobby.UIID = Lobby.MAIN;
+		Application.LoadLevel("Lobby");
+		Run(() => InState(GameState.States.Lobby), 5);
+		mLobby.Frames(3);
+		mLobby.Panel<KXMainPanel>().Go2StoryMode();
+		RunToPlay();
+
+		Assert.Equal("Ep000", Battle.LevelName);
+		foreach (string hidden in new[] { "Pasue", "skill_bg", "shield_bg" })
+			Assert.False(Game.NGUIRoot.transform.Find(hidden).gameObject.activeSelf);
+		Run(() => Aircrafts() > 0, 100);
+		Assert.Equal(1, Aircrafts());
+	}
+
+	[Fact]
 	public void StageExpRaisesTheArmorLevelByTheTableKeepingTheRestAndAPassedStageOpensTheNext()
 	{
 		Gang g = GameData.Singleton.CurrentGang;
