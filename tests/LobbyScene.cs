@@ -52,8 +52,8 @@ public class LobbyScene
 	};
 
 	/// <summary>
-	/// A fresh engine and save folder over the shipped data (loaded once per process), with
-	/// isSign set so the lobby opens the given first panel, then one frame to start the state.
+	/// A fresh engine and save folder over the shipped data (loaded once per process), entered
+	/// as after the login (no battle result, isSign owed or not), then frames to start the state.
 	/// </summary>
 	public static LobbyScene Open(bool signOwed = false)
 	{
@@ -63,6 +63,7 @@ public class LobbyScene
 		Directory.CreateDirectory(Application.persistentDataPath);
 		PlayerPrefs.SetInt("isSign", signOwed ? Lobby.NONE : Lobby.DONE);
 		Lobby.UIID = Lobby.BACK_LOCKED;
+		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
 		new GameObject("Game").AddComponent<Game>();
 		RegisterPrefabs();
 		LobbyScene s = new LobbyScene();
