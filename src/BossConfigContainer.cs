@@ -55,6 +55,7 @@ public class BossConfigContainer : DataLoder
                 configList.Add(newBossConfig);
             }
         }
+        GetDataFromLocal();
     }
 	
     /// <summary>
