@@ -629,13 +629,14 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A free bag answers 0 at once; any other product goes to the billing SDK. cb fires for every
+	/// A free bag, or one with no money price (the battle pack 102, paid in diamonds by its
+	/// caller), answers 0 at once; any other product goes to the billing SDK. cb fires for every
 	/// outcome.
 	/// </summary>
 	public void RMBPay(int productId, RMBResponse cb)
 	{
 		BigGiftBag bag = BigGiftBag.GetGiftByProductId(productId);
-		if (bag != null && bag.IsFree)
+		if (bag != null && (bag.IsFree || bag.Price == 0))
 		{
 			cb(0, bag);
 			return;

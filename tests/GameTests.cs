@@ -173,6 +173,7 @@ public class GameTests
 		free.IsFree = true;
 		BigGiftBag paid = new BigGiftBag();
 		paid.ProductId = 901;
+		paid.Price = 600;
 		BigGiftBag.PayParamsDict[900] = free;
 		BigGiftBag.PayParamsDict[901] = paid;
 		List<string> got = new List<string>();

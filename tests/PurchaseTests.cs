@@ -110,18 +110,21 @@ public class PurchaseTests
 	}
 
 	[Fact]
-	public void FreeBagAnswersPaidWithoutBillingAndPaidBagsAnswerUnpaid()
+	public void FreeBagsAnswerPaidWithoutBillingAndEveryPaidProductAnswersUnpaid()
 	{
 		Open();
 		List<int> results = new List<int>();
-		foreach (int id in new[] { BigGiftBag.COIN_GIFT, BigGiftBag.LEVEL_GIFT, BigGiftBag.DIAMOND_6, BigGiftBag.VIP_GIFT })
+		for (int id = BigGiftBag.FIRST_RESURRECT; id <= BigGiftBag.BATTLE_GIFT; id++)
 		{
 			Game.Singleton.RMBPay(id, (int payResult, BigGiftBag b) => {
 				Assert.Same(BigGiftBag.GetGiftByProductId(id), b);
-				results.Add(payResult);
+				if (b != null)
+				{
+					results.Add(payResult);
+				}
 			});
 		}
-		Assert.Equal(new[] { 0, 0, 1, 1 }, results);
+		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, 0, 0, 0 }, results);
 	}
 
 	[Fact]
