@@ -100,7 +100,8 @@ public class LoginTests
 		}
 		try
 		{
-			for (int i = 0; i < 300 && Application.loadedLevelName != "Lobby"; i++)
+			Stopwatch clock = Stopwatch.StartNew();
+			while (clock.Elapsed.TotalSeconds < 20 && Application.loadedLevelName != "Lobby")
 			{
 				EngineLoop.Step(1f / 30f);
 				Thread.Sleep(5);

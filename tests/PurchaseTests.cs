@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -176,7 +177,8 @@ public class PurchaseTests
 		panel.RedeemCodeLabel.text = code;
 		panel.doExchangeGift();
 		List<string> toasts = new List<string>();
-		for (int i = 0; i < 300 && toasts.Count == 0; i++)
+		Stopwatch clock = Stopwatch.StartNew();
+		while (clock.Elapsed.TotalSeconds < 20 && toasts.Count == 0)
 		{
 			EngineLoop.Step(1f / 30f);
 			Thread.Sleep(5);

@@ -44,7 +44,7 @@ public class SkeletonAnimation : SkeletonRenderer
 		}
 	}
 
-	public void Awake()
+	void Awake()
 	{
 		Reset();
 	}
@@ -58,7 +58,7 @@ public class SkeletonAnimation : SkeletonRenderer
 			state.SetAnimation(0, _animationName, loop);
 	}
 
-	public virtual void Update()
+	void Update()
 	{
 		if (state != null)
 			state.Update(Time.deltaTime * timeScale);
