@@ -302,6 +302,7 @@ public class Game : MonoBehaviour
 	/// <summary>
 	/// reset(name), then loads the scene in the background. Its state is initialized when it has
 	/// loaded; check(name) is then polled once a frame, and PostInitialize follows its first true.
+	/// flag changes nothing here.
 	/// </summary>
 	public void SwitchSceneAsyncWaitSignal(string name, Action<string> reset, Func<string, bool> check, bool flag = false)
 	{
