@@ -69,9 +69,13 @@ public class StartTests
 		Assert.Single(Column(db, "SELECT CurStamina FROM " + DbUtil.TABLE_PLAYER));
 		Assert.Single(Column(db, "SELECT * FROM " + DbUtil.TABLE_PLAYER_PACKAGE_1));
 		Assert.True(File.Exists(Path.Combine(save, "Version.csv")));
-		Assert.True(File.Exists(Path.Combine(save, "Sign.csv")));
 
+		// The second start reads the cached tables: none is written again from the bundled copy.
+		string cachedSign = Path.Combine(save, "Sign.csv");
+		DateTime stamp = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		File.SetLastWriteTimeUtc(cachedSign, stamp);
 		string second = RunPlayer(save, 90);
+		Assert.Equal(stamp, File.GetLastWriteTimeUtc(cachedSign));
 		Assert.Contains("Game state: Login", second);
 		Assert.Single(Column(db, "SELECT CurStamina FROM " + DbUtil.TABLE_PLAYER));
 		Assert.Single(Column(db, "SELECT * FROM " + DbUtil.TABLE_PLAYER_PACKAGE_1));
