@@ -225,6 +225,36 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void PickedUpGiftPausesForTheGiftPanelGrantsItsCoinsAndResumesAndABattleGiftWithoutDiamondsOpensTheShop()
+	{
+		PlayerPrefs.SetInt(KXTutorial.TUTORIAL_FINISHED + 430, 1);
+		StartStory("Ep001");
+		RunToPlay();
+		Battle battle = UnityEngine.Object.FindObjectOfType<Battle>();
+		FreeGift gift = new GameObject("Item_Prefab_FreeGift").AddComponent<FreeGift>();
+		gift.Pid = 100;
+		Game.Singleton.SendEvent(new SuperManCollideWithItem { mSuperMan = mScene.mSuperMan, mItem = gift }, null, 0);
+		EngineLoop.Step(0.02f);
+		Assert.Equal(0, mScene.GameTimeScale);
+		Assert.Equal(100, battle.KXGiftPackagePanel.gItem.GiftData.ProductId);
+
+		int coin = PlayerInfo.Singleton.TotalCoin;
+		battle.KXGiftPackagePanel.Purchase();
+		Assert.Equal(coin + 100, PlayerInfo.Singleton.TotalCoin);
+		Assert.Equal(1, mScene.GameTimeScale);
+
+		// The battle gift is priced 0 but not free: the billing stand-in must answer paid.
+		PlayerInfo.Singleton.TotalDiamond = 0;
+		battle.PopFreeGift(102);
+		Billing.PaymentStub.Result = 0;
+		battle.KXGiftPackagePanel.Purchase();
+		Billing.PaymentStub.Result = 1;
+		Assert.True(battle.BattlePurchase.gameObject.activeSelf);
+		battle.BattlePurchase.Close();
+		Assert.Equal(1, mScene.GameTimeScale);
+	}
+
+	[Fact]
 	public void FirstStoryStartFliesTheTutorialStageEp000WithoutPauseSkillOrShield()
 	{
 		Lobby.UIID = Lobby.MAIN;
