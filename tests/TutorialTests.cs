@@ -77,6 +77,30 @@ public class TutorialTests
 		Assert.False(kxt.IsEventFinished(201));
 	}
 
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void FinishedChainsOpenTheGatesThatReadThem(bool finished)
+	{
+		LobbyScene s = LobbyScene.Open();
+		foreach (int id in new[] { 180, 201, 430 })
+		{
+			PlayerPrefs.SetInt(KXTutorial.TUTORIAL_FINISHED + id, finished ? 1 : 0);
+		}
+		KXMainPanel main = s.Panel<KXMainPanel>();
+		string loaded = null;
+		EngineLoop.SceneBuilder = name => loaded = name;
+
+		GameData.Singleton.Lottery();
+		Assert.Equal(!finished, GameData.Singleton.LotteryCard.LowReward.Qty == 2000);
+		main.Go2BossMode();
+		s.Frames(2);
+		Assert.Equal(finished, Lobby.LocationName == Lobby.BOSS_MODE.ToString());
+		main.Go2StoryMode();
+		s.Frames(5);
+		Assert.Equal(finished ? null : "Battle", loaded);
+	}
+
 	[Fact]
 	public void SelectorStartsTheFirstUnfinishedChainAtTheLocationAndWalksIt()
 	{
