@@ -63,6 +63,7 @@ public class LobbyScene
 		Directory.CreateDirectory(Application.persistentDataPath);
 		PlayerPrefs.SetInt("isSign", signOwed ? Lobby.NONE : Lobby.DONE);
 		Lobby.UIID = Lobby.BACK_LOCKED;
+		KXTutorial.Singleton.SetCurEvent(null);	// a new save runs no tutorial chain yet
 		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
 		new GameObject("Game").AddComponent<Game>();
 		RegisterPrefabs();
