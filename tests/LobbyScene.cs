@@ -53,7 +53,8 @@ public class LobbyScene
 
 	/// <summary>
 	/// A fresh engine and save folder over the shipped data (loaded once per process), entered
-	/// as after the login (no battle result, isSign owed or not), then frames to start the state.
+	/// as after an offline login (no server time, no battle result, isSign owed or not), then
+	/// frames to start the state.
 	/// </summary>
 	public static LobbyScene Open(bool signOwed = false)
 	{
@@ -64,6 +65,7 @@ public class LobbyScene
 		PlayerPrefs.SetInt("isSign", signOwed ? Lobby.NONE : Lobby.DONE);
 		Lobby.UIID = Lobby.BACK_LOCKED;
 		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
+		GameData.Singleton.STime = null;
 		new GameObject("Game").AddComponent<Game>();
 		RegisterPrefabs();
 		LobbyScene s = new LobbyScene();

@@ -202,11 +202,11 @@ public class LobbyTests
 	public void BossChallengeSpendsItsCostAndSwitchesToBattle()
 	{
 		DataLoading.EnsureGameData();
-		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		Gang g = GameData.Singleton.CurrentGang;
 		g.SetArmorLevel(g.ArmorM.MaxLevel);
 		g.Count();
 		LobbyScene s = LobbyScene.Open();
+		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		GameData.Singleton.BossChallengeCount = 3;
 		KXBossSelectPanel boss = s.Open<KXBossSelectPanel>(Lobby.BOSS_MODE);
 		BossConfig bc = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0];
@@ -290,11 +290,11 @@ public class LobbyTests
 	public void BossChallengeWithNoChallengesLeftChargesNothing()
 	{
 		DataLoading.EnsureGameData();
-		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		Gang g = GameData.Singleton.CurrentGang;
 		g.SetArmorLevel(g.ArmorM.MaxLevel);
 		g.Count();
 		LobbyScene s = LobbyScene.Open();
+		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		GameData.Singleton.BossChallengeCount = 0;
 		KXBossSelectPanel boss = s.Open<KXBossSelectPanel>(Lobby.BOSS_MODE);
 		P.TotalCoin = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0].ExpenseCost;
