@@ -99,10 +99,6 @@ public class LobbyScene
 		}
 		GameObject boss = Prefab("BossItemTexture", null);
 		Child(boss, "Texture", typeof(UITexture));
-		foreach (BossConfig b in GameData.Singleton.BcContainer.ConfigList)
-		{
-			Resources.Register("Boss/Boss_thumb_" + b.SpriteNameEnd, new Texture2D(64, 64));
-		}
 	}
 
 	/// <summary>

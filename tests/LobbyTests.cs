@@ -91,8 +91,10 @@ public class LobbyTests
 	[Fact]
 	public void ArmorHangarUpgradesWithExpCardsAndBuysWithCoins()
 	{
+		DataLoading.EnsureGameData();
+		Gang g = (Gang)GameData.Singleton.GangContainer.GangList[0];
+		GameData.Singleton.GangContainer.SelectGang(g);
 		LobbyScene s = LobbyScene.Open();
-		Gang g = GameData.Singleton.CurrentGang;
 		g.SetArmorLevel(1);
 		g.UpdateExpLeft(0);
 		GameData.Singleton.MaterialPackage.SetMaterialQty(30301, 2);
@@ -118,8 +120,10 @@ public class LobbyTests
 	[Fact]
 	public void SkillUpgradeSpendsDiamondsAndRaisesTheBombLevel()
 	{
+		DataLoading.EnsureGameData();
+		Gang g = (Gang)GameData.Singleton.GangContainer.GangList[0];
+		GameData.Singleton.GangContainer.SelectGang(g);
 		LobbyScene s = LobbyScene.Open();
-		Gang g = GameData.Singleton.CurrentGang;
 		g.SetSkillLevel(1);
 		P.TotalDiamond = 12;
 		KXArmorUpgradePanel armor = s.Open<KXArmorUpgradePanel>(Lobby.ARMOR_UPGRADE);
