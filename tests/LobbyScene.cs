@@ -53,7 +53,8 @@ public class LobbyScene
 
 	/// <summary>
 	/// A fresh engine and save folder over the shipped data (loaded once per process), entered
-	/// as after the login (no battle result, isSign owed or not), then frames to start the state.
+	/// as after an offline login (no server time, no battle result, isSign owed or not), then
+	/// frames to start the state.
 	/// </summary>
 	public static LobbyScene Open(bool signOwed = false)
 	{
@@ -65,6 +66,7 @@ public class LobbyScene
 		Lobby.UIID = Lobby.BACK_LOCKED;
 		KXTutorial.Singleton.SetCurEvent(null);	// a new save runs no tutorial chain yet
 		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
+		GameData.Singleton.STime = null;
 		new GameObject("Game").AddComponent<Game>();
 		RegisterPrefabs();
 		LobbyScene s = new LobbyScene();
@@ -98,10 +100,6 @@ public class LobbyScene
 		}
 		GameObject boss = Prefab("BossItemTexture", null);
 		Child(boss, "Texture", typeof(UITexture));
-		foreach (BossConfig b in GameData.Singleton.BcContainer.ConfigList)
-		{
-			Resources.Register("Boss/Boss_thumb_" + b.SpriteNameEnd, new Texture2D(64, 64));
-		}
 	}
 
 	/// <summary>
