@@ -6,12 +6,10 @@ using System;
 
 public static class DCAgent
 {
-	private static readonly string uid = Guid.NewGuid().ToString("N");
-
-	/// <summary>The device's analytics id (one per run).</summary>
+	/// <summary>The device's id: this machine's name.</summary>
 	public static string getUID()
 	{
-		return uid;
+		return Environment.MachineName;
 	}
 }
 
