@@ -408,6 +408,8 @@ public class KXDialog : KXPanel
 			}
 		}
 		Show();
+		if(KXDialogdelegate != null)
+			KXDialogdelegate(State.INIT, this);
 	}
 
 	//删除指定id

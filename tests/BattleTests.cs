@@ -200,6 +200,7 @@ public class BattleTests
 		Assert.Equal(Lobby.BATTLE_RESULT, Lobby.UIID);
 		mLobby.Frames(3);
 		Assert.NotNull(mLobby.DialogItem<KXDialogItemFast>());
+		Assert.True(UnityEngine.Object.FindObjectOfType<KXBattleResultPanel>().mFail.activeSelf);
 	}
 
 	[Fact]
