@@ -10,14 +10,22 @@ using Xunit;
 /// a shipped stage, loss and revive, boss-mode win; and the wave rules of a shipped level file.
 /// The lobby that follows is LobbyScene's with the result panel and the card flip added.
 /// </summary>
-public class BattleTests
+public class BattleTests : IDisposable
 {
 	GameScene mScene = GameScene.Singleton;
 	LobbyScene mLobby;
+	Gang mGang;
+	int mLevel;
+	float mExp;
+	StageInfo mStage;
 
 	public BattleTests()
 	{
 		DataLoading.EnsureGameData();
+		mGang = GameData.Singleton.CurrentGang;
+		mLevel = mGang.ArmorM.Level;
+		mExp = mGang.ExpLeft;
+		mStage = GameData.Singleton.CurrentStage;
 		EngineLoop.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "battle_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
@@ -30,6 +38,22 @@ public class BattleTests
 		EngineLoop.SceneBuilder = BuildScene;
 		new GameObject("Game").AddComponent<Game>();
 		EngineLoop.Step(0.02f);
+	}
+
+	// The game's data stays loaded for the other tests: they find it as before.
+	public void Dispose()
+	{
+		mGang.SetArmorLevel(mLevel);
+		mGang.UpdateExpLeft(mExp);
+		GameData.Singleton.CurrentStage = mStage;
+		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
+		Game._GameMode = Game.GameMode.Story;
+		Lobby.UIID = Lobby.BACK_LOCKED;
+		KXTutorial.Singleton.SetCurEvent(null);
+		KXTutorial.Singleton.SetSeriesId(0);
+		KXTutorial.Singleton.SetBlockInput(false);
+		mScene.OnGameUninitialize();
+		EngineLoop.Reset();
 	}
 
 	void BuildScene(string name)
