@@ -91,8 +91,10 @@ public class LobbyTests
 	[Fact]
 	public void ArmorHangarUpgradesWithExpCardsAndBuysWithCoins()
 	{
+		DataLoading.EnsureGameData();
+		Gang g = (Gang)GameData.Singleton.GangContainer.GangList[0];
+		GameData.Singleton.GangContainer.SelectGang(g);
 		LobbyScene s = LobbyScene.Open();
-		Gang g = GameData.Singleton.CurrentGang;
 		g.SetArmorLevel(1);
 		g.UpdateExpLeft(0);
 		GameData.Singleton.MaterialPackage.SetMaterialQty(30301, 2);
@@ -118,8 +120,10 @@ public class LobbyTests
 	[Fact]
 	public void SkillUpgradeSpendsDiamondsAndRaisesTheBombLevel()
 	{
+		DataLoading.EnsureGameData();
+		Gang g = (Gang)GameData.Singleton.GangContainer.GangList[0];
+		GameData.Singleton.GangContainer.SelectGang(g);
 		LobbyScene s = LobbyScene.Open();
-		Gang g = GameData.Singleton.CurrentGang;
 		g.SetSkillLevel(1);
 		P.TotalDiamond = 12;
 		KXArmorUpgradePanel armor = s.Open<KXArmorUpgradePanel>(Lobby.ARMOR_UPGRADE);
@@ -202,11 +206,11 @@ public class LobbyTests
 	public void BossChallengeSpendsItsCostAndSwitchesToBattle()
 	{
 		DataLoading.EnsureGameData();
-		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		Gang g = GameData.Singleton.CurrentGang;
 		g.SetArmorLevel(g.ArmorM.MaxLevel);
 		g.Count();
 		LobbyScene s = LobbyScene.Open();
+		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		GameData.Singleton.BossChallengeCount = 3;
 		KXBossSelectPanel boss = s.Open<KXBossSelectPanel>(Lobby.BOSS_MODE);
 		BossConfig bc = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0];
@@ -290,11 +294,11 @@ public class LobbyTests
 	public void BossChallengeWithNoChallengesLeftChargesNothing()
 	{
 		DataLoading.EnsureGameData();
-		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		Gang g = GameData.Singleton.CurrentGang;
 		g.SetArmorLevel(g.ArmorM.MaxLevel);
 		g.Count();
 		LobbyScene s = LobbyScene.Open();
+		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
 		GameData.Singleton.BossChallengeCount = 0;
 		KXBossSelectPanel boss = s.Open<KXBossSelectPanel>(Lobby.BOSS_MODE);
 		P.TotalCoin = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0].ExpenseCost;
