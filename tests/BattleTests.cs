@@ -7,8 +7,10 @@ using Xunit;
 /// <summary>
 /// A battle from its start in the lobby's way (SwitchSceneAsyncWaitSignal to the Player's Battle
 /// scene) to its end in the Lobby, with the battle's prefabs built by CombatPrefabs: story win on
-/// a shipped stage, loss and revive, boss-mode win; and the wave rules of a shipped level file.
-/// The lobby that follows is LobbyScene's with the result panel and the card flip added.
+/// a shipped stage with the card flip and the saved result, loss with revive and the fail flow,
+/// boss-mode win, free gift and battle shop, the tutorial stage; and the rules: exp to level,
+/// stage unlock, wave spawn conditions. The lobby that follows is LobbyScene's with the result
+/// panel and the card panel added.
 /// </summary>
 public class BattleTests : IDisposable
 {
@@ -100,7 +102,15 @@ public class BattleTests : IDisposable
 	static GameObject Child(GameObject parent, string path)
 	{
 		foreach (string name in path.Split('/'))
-			parent = (parent.transform.Find(name) ?? new GameObject(name) { transform = { parent = parent.transform } }.transform).gameObject;
+		{
+			Transform t = parent.transform.Find(name);
+			if (t == null)
+			{
+				t = new GameObject(name).transform;
+				t.parent = parent.transform;
+			}
+			parent = t.gameObject;
+		}
 		return parent;
 	}
 
@@ -136,7 +146,7 @@ public class BattleTests : IDisposable
 		mScene.IterateActors(a => { if (a.IsAlive) a.SetHP(0); return false; });
 	}
 
-	// Runs until the hero fights (after the Ready-Go) and keeps him out of harm.
+	// Runs until the hero fights (after his fly-in and the Ready-Go).
 	void RunToPlay()
 	{
 		Run(() => InState(GameState.States.Battle) && mScene.mSuperMan != null
