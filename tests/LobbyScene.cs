@@ -53,8 +53,8 @@ public class LobbyScene
 
 	/// <summary>
 	/// A fresh engine and save folder over the shipped data (loaded once per process), entered
-	/// as after an offline login (no server time, no battle result, isSign owed or not), then
-	/// frames to start the state.
+	/// as after an offline login (no server time, battle result or running tutorial step, isSign
+	/// owed or not), then frames to start the state.
 	/// </summary>
 	public static LobbyScene Open(bool signOwed = false)
 	{
@@ -66,6 +66,7 @@ public class LobbyScene
 		Lobby.UIID = Lobby.BACK_LOCKED;
 		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
 		GameData.Singleton.STime = null;
+		KXTutorial.Singleton.SetCurEvent(null);
 		new GameObject("Game").AddComponent<Game>();
 		RegisterPrefabs();
 		LobbyScene s = new LobbyScene();
