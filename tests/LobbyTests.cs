@@ -229,13 +229,19 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void SettingsToggleTheMusicAndEscapeOnTheMainPanelQuits()
+	public void SettingsToggleTheMusicShowAboutAndEscapeOnTheMainPanelQuits()
 	{
 		LobbyScene s = LobbyScene.Open();
 		KXMainPanel main = s.Panel<KXMainPanel>();
 		main.ChangeAudio();
 		Assert.True(AudioListener.pause);
 		Assert.Equal("Subtn_Sound_Off", main.SoundSprite.spriteName);
+
+		main.About();
+		s.Frames(2);
+		Assert.EndsWith(Game.Singleton.GetVersionName(), s.DialogItem<KXDialogItemAbout>().gameVersionLabel.text);
+		s.Lobby.LobbyDialog.Close();
+		s.Frames(2);
 
 		Input.PressKey(KeyCode.Escape);
 		s.Frames(2);
