@@ -302,6 +302,7 @@ public class Game : MonoBehaviour
 	/// <summary>
 	/// reset(name), then loads the scene in the background. Its state is initialized when it has
 	/// loaded; check(name) is then polled once a frame, and PostInitialize follows its first true.
+	/// flag changes nothing here.
 	/// </summary>
 	public void SwitchSceneAsyncWaitSignal(string name, Action<string> reset, Func<string, bool> check, bool flag = false)
 	{
@@ -629,13 +630,14 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A free bag answers 0 at once; any other product goes to the billing SDK. cb fires for every
+	/// A free bag, or one with no money price (the battle pack 102, paid in diamonds by its
+	/// caller), answers 0 at once; any other product goes to the billing SDK. cb fires for every
 	/// outcome.
 	/// </summary>
 	public void RMBPay(int productId, RMBResponse cb)
 	{
 		BigGiftBag bag = BigGiftBag.GetGiftByProductId(productId);
-		if (bag != null && bag.IsFree)
+		if (bag != null && (bag.IsFree || bag.Price == 0))
 		{
 			cb(0, bag);
 			return;
