@@ -7,17 +7,27 @@ using Xunit;
 /// <summary>
 /// A battle from its start in the lobby's way (SwitchSceneAsyncWaitSignal to the Player's Battle
 /// scene) to its end in the Lobby, with the battle's prefabs built by CombatPrefabs: story win on
-/// a shipped stage, loss and revive, boss-mode win; and the wave rules of a shipped level file.
-/// The lobby that follows is LobbyScene's with the result panel and the card flip added.
+/// a shipped stage with the card flip and the saved result, loss with revive and the fail flow,
+/// boss-mode win, free gift and battle shop, the tutorial stage; and the rules: exp to level,
+/// stage unlock, wave spawn conditions. The lobby that follows is LobbyScene's with the result
+/// panel and the card panel added.
 /// </summary>
-public class BattleTests
+public class BattleTests : IDisposable
 {
 	GameScene mScene = GameScene.Singleton;
 	LobbyScene mLobby;
+	Gang mGang;
+	int mLevel;
+	float mExp;
+	StageInfo mStage;
 
 	public BattleTests()
 	{
 		DataLoading.EnsureGameData();
+		mGang = GameData.Singleton.CurrentGang;
+		mLevel = mGang.ArmorM.Level;
+		mExp = mGang.ExpLeft;
+		mStage = GameData.Singleton.CurrentStage;
 		EngineLoop.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "battle_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
@@ -30,6 +40,22 @@ public class BattleTests
 		EngineLoop.SceneBuilder = BuildScene;
 		new GameObject("Game").AddComponent<Game>();
 		EngineLoop.Step(0.02f);
+	}
+
+	// The game's data stays loaded for the other tests: they find it as before.
+	public void Dispose()
+	{
+		mGang.SetArmorLevel(mLevel);
+		mGang.UpdateExpLeft(mExp);
+		GameData.Singleton.CurrentStage = mStage;
+		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
+		Game._GameMode = Game.GameMode.Story;
+		Lobby.UIID = Lobby.BACK_LOCKED;
+		KXTutorial.Singleton.SetCurEvent(null);
+		KXTutorial.Singleton.SetSeriesId(0);
+		KXTutorial.Singleton.SetBlockInput(false);
+		mScene.OnGameUninitialize();
+		EngineLoop.Reset();
 	}
 
 	void BuildScene(string name)
@@ -76,7 +102,15 @@ public class BattleTests
 	static GameObject Child(GameObject parent, string path)
 	{
 		foreach (string name in path.Split('/'))
-			parent = (parent.transform.Find(name) ?? new GameObject(name) { transform = { parent = parent.transform } }.transform).gameObject;
+		{
+			Transform t = parent.transform.Find(name);
+			if (t == null)
+			{
+				t = new GameObject(name).transform;
+				t.parent = parent.transform;
+			}
+			parent = t.gameObject;
+		}
 		return parent;
 	}
 
@@ -112,7 +146,7 @@ public class BattleTests
 		mScene.IterateActors(a => { if (a.IsAlive) a.SetHP(0); return false; });
 	}
 
-	// Runs until the hero fights (after the Ready-Go) and keeps him out of harm.
+	// Runs until the hero fights (after his fly-in and the Ready-Go).
 	void RunToPlay()
 	{
 		Run(() => InState(GameState.States.Battle) && mScene.mSuperMan != null
@@ -200,6 +234,7 @@ public class BattleTests
 		Assert.Equal(Lobby.BATTLE_RESULT, Lobby.UIID);
 		mLobby.Frames(3);
 		Assert.NotNull(mLobby.DialogItem<KXDialogItemFast>());
+		Assert.True(UnityEngine.Object.FindObjectOfType<KXBattleResultPanel>().mFail.activeSelf);
 	}
 
 	[Fact]
