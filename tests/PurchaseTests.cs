@@ -8,9 +8,17 @@ using Xunit;
 /// Purchases through Game.RMBPay and the billing stand-in (unpaid unless a test says paid), and
 /// gift-code redemption through the server stand-in.
 /// </summary>
-public class PurchaseTests
+public class PurchaseTests : System.IDisposable
 {
 	private static int sPort;
+
+	/// <summary>Leaves the shared player unpaid, not VIP and offline for the next test.</summary>
+	public void Dispose()
+	{
+		Billing.PaymentStub.Result = 1;
+		PlayerInfo.Singleton.VipDueDate = 0;
+		WWW.HostMap.Clear();
+	}
 
 	/// <summary>
 	/// The lobby scene with no VIP card and every gift bag on sale.
@@ -62,14 +70,7 @@ public class PurchaseTests
 		Assert.Empty(Toasts());
 
 		Billing.PaymentStub.Result = 0;
-		try
-		{
-			shop.BSetOnClick();
-		}
-		finally
-		{
-			Billing.PaymentStub.Result = 1;
-		}
+		shop.BSetOnClick();
 		Assert.Equal(new int[] { before[0] + 150, before[1] + 3, before[2] + 3, before[3] }, Goods());
 		Assert.Equal(new[] { BigGiftBag.GetGiftByProductId(3).BuySucString }, Toasts());
 	}
@@ -89,21 +90,14 @@ public class PurchaseTests
 		Assert.Equal(1, gifts.gItem.GiftData.CanBuyCount);
 
 		Billing.PaymentStub.Result = 0;
-		try
-		{
-			gifts.Purchase();
-			Assert.True(gangs.IsByGangById(1002));
-			Assert.True(gangs.GetPetById(72001).IsBuy);
-			Assert.Equal(new int[] { before[0], before[1] + 3, before[2] + 3, before[3] }, Goods());
+		gifts.Purchase();
+		Assert.True(gangs.IsByGangById(1002));
+		Assert.True(gangs.GetPetById(72001).IsBuy);
+		Assert.Equal(new int[] { before[0], before[1] + 3, before[2] + 3, before[3] }, Goods());
 
-			s.Lobby.ShowGift(GameData.Singleton.PopContainer.GetPCById(3));
-			s.Frames(3);
-			gifts.Purchase();
-		}
-		finally
-		{
-			Billing.PaymentStub.Result = 1;
-		}
+		s.Lobby.ShowGift(GameData.Singleton.PopContainer.GetPCById(3));
+		s.Frames(3);
+		gifts.Purchase();
 		Assert.Equal(30, PlayerInfo.Singleton.VipDueDate);
 		Assert.Equal(before[0] + 80, PlayerInfo.Singleton.TotalDiamond);
 		Assert.Equal("剩余 [ffff00]30 [ffffff]天", s.Panel<KXMainPanel>().VipLabel.text);
@@ -157,19 +151,13 @@ public class PurchaseTests
 		panel.ShowRedeemCode();
 		int coins = PlayerInfo.Singleton.TotalCoin;
 		int diamonds = PlayerInfo.Singleton.TotalDiamond;
-		try
-		{
-			Assert.StartsWith("[ffff00]兑换成功!", Redeem(panel, "KXWELCOME01"));
-			Assert.Equal(coins + 1000, PlayerInfo.Singleton.TotalCoin);
-			Assert.Equal(diamonds + 10, PlayerInfo.Singleton.TotalDiamond);
-			Assert.Equal("[ff0000]该兑换码不可重复使用!", Redeem(panel, "KXWELCOME01"));
-			Assert.Equal("[ff0000]该兑换码错误!", Redeem(panel, "NOSUCHCODE"));
-			Assert.Equal(coins + 1000, PlayerInfo.Singleton.TotalCoin);
-		}
-		finally
-		{
-			WWW.HostMap.Clear();
-		}
+
+		Assert.StartsWith("[ffff00]兑换成功!", Redeem(panel, "KXWELCOME01"));
+		Assert.Equal(coins + 1000, PlayerInfo.Singleton.TotalCoin);
+		Assert.Equal(diamonds + 10, PlayerInfo.Singleton.TotalDiamond);
+		Assert.Equal("[ff0000]该兑换码不可重复使用!", Redeem(panel, "KXWELCOME01"));
+		Assert.Equal("[ff0000]该兑换码错误!", Redeem(panel, "NOSUCHCODE"));
+		Assert.Equal(coins + 1000, PlayerInfo.Singleton.TotalCoin);
 	}
 
 	private static string Redeem(KXMainPanel panel, string code)
