@@ -10,9 +10,16 @@ using Xunit;
 /// The login job: Logo fetches the server time (server stand-in) or goes offline, applies the
 /// check-in rules, the daily reset and the stamina regained while away.
 /// </summary>
-public class LoginTests
+public class LoginTests : IDisposable
 {
 	private static int sPort;
+
+	/// <summary>Leaves the shared game data offline for the next test.</summary>
+	public void Dispose()
+	{
+		GameData.Singleton.STime = null;
+		WWW.HostMap.Clear();
+	}
 
 	private static long NowMs(double minutesAgo)
 	{
@@ -98,20 +105,13 @@ public class LoginTests
 			}
 			Program.GoOnline(sPort);
 		}
-		try
+		Stopwatch clock = Stopwatch.StartNew();
+		while (clock.Elapsed.TotalSeconds < 20 && Application.loadedLevelName != "Lobby")
 		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (clock.Elapsed.TotalSeconds < 20 && Application.loadedLevelName != "Lobby")
-			{
-				EngineLoop.Step(1f / 30f);
-				Thread.Sleep(5);
-			}
-			Assert.Equal("Lobby", Application.loadedLevelName);
+			EngineLoop.Step(1f / 30f);
+			Thread.Sleep(5);
 		}
-		finally
-		{
-			WWW.HostMap.Clear();
-		}
+		Assert.Equal("Lobby", Application.loadedLevelName);
 	}
 
 	/// <summary>
