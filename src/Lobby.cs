@@ -498,8 +498,8 @@ public class Lobby : GameState {
 			// is only restored after Purchase succeeds, so a shortfall only leads to the diamond
 			// dialog.
 			if(Purchase(10007,10,"体力不足被动购买")){
-				GameData.Singleton.ResumeStamina(KXPrice.FAST_RESUME_STAMINA);
-				DCItem.buy("体力","道具",KXPrice.FAST_RESUME_STAMINA,10,"钻石","10钻石兑换120体力");
+				GameData.Singleton.ResumeStamina(BATTLE_RESULT);
+				DCItem.buy("体力","道具",BATTLE_RESULT,10,"钻石","10钻石兑换120体力");
 				RefreshPlayerProperty();
 				DismissDialog();
 				ShowToast("购买成功,尽情的享受打飞机吧...");
@@ -514,8 +514,8 @@ public class Lobby : GameState {
 					KXDialogItemFast itemFast = dialog.CurrentChild.GetComponent<KXDialogItemFast>();
 					itemFast.KXUIdelegate = (object o)=>{
 						if(Purchase(10007,10,"体力不足被动购买")){
-							GameData.Singleton.ResumeStamina(KXPrice.FAST_RESUME_STAMINA);
-							DCItem.buy("体力","道具",KXPrice.FAST_RESUME_STAMINA,10,"钻石","10钻石兑换120体力");
+							GameData.Singleton.ResumeStamina(BATTLE_RESULT);
+							DCItem.buy("体力","道具",BATTLE_RESULT,10,"钻石","10钻石兑换120体力");
 							RefreshPlayerProperty();
 							DismissDialog();
 							ShowToast("购买成功,尽情的享受打飞机吧...");
@@ -534,8 +534,8 @@ public class Lobby : GameState {
 				KXDialogItemFast itemFast = dialog.CurrentChild.GetComponent<KXDialogItemFast>();
 				itemFast.KXUIdelegate = (object o)=>{
 					if(Purchase(10007,10,"购买体力")){
-						GameData.Singleton.ResumeStamina(KXPrice.FAST_RESUME_STAMINA);
-						DCItem.buy("体力","道具",KXPrice.FAST_RESUME_STAMINA,10,"钻石","10钻石兑换120体力");
+						GameData.Singleton.ResumeStamina(BATTLE_RESULT);
+						DCItem.buy("体力","道具",BATTLE_RESULT,10,"钻石","10钻石兑换120体力");
 						RefreshPlayerProperty();
 						ShowToast("购买成功,尽情的享受打飞机吧...");
 						DismissDialog();
