@@ -136,9 +136,8 @@ public class GameTests
 	[Fact]
 	public void StaminaComesBackOnePointPerResumeIntervalUntilFull()
 	{
+		DataLoading.EnsureGameData();
 		NewSaveFolder();
-		DbMgr.Singleton.CreateDB();
-		PlayerInfo.Singleton.Load();
 		Game game = new GameObject("Game").AddComponent<Game>();
 		List<string> countdown = new List<string>();
 		game.SCallback1 = t => countdown.Add(t);

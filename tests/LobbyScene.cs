@@ -64,6 +64,7 @@ public class LobbyScene
 		PlayerPrefs.SetInt("isSign", signOwed ? Lobby.NONE : Lobby.DONE);
 		Lobby.UIID = Lobby.BACK_LOCKED;
 		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
+		KXTutorial.Singleton.SetCurEvent(null);
 		new GameObject("Game").AddComponent<Game>();
 		RegisterPrefabs();
 		LobbyScene s = new LobbyScene();
