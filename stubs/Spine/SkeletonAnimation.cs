@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Spine runtime's SkeletonRenderer/SkeletonAnimation components. It is a renderer
  * without skeleton data: the animation named by AnimationName (or state.SetAnimation) "plays" with
- * no length, so a non-looping one ends on the next Update after it played and raises state.End;
+ * no length, so a non-looping one ends on the next Update and raises state.End;
  * a looping one keeps playing.
  */
 using UnityEngine;
@@ -44,7 +44,7 @@ public class SkeletonAnimation : SkeletonRenderer
 		}
 	}
 
-	public void Awake()
+	void Awake()
 	{
 		Reset();
 	}
@@ -58,7 +58,7 @@ public class SkeletonAnimation : SkeletonRenderer
 			state.SetAnimation(0, _animationName, loop);
 	}
 
-	public virtual void Update()
+	void Update()
 	{
 		if (state != null)
 			state.Update(Time.deltaTime * timeScale);
