@@ -67,7 +67,6 @@ public class LobbyScene
 		KXTutorial.Singleton.SetCurEvent(null);	// a new save runs no tutorial chain yet
 		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
 		GameData.Singleton.STime = null;
-		KXTutorial.Singleton.SetCurEvent(null);
 		new GameObject("Game").AddComponent<Game>();
 		RegisterPrefabs();
 		LobbyScene s = new LobbyScene();
