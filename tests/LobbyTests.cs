@@ -89,6 +89,25 @@ public class LobbyTests
 	}
 
 	[Fact]
+	public void CoinExchangeTurnsDiamondsIntoCoinsWithTheBonus()
+	{
+		LobbyScene s = LobbyScene.Open();
+		P.TotalDiamond = 60;
+		P.TotalCoin = 0;
+		s.Panel<KXPlayerPropertyPanel>().AddCoin();
+		KXPurchaseCardItem card = s.DialogItem<KXDialogItemPurchase>().CardItems[1];
+		Coin c = (Coin)card.o;
+
+		card.Purchase();
+		s.Frames(2);
+
+		Assert.Equal(60 - c.Price, P.TotalDiamond);
+		Assert.Equal(c.AddQty + c.SubjoinQty, P.TotalCoin);
+		Assert.Equal((60 - c.Price).ToString(), LobbyScene.Saved("TotalDiamond"));
+		Assert.Equal((c.AddQty + c.SubjoinQty).ToString(), LobbyScene.Saved("TotalCoin"));
+	}
+
+	[Fact]
 	public void ArmorHangarUpgradesWithExpCardsAndBuysWithCoins()
 	{
 		DataLoading.EnsureGameData();
@@ -294,6 +313,36 @@ public class LobbyTests
 		s.Lobby.ShowPurchaseStaminaDialog();
 		Assert.Equal(0, P.TotalDiamond);
 		Assert.Equal(items[0].StageInfo.RequiredStamina - 1 + KXPrice.FAST_RESUME_STAMINA, P.CurStamina);
+	}
+
+	[Fact]
+	public void StageBelowItsSuggestedCombatPowerOpensTheSuggestionInsteadOfTheBattle()
+	{
+		DataLoading.EnsureGameData();
+		Gang g = GameData.Singleton.CurrentGang;
+		g.SetArmorLevel(1);
+		g.Count();
+		LobbyScene s = LobbyScene.Open();
+		PlayerPrefs.SetInt(KXTutorial.TUTORIAL_FINISHED + 180, 1);
+		int cleared = P.StageClearedEasy;
+		P.StageClearedEasy = 5;
+		P.CurStamina = 20;
+		s.Panel<KXMainPanel>().Go2StoryMode();
+		s.Frames(3);
+		KXStageItem sixth = s.Panel<KXStageSelectPanel>().mScrollViews[0].GetComponentsInChildren<KXStageItem>()[5];
+		string loaded = null;
+		EngineLoop.SceneBuilder = name => loaded = name;
+
+		sixth.OnClickListener();
+		s.Lobby.LobbyDialog.ButtonOnClick();
+		s.Frames(20);
+		P.StageClearedEasy = cleared;
+
+		Assert.True(g.CombatPower < sixth.StageInfo.SuggestCf);
+		Assert.Equal(Lobby.DIALOG + KXDialog.Style.BUTTON_TIPS.ToString(), Lobby.LocationName);
+		Assert.NotNull(s.DialogItem<KXDialogItemButtonTips>());
+		Assert.Equal(20, P.CurStamina);
+		Assert.Null(loaded);
 	}
 
 	[Fact]

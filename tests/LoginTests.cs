@@ -78,6 +78,7 @@ public class LoginTests : IDisposable
 		PlayerPrefs.SetInt("isSign", 1);
 		PlayerPrefs.SetInt("bossChallengeCount", 0);
 		Sql(save, "UPDATE player SET CurStamina = '5', DailyKillEnemy = '7'");
+		Sql(save, "UPDATE mission_detail SET CompleteProgress = '9', IsGetReward = '1' WHERE MissionId = '48001'");
 		Assert.Contains("Game state: Lobby", RunPlayerOnline(save));
 		UsePrefsOf(save);
 		Assert.Equal(0, PlayerPrefs.GetInt("isSign", -1));
@@ -85,6 +86,7 @@ public class LoginTests : IDisposable
 		Assert.Equal("2", Sql(save, "SELECT ContinuousSign FROM player"));
 		Assert.Equal("2", Sql(save, "SELECT TotalSign FROM player"));
 		Assert.Equal("0", Sql(save, "SELECT DailyKillEnemy FROM player"));
+		Assert.Equal("0|0", Sql(save, "SELECT CompleteProgress || '|' || IsGetReward FROM mission_detail WHERE MissionId = '48001'"));
 		Assert.Equal(PlayerInfo.DefaultStamina.ToString(), Sql(save, "SELECT CurStamina FROM player"));
 		Directory.Delete(save, true);
 	}
