@@ -28,6 +28,7 @@ public class BattleTests : IDisposable
 		mLevel = mGang.ArmorM.Level;
 		mExp = mGang.ExpLeft;
 		mStage = GameData.Singleton.CurrentStage;
+		ResetShared();
 		EngineLoop.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "battle_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Application.persistentDataPath);
@@ -48,14 +49,22 @@ public class BattleTests : IDisposable
 		mGang.SetArmorLevel(mLevel);
 		mGang.UpdateExpLeft(mExp);
 		GameData.Singleton.CurrentStage = mStage;
+		ResetShared();
+		EngineLoop.Reset();
+	}
+
+	void ResetShared()
+	{
 		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
+		GameData.Singleton.LotteryCard.LotteryList.Clear();
+		PlayerInfo.Singleton.VipDueDate = 0;
 		Game._GameMode = Game.GameMode.Story;
 		Lobby.UIID = Lobby.BACK_LOCKED;
 		KXTutorial.Singleton.SetCurEvent(null);
 		KXTutorial.Singleton.SetSeriesId(0);
 		KXTutorial.Singleton.SetBlockInput(false);
 		mScene.OnGameUninitialize();
-		EngineLoop.Reset();
+		mScene.SetGameTimeScale(1);
 	}
 
 	void BuildScene(string name)
