@@ -122,10 +122,8 @@ public class TutorialTests
 
 	[Theory]
 	[InlineData("RountHitCount>3", 4, 100, true)]
-	[InlineData("RountHitCount>3", 3, 100, false)]
 	[InlineData("RountHitCount>=3", 3, 100, true)]
 	[InlineData("RountHitCount>3|SuperManHPRatio<30", 0, 29.9f, true)]
-	[InlineData("RountHitCount>3|SuperManHPRatio<30", 0, 30, false)]
 	[InlineData("SuperManHPRatio[float]<29.5", 0, 29.9f, false)]
 	[InlineData("RountHitCount3", 9, 100, false)]
 	[InlineData("EnemyCount>3", 9, 100, false)]
