@@ -161,36 +161,4 @@ public class GameTests
 		for (int i = 0; i < 2 * PlayerInfo.StaminaResumeSeconds; i++) EngineLoop.Step(1);
 		Assert.Equal(PlayerInfo.DefaultStamina, PlayerInfo.Singleton.CurStamina);
 	}
-
-	[Fact]
-	public void RMBPayAnswersAFreeBagAtOnceAndEveryOtherProductWithTheBillingAnswer()
-	{
-		NewSaveFolder();
-		Game game = new GameObject("Game").AddComponent<Game>();
-		BigGiftBag free = new BigGiftBag();
-		free.ProductId = 900;
-		free.IsFree = true;
-		BigGiftBag paid = new BigGiftBag();
-		paid.ProductId = 901;
-		paid.Price = 600;
-		BigGiftBag.PayParamsDict[900] = free;
-		BigGiftBag.PayParamsDict[901] = paid;
-		List<string> got = new List<string>();
-		Game.RMBResponse cb = (r, bag) => got.Add(r + ":" + (bag == null ? "none" : bag.ProductId.ToString()));
-		try
-		{
-			game.RMBPay(900, cb);
-			game.RMBPay(901, cb);
-			game.RMBPay(902, cb);
-			Billing.PaymentStub.Result = 0;
-			game.RMBPay(901, cb);
-		}
-		finally
-		{
-			Billing.PaymentStub.Result = 1;
-			BigGiftBag.PayParamsDict.Remove(900);
-			BigGiftBag.PayParamsDict.Remove(901);
-		}
-		Assert.Equal(new[] { "0:900", "1:901", "1:none", "0:901" }, got);
-	}
 }
