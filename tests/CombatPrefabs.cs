@@ -73,6 +73,7 @@ public static class CombatPrefabs
 	{
 		GameObject go = Prefab(name);
 		Collider(go, 0.3f);
+		go.AddComponent<Rigidbody>().isKinematic = true;
 		Bullet b = go.AddComponent<Bullet>();
 		Register("Prefabs/Projectiles/" + folder + "/" + name, go);
 		return b;

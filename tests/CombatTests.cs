@@ -71,26 +71,52 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void KilledEnemyScoresAndIsReleasedAndADestroyedOneDoesNotScore()
+	public void HeroShotHarmsAnEnemyByTheFormulaTheKillScoresDropsAndReleasesItAndADestroyedOneDoesNotScore()
 	{
 		Aircraft killed = Enemy(new Vector3(0, 0, 5), 1);
+		killed.Def = 30;
+		killed.ParameterId = 5;
+		killed.SetDropInfo(new ItemDropInfo { mBonusItem01 = 10008, mItemQty01 = 1 });
 		Aircraft removed = Enemy(new Vector3(3, 0, 5), 1);
 		Enemy(new Vector3(-3, 0, 5), 2);
 		ActorDieEvent died = null;
 		Game.Singleton.RegisterEventHandler((int)GameEvent.GameEventCode.ACTOR_DIE, e => died = (ActorDieEvent)e);
 
-		killed.OnHit(killed.MaxHP);
-		removed.Destroy();
+		Projectile shot = CombatPrefabs.Shoot("Armor", "Bullet_Hero", killed.transform.position, 0, 10);
 		Run(2);
+		Assert.True(shot.IsDead);
+		Assert.Equal(100 - FormulaUtil.DamageFormula(10, 30, 5, mScene.RecommendCombatPower, mScene.mGang.CombatPower), killed.HP, 3);
+		Assert.Null(died);
+
+		CombatPrefabs.Shoot("Armor", "Bullet_Hero", killed.transform.position, 0, 1e6f);
+		Run(2);
+		removed.Destroy();
+		Run(1);
 
 		Assert.Same(removed, died.mActor);
 		Assert.True(killed.IsDead);
 		Assert.Equal(1, mScene.mBattleResultModel.RoundKill);
 		Assert.Equal(10, mScene.mBattleResultModel.RoundScore);
+		Gem drop = UnityEngine.Object.FindObjectOfType<Gem>();
+		Assert.Equal(killed.transform.position, drop.transform.position);
 		Assert.False(killed.gameObject.activeSelf);
 		GameObject first = AssetsManager.Singleton.FindNPopFromPool("Enemy_Prefab_80010", AssetsManager.ResType.Aircraft);
 		GameObject second = AssetsManager.Singleton.FindNPopFromPool("Enemy_Prefab_80010", AssetsManager.ResType.Aircraft);
 		Assert.Contains(killed.gameObject, new[] { first, second });
+	}
+
+	[Fact]
+	public void ShotThatHitsNothingTimesOutBackToItsPool()
+	{
+		Projectile p = CombatPrefabs.Shoot("Armor", "Bullet_Hero", new Vector3(5, 0, 0), 0, 100);
+		p.SetLocomotion(0.2f, 0, 1);
+		Run(59, 0.5f);
+		Assert.False(p.IsDead);
+		Run(2, 0.5f);
+
+		Assert.True(p.IsDead);
+		Assert.True(p.transform.position.z > 5);
+		Assert.Same(p.gameObject, AssetsManager.Singleton.FindNPopFromPool("Bullet_Hero", AssetsManager.ResType.Projectile));
 	}
 
 	[Fact]
