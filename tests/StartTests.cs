@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using CsvHelper;
 using Microsoft.Data.Sqlite;
 using UnityEngine;
 using Xunit;
@@ -12,11 +13,15 @@ public class StartTests
 	/// Runs the Player in its own process (the game's singletons live for one start, as on a
 	/// device) and returns its console output.
 	/// </summary>
-	private static string RunPlayer(string saveDir, int frames)
+	private static string RunPlayer(string saveDir, int frames, bool online = false)
 	{
 		string dll = Path.Combine(AppContext.BaseDirectory, "Player.dll");
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
 		psi.ArgumentList.Add(dll);
+		if (online)
+		{
+			psi.ArgumentList.Add("--online");
+		}
 		psi.ArgumentList.Add(saveDir);
 		psi.ArgumentList.Add(frames.ToString());
 		psi.RedirectStandardOutput = true;
@@ -79,6 +84,53 @@ public class StartTests
 		Assert.Contains("Game state: Login", second);
 		Assert.Single(Column(db, "SELECT CurStamina FROM " + DbUtil.TABLE_PLAYER));
 		Assert.Single(Column(db, "SELECT * FROM " + DbUtil.TABLE_PLAYER_PACKAGE_1));
+		Directory.Delete(save, true);
+	}
+
+	/// <summary>
+	/// A save folder holding a cached copy of every shipped table and of Version.csv.
+	/// </summary>
+	private static string CachedSave()
+	{
+		string save = Path.Combine(Path.GetTempPath(), "start_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(save);
+		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "CSV")))
+		{
+			File.Copy(file, Path.Combine(save, Path.GetFileName(file)));
+		}
+		return save;
+	}
+
+	[Fact]
+	public void OnlineStartReadsTheCacheAtAnEqualVersionCodeAndFetchesEveryTableAgainAtAnOlderOne()
+	{
+		string save = CachedSave();
+		string cachedSign = Path.Combine(save, "Sign.csv");
+		DateTime stamp = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		File.SetLastWriteTimeUtc(cachedSign, stamp);
+		Assert.Contains("Game state: Login", RunPlayer(save, 120, true));
+		Assert.Equal(stamp, File.GetLastWriteTimeUtc(cachedSign));
+
+		string version = Path.Combine(save, "Version.csv");
+		File.WriteAllText(version, File.ReadAllText(version).Replace("\r\n1,1.0.0,", "\r\n0,1.0.0,"));
+		Assert.Contains("Game state: Login", RunPlayer(save, 120, true));
+		Assert.NotEqual(stamp, File.GetLastWriteTimeUtc(cachedSign));
+		Assert.Equal(DataLoading.ReadShipped(Csv.VersionName), File.ReadAllText(version));
+		Directory.Delete(save, true);
+	}
+
+	[Fact]
+	public void CachedTableFailingItsMd5IsRetriedThreeTimesThenTheGameQuits()
+	{
+		string save = CachedSave();
+		string cachedSign = Path.Combine(save, "Sign.csv");
+		File.WriteAllText(cachedSign, File.ReadAllText(cachedSign).Replace("500", "501"));
+
+		string output = RunPlayer(save, 120);
+		Assert.Contains("(Application.Quit)", output);
+		Assert.DoesNotContain("Game state: Login", output);
+		Assert.False(File.Exists(cachedSign));
+		Assert.Equal(3, output.Split("download/Sign.csv").Length - 1);
 		Directory.Delete(save, true);
 	}
 }
