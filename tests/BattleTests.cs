@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static CombatPrefabs;
 
 /// <summary>
 /// A battle from its start in the lobby's way (SwitchSceneAsyncWaitSignal to the Player's Battle
@@ -74,12 +74,12 @@ public class BattleTests : IDisposable
 			Program.BuildScene(name);
 			return;
 		}
-		LobbyCall("RegisterPrefabs");
-		LobbyCall("Prefab", KXItemUIStruct.PREFAB_UI_ITEM_LOTTERY_CARD, typeof(KXLotteryCardItem));
+		LobbyScene.RegisterPrefabs();
+		LobbyScene.Prefab(KXItemUIStruct.PREFAB_UI_ITEM_LOTTERY_CARD, typeof(KXLotteryCardItem));
 		mLobby = new LobbyScene();
-		typeof(LobbyScene).GetMethod("Build", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mLobby, null);
+		mLobby.Build();
 		KXLotteryCardPanel cards = Child(mLobby.UIRoot, "RoundRewardPanel").AddComponent<KXLotteryCardPanel>();
-		LobbyCall("Fill", cards, 0);
+		LobbyScene.Fill(cards, 0);
 		mLobby.Lobby.RoundRewardPanel = cards;
 		KXBattleResultPanel result = Child(mLobby.UIRoot, "BattleResultPanel").AddComponent<KXBattleResultPanel>();
 		mLobby.Lobby.BattleResultPanel = result;
@@ -96,31 +96,11 @@ public class BattleTests : IDisposable
 			Child(result.gameObject, path);
 	}
 
-	static void LobbyCall(string method, params object[] args)
-	{
-		typeof(LobbyScene).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-	}
-
 	static int Owned(int goods)
 	{
 		PlayerInfo p = PlayerInfo.Singleton;
 		return goods == 10003 ? p.TotalCoin : goods == 10004 ? p.TotalShield : goods == 10006 ? p.TotalBomb
 			: goods == 10007 ? p.TotalDiamond : GameData.Singleton.MaterialPackage.GetQtyById(goods);
-	}
-
-	static GameObject Child(GameObject parent, string path)
-	{
-		foreach (string name in path.Split('/'))
-		{
-			Transform t = parent.transform.Find(name);
-			if (t == null)
-			{
-				t = new GameObject(name).transform;
-				t.parent = parent.transform;
-			}
-			parent = t.gameObject;
-		}
-		return parent;
 	}
 
 	void StartStory(string level)

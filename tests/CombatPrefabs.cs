@@ -39,14 +39,19 @@ public static class CombatPrefabs
 		return go;
 	}
 
-	public static GameObject Child(GameObject parent, string name)
+	public static GameObject Child(GameObject parent, string path)
 	{
-		Transform t = parent.transform.Find(name);
-		if (t != null)
-			return t.gameObject;
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
+		foreach (string name in path.Split('/'))
+		{
+			Transform t = parent.transform.Find(name);
+			if (t == null)
+			{
+				t = new GameObject(name).transform;
+				t.parent = parent.transform;
+			}
+			parent = t.gameObject;
+		}
+		return parent;
 	}
 
 	public static void Register(string path, GameObject prefab)

@@ -88,7 +88,7 @@ public class LobbyScene
 		return UIRoot.GetComponentInChildren<T>();
 	}
 
-	static void RegisterPrefabs()
+	internal static void RegisterPrefabs()
 	{
 		foreach (string name in ItemPrefabs)
 		{
@@ -140,7 +140,7 @@ public class LobbyScene
 		return Lobby.LobbyDialog.CurrentChild.GetComponent<T>();
 	}
 
-	static GameObject Prefab(string name, Type type)
+	internal static GameObject Prefab(string name, Type type)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
@@ -153,7 +153,7 @@ public class LobbyScene
 		return go;
 	}
 
-	void Build()
+	internal void Build()
 	{
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
@@ -215,7 +215,7 @@ public class LobbyScene
 	/// Gives each unset public field that holds a scene object (a GameObject, a widget or a
 	/// script, or an array or list of them) a child object of that type, named after the field.
 	/// </summary>
-	static void Fill(Component c, int depth)
+	internal static void Fill(Component c, int depth)
 	{
 		if (c == null || depth > 3)
 		{

@@ -224,27 +224,37 @@ public class LobbyTests
 	[Fact]
 	public void BossChallengeSpendsItsCostAndSwitchesToBattle()
 	{
+		Assert.Equal("Battle", FightFirstBoss(3));
+
+		Assert.Equal(0, P.TotalCoin);
+		Assert.Same(FirstBoss, GameData.Singleton.CurrentBC);
+		Assert.Equal(Game.GameMode.BossMode, Game._GameMode);
+	}
+
+	static BossConfig FirstBoss { get { return GameData.Singleton.BcContainer.ConfigList[0].DiffList[0]; } }
+
+	/// <summary>
+	/// Boss mode with the armor at its top level and the given challenges left: pays exactly the
+	/// first boss's coin cost and fights it; returns the scene the lobby asked for (null: none).
+	/// </summary>
+	static string FightFirstBoss(int challenges)
+	{
 		DataLoading.EnsureGameData();
 		Gang g = GameData.Singleton.CurrentGang;
 		g.SetArmorLevel(g.ArmorM.MaxLevel);
 		g.Count();
 		LobbyScene s = LobbyScene.Open();
 		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
-		GameData.Singleton.BossChallengeCount = 3;
+		GameData.Singleton.BossChallengeCount = challenges;
 		KXBossSelectPanel boss = s.Open<KXBossSelectPanel>(Lobby.BOSS_MODE);
-		BossConfig bc = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0];
-		P.TotalCoin = bc.ExpenseCost;
+		P.TotalCoin = FirstBoss.ExpenseCost;
 		string loaded = null;
 		EngineLoop.SceneBuilder = name => loaded = name;
 
 		boss.ChallengeItems[0].BtnClick();
 		s.Lobby.LobbyDialog.ButtonOnClick();
 		s.Frames(3);
-
-		Assert.Equal(0, P.TotalCoin);
-		Assert.Equal("Battle", loaded);
-		Assert.Same(bc, GameData.Singleton.CurrentBC);
-		Assert.Equal(Game.GameMode.BossMode, Game._GameMode);
+		return loaded;
 	}
 
 	[Fact]
@@ -348,24 +358,9 @@ public class LobbyTests
 	[Fact]
 	public void BossChallengeWithNoChallengesLeftChargesNothing()
 	{
-		DataLoading.EnsureGameData();
-		Gang g = GameData.Singleton.CurrentGang;
-		g.SetArmorLevel(g.ArmorM.MaxLevel);
-		g.Count();
-		LobbyScene s = LobbyScene.Open();
-		GameData.Singleton.STime = new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
-		GameData.Singleton.BossChallengeCount = 0;
-		KXBossSelectPanel boss = s.Open<KXBossSelectPanel>(Lobby.BOSS_MODE);
-		P.TotalCoin = GameData.Singleton.BcContainer.ConfigList[0].DiffList[0].ExpenseCost;
-		string loaded = null;
-		EngineLoop.SceneBuilder = name => loaded = name;
+		Assert.Null(FightFirstBoss(0));
 
-		boss.ChallengeItems[0].BtnClick();
-		s.Lobby.LobbyDialog.ButtonOnClick();
-		s.Frames(3);
-
-		Assert.Equal(GameData.Singleton.BcContainer.ConfigList[0].DiffList[0].ExpenseCost, P.TotalCoin);
-		Assert.Null(loaded);
+		Assert.Equal(FirstBoss.ExpenseCost, P.TotalCoin);
 	}
 
 	[Fact]

@@ -224,12 +224,7 @@ public static partial class Program
 	/// </summary>
 	private static void BuildBattle()
 	{
-		GameObject cam = new GameObject("Main Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().orthographic = true;
-		cam.GetComponent<Camera>().orthographicSize = 10;
-		cam.transform.position = new Vector3(0, 20, 0);
-		cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+		BuildMainCamera();
 		new GameObject("Background").AddComponent<BGScroller>().tileSizeZ = 10;
 
 		GameObject root = BuildUIRoot();
