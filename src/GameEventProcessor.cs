@@ -64,7 +64,7 @@ public class GameEventProcessor
 	/// </summary>
 	public void Update(float deltaTime)
 	{
-		List<PendingEvent> due = new List<PendingEvent>();
+		List<PendingEvent> due = null;
 		lock (mLock)
 		{
 			mTime += deltaTime;
@@ -72,10 +72,18 @@ public class GameEventProcessor
 			{
 				if (mQueue[i].mDueTime <= mTime)
 				{
+					if (due == null)
+					{
+						due = new List<PendingEvent>();
+					}
 					due.Add(mQueue[i]);
 					mQueue.RemoveAt(i--);
 				}
 			}
+		}
+		if (due == null)
+		{
+			return;
 		}
 		foreach (PendingEvent p in due)
 		{
