@@ -215,13 +215,7 @@ public static class CombatPrefabs
 	/// </summary>
 	public static void BuildScene()
 	{
-		GameObject cam = new GameObject("Main Camera");
-		cam.tag = "MainCamera";
-		Camera c = cam.AddComponent<Camera>();
-		c.orthographic = true;
-		c.orthographicSize = 10;
-		cam.transform.position = new Vector3(0, 20, 0);
-		cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+		Program.BuildMainCamera();
 
 		GameObject root = new GameObject("UI Root");
 		Child(root, "Camera").AddComponent<Camera>();

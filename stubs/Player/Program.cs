@@ -152,7 +152,7 @@ public static partial class Program
 	/// Top-down main camera over the ground plane (y = 0), which the lobby's hangar demo and the
 	/// battle look at.
 	/// </summary>
-	private static void BuildMainCamera()
+	public static void BuildMainCamera()
 	{
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
