@@ -217,7 +217,7 @@ public class GameScene
 	}
 
 	/// <summary>
-	/// Resets the preload and results, loads enemy stats once per process for the stage difficulty,
+	/// Resets the preload and results, loads enemy stats for this battle's difficulty,
 	/// and loads the mode's stage. It then computes the view bounds and spawn points, which
 	/// SpawnGroup needs before any crew spawns.
 	/// </summary>
@@ -233,7 +233,6 @@ public class GameScene
 
 		if (Game._RunMode != Game.RunMode.OfflineTest) {
 
-			if (mAllAircraftInfo == null) {
 				mAllAircraftInfo = new Dictionary<int, AircraftInfo>();
 				ArrayList enemySettingListTemp = GameData.Singleton.EnemySettingContainer.GetEasySetting();
 				if(Game._GameMode == Game.GameMode.BossMode)
@@ -273,8 +272,6 @@ public class GameScene
 						KXDebug.LogError(ai.id + "已经存在");
 					}
 				}
-
-			}
 
 			mBGScroller = BGScroller.Singleton;
 			mBGScroller.Initialize(new RushLine());

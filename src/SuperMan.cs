@@ -71,8 +71,6 @@ public class SuperMan : Aircraft
     private float mInvulnerableTimer;
     private float mRageDurationTime;
     private float mMultipleScore = 1;
-    private int mBombNum;
-    private int mShieldNum;
 
     class SuperManAnimator : ActorAnimator
     {
@@ -103,8 +101,9 @@ public class SuperMan : Aircraft
     public List<Pet> Pet { get { return mPets; } }
     public float RageDurationTime { get { return mRageDurationTime; } }
     public float MultipleScore { get { return mMultipleScore; } }
-    public int BombNum { get { return mBombNum; } set { mBombNum = value; } }
-    public int ShieldNum { get { return mShieldNum; } set { mShieldNum = value; } }
+    // The hero's bombs and shields are the player's stock.
+    public int BombNum { get { return PlayerInfo.Singleton.TotalBomb; } set { PlayerInfo.Singleton.TotalBomb = value; } }
+    public int ShieldNum { get { return PlayerInfo.Singleton.TotalShield; } set { PlayerInfo.Singleton.TotalShield = value; } }
 
     /// <summary>
     /// The hero portrait of the battle HUD.
@@ -220,8 +219,6 @@ public class SuperMan : Aircraft
 
         Towards2Target = false;
         mMultipleScore = 1;
-        mBombNum = PlayerInfo.Singleton.TotalBomb;
-        mShieldNum = PlayerInfo.Singleton.TotalShield;
         Invincible = true;
     }
 

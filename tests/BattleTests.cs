@@ -103,10 +103,10 @@ public class BattleTests : IDisposable
 			: goods == 10007 ? p.TotalDiamond : GameData.Singleton.MaterialPackage.GetQtyById(goods);
 	}
 
-	void StartStory(string level)
+	void StartStory(string level, StageContainer stages = null)
 	{
 		Game._GameMode = Game.GameMode.Story;
-		GameData.Singleton.CurrentStage = GameData.Singleton.EastStageContainer.StageList[0] as StageInfo;
+		GameData.Singleton.CurrentStage = (stages ?? GameData.Singleton.EastStageContainer).StageList[0] as StageInfo;
 		Battle.SetLevelName(level);
 		mScene.OnGameUninitialize();
 		Game.Singleton.SwitchSceneAsyncWaitSignal("Battle", mScene.ResetSignal, mScene.SignalCheck, true);
@@ -227,6 +227,18 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void ABattleAfterAnotherTakesTheEnemyTableOfItsOwnDifficulty()
+	{
+		StartStory("Ep001");
+		RunToPlay();
+		Assert.Equal(10, mScene.AllAircraftInfo[80010].mScore);	// EnemySettingEasy.csv
+		StartStory("Ep001", GameData.Singleton.NormalStageContainer);
+		RunToPlay();
+		Assert.Equal(StageDifficulty.NORMAL, mScene.SDifficulty);
+		Assert.Equal(20, mScene.AllAircraftInfo[80010].mScore);	// EnemySettingNormal.csv
+	}
+
+	[Fact]
 	public void BossModeWonAfterTheWarningEndsInTheLobbyResult()
 	{
 		Game._GameMode = Game.GameMode.BossMode;
@@ -267,13 +279,30 @@ public class BattleTests : IDisposable
 		Assert.Equal(coin + 100, PlayerInfo.Singleton.TotalCoin);
 		Assert.Equal(1, mScene.GameTimeScale);
 
-		// The battle gift is priced 0 but not free: the billing stand-in must answer paid.
+		// The battle pack takes 10 diamonds for a bomb and a shield, the hero's in this battle and saved.
+		PlayerInfo.Singleton.TotalDiamond = 25;
+		int bombs = PlayerInfo.Singleton.TotalBomb, shields = PlayerInfo.Singleton.TotalShield;
+		battle.PopFreeGift(102);
+		battle.KXGiftPackagePanel.Purchase();
+		Assert.Equal(15, PlayerInfo.Singleton.TotalDiamond);
+		Assert.Equal(new[] { bombs + 1, shields + 1 }, new[] { mScene.mSuperMan.BombNum, mScene.mSuperMan.ShieldNum });
+		EngineLoop.Step(0.02f);
+		Assert.Equal((shields + 1).ToString(), LobbyScene.Saved("TotalShield"));
+
+		// Short of diamonds, it opens the shop, whose cards pay real money: unpaid grants nothing.
 		PlayerInfo.Singleton.TotalDiamond = 0;
 		battle.PopFreeGift(102);
-		Billing.PaymentStub.Result = 0;
 		battle.KXGiftPackagePanel.Purchase();
-		Billing.PaymentStub.Result = 1;
 		Assert.True(battle.BattlePurchase.gameObject.activeSelf);
+		EngineLoop.Step(0.02f);
+		KXPurchaseCardItem card = battle.BattlePurchase.KXPurchase.CardItems[0];
+		GameObject button = card.kxButton.gameObject;
+		UIEventListener.Get(button).onClick(button);
+		Assert.Equal(0, PlayerInfo.Singleton.TotalDiamond);
+		Billing.PaymentStub.Result = 0;
+		UIEventListener.Get(button).onClick(button);
+		Billing.PaymentStub.Result = 1;
+		Assert.Equal(((Diamond)card.o).AddQty, PlayerInfo.Singleton.TotalDiamond);
 		battle.BattlePurchase.Close();
 		Assert.Equal(1, mScene.GameTimeScale);
 	}

@@ -219,8 +219,8 @@ public static partial class Program
 	/// <summary>
 	/// Battle: the top-down orthographic main camera over the ground plane, the background
 	/// scroller, the HUD GameScene finds under "UI Root", the battle tutorial and the Battle state
-	/// with its shade, debug labels, gift panel, diamond shop and revive dialog (the last three
-	/// start hidden).
+	/// with its shade, debug labels, gift panel, diamond shop (three purchase cards,
+	/// each tapped by its button) and revive dialog (the last three start hidden).
 	/// </summary>
 	private static void BuildBattle()
 	{
@@ -263,6 +263,23 @@ public static partial class Program
 		GameObject shop = Child(root, "BattlePurchase");
 		shop.SetActive(false);
 		battle.BattlePurchase = shop.AddComponent<BattlePurchase>();
+		KXDialogItemPurchase cards = battle.BattlePurchase.KXPurchase = Child(shop, "Cards").AddComponent<KXDialogItemPurchase>();
+		cards.CardItems = new List<KXPurchaseCardItem>();
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject go = Child(shop, "Cards/Card" + i);
+			KXPurchaseCardItem card = go.AddComponent<KXPurchaseCardItem>();
+			card.ObjectSprite = Child(go, "Object").AddComponent<UISprite>();
+			card.PurchaseBtn = Child(go, "PurchaseBtn").AddComponent<UISprite>();
+			card.kxButton = card.PurchaseBtn.gameObject.AddComponent<KXButton>();
+			card.kxButton.onSpineClick.Add(new EventDelegate(card.Purchase));
+			card.FirstText = Child(go, "FirstText").AddComponent<UILabel>();
+			card.SecondText = Child(go, "SecondText").AddComponent<UILabel>();
+			card.ThirdlyText = Child(go, "ThirdlyText").AddComponent<UILabel>();
+			card.DiamondPriceLabel = Child(go, "DiamondPrice").AddComponent<UILabel>();
+			card.CoinPriceLabel = Child(go, "CoinPrice").AddComponent<UILabel>();
+			cards.CardItems.Add(card);
+		}
 
 		GameObject revive = Child(root, "Revive");
 		revive.SetActive(false);
