@@ -116,6 +116,7 @@ public class Game : MonoBehaviour
 
 	private List<Action> mMainThreadQueue = new List<Action>();
 	private readonly object mQueueLock = new object();
+	private int mMainThreadId;
 
 	private bool mStaminaCounting;
 	private int mStaminaSeconds;		// seconds left until stamina is full
@@ -146,6 +147,7 @@ public class Game : MonoBehaviour
 			return;
 		}
 		Singleton = this;
+		mMainThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
 		DontDestroyOnLoad(gameObject);
 		mBGMSource = gameObject.AddComponent<AudioSource>();
 	}
@@ -338,10 +340,16 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs the action in the next Update, in the order queued; safe from any thread.
+	/// Runs the action at once on the main thread; from another thread, in the next Update, in the
+	/// order queued.
 	/// </summary>
 	public void QueueOnMainThread(Action a)
 	{
+		if (System.Threading.Thread.CurrentThread.ManagedThreadId == mMainThreadId)
+		{
+			a();
+			return;
+		}
 		lock (mQueueLock)
 		{
 			mMainThreadQueue.Add(a);

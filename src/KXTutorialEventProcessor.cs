@@ -275,9 +275,10 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
                 mWaveTriggerIndex = Convert.ToInt32(next.mTriggerParam);
             }
             DetermineDelayTime(next);
-            // Zero delay, or a non-Delay trigger, tries to enter at once; if the trigger is not
-            // met yet, UpdateEvents keeps retrying.
-            if (mNextEventTimer <= 0)
+            // Zero delay, or a non-Delay trigger, tries to enter at once when the event's scene
+            // and location are the current ones; else, or if the trigger is not met yet,
+            // UpdateEvents keeps retrying.
+            if (mNextEventTimer <= 0 && MatchSceneName(next.mSceneName) && MatchLocationName(next.mLocation))
             {   // 尝试立即启动下一个事件
                 WaitEnterEvent(kxt);
             }

@@ -279,8 +279,7 @@ public class PetModel : CombatantUnit , IResolver
 	}
 	
 	public void UpgradeDbValue(string[] cols,string[] colsvalues){
-		// The write is queued onto the main thread, so the database row is updated after this call
-		// returns, not during it.
+		// The write runs on the main thread: at once when called there, else in its next Update.
 		Game.Singleton.QueueOnMainThread(()=>{
 			// Only the row whose petId equals this Id is updated. Columns[0] is the key and
 			// Columns[1] is the level.

@@ -181,24 +181,36 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void LuckyDrawIsFreeOnceAfterCheckInThenCostsDiamonds()
+	public void LuckyDrawIsFreeOnceAfterCheckInThenCostsDiamondsAndTheBarShowsTheSavedBalances()
 	{
 		LobbyScene s = LobbyScene.Open();
-		P.TotalDiamond = 10;
+		P.TotalDiamond = 108;
 		int coins = P.TotalCoin;
 		int cards = Cards(30301);
 		KXLuckyDrawPanel draw = s.Open<KXLuckyDrawPanel>(Lobby.LUCKY_DRAW);
+		KXPlayerPropertyPanel bar = s.Panel<KXPlayerPropertyPanel>();
+		Action barShowsSaved = () =>
+		{
+			Assert.Equal(LobbyScene.Saved("TotalCoin"), bar.Coin.transform.Find("Num").GetComponent<UILabel>().text);
+			Assert.Equal(LobbyScene.Saved("TotalDiamond"), bar.Diamond.transform.Find("Num").GetComponent<UILabel>().text);
+		};
 
 		draw.OneStep2();
 		s.Frames(20);
-		Assert.Equal(10, P.TotalDiamond);
+		Assert.Equal(108, P.TotalDiamond);
 		Assert.Equal(1, PlayerPrefs.GetInt("lucky_draw_one"));
 		Assert.Equal(1, (P.TotalCoin - coins) / 1000 + Cards(30301) - cards);
+		barShowsSaved();
 
 		draw.OneMore();
 		s.Frames(20);
-		Assert.Equal(0, P.TotalDiamond);
+		Assert.Equal(98, P.TotalDiamond);
 		Assert.Equal(2, (P.TotalCoin - coins) / 1000 + Cards(30301) - cards);
+		barShowsSaved();
+
+		draw.TenMore();
+		s.Frames(20);
+		barShowsSaved();
 	}
 
 	[Fact]

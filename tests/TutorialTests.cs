@@ -77,6 +77,42 @@ public class TutorialTests
 		Assert.False(kxt.IsEventFinished(201));
 	}
 
+	[Fact]
+	public void CardFlipChainShows201OnTheFlipAnd430OnMainWhoseTapOpensBossMode()
+	{
+		LobbyScene s = LobbyScene.Open();
+		Program.RegisterTutorialBubbles();
+		new GameObject("LobbyTutorial").AddComponent<LobbyTutorial>();
+		int exceptions = 0;
+		Application.RegisterLogCallback((text, stack, type) => exceptions += type == LogType.Exception ? 1 : 0);
+		KXTutorial kxt = KXTutorial.Singleton;
+		try
+		{
+			s.Open<KXPanel>(Lobby.ROUND_REWARD);
+			Step(5);
+			Assert.Equal(kxt.GetEvent(201).mBubbleText, UnityEngine.Object.FindObjectOfType<DialogueBubble>().transform.Find("Label").GetComponent<UILabel>().text);
+
+			Tap();
+			Assert.Equal(430, kxt.CurEvent.mID);
+			Step(5);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<DialogueBubble>());
+
+			KXMainPanel main = s.Open<KXMainPanel>(Lobby.MAIN);
+			Step(5);
+			Assert.Equal(kxt.GetEvent(430).mBubbleText, UnityEngine.Object.FindObjectOfType<DialogueBubble>().transform.Find("Label").GetComponent<UILabel>().text);
+			Tap();
+			Assert.True(kxt.IsEventFinished(430));
+			main.Go2BossMode();
+			s.Frames(2);
+			Assert.Equal(Lobby.BOSS_MODE.ToString(), Lobby.LocationName);
+			Assert.Equal(0, exceptions);
+		}
+		finally
+		{
+			Application.RegisterLogCallback(null);
+		}
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
