@@ -108,13 +108,21 @@ public class StartTests
 		string cachedSign = Path.Combine(save, "Sign.csv");
 		DateTime stamp = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		File.SetLastWriteTimeUtc(cachedSign, stamp);
-		Assert.Contains("Game state: Login", RunPlayer(save, 120, true));
+		string equal = RunPlayer(save, 120, true);
+		Assert.Contains("Game state: Login", equal);
 		Assert.Equal(stamp, File.GetLastWriteTimeUtc(cachedSign));
+		Assert.DoesNotContain("GET /download/Sign.csv", equal);
 
 		string version = Path.Combine(save, "Version.csv");
 		File.WriteAllText(version, File.ReadAllText(version).Replace("\r\n1,1.0.0,", "\r\n0,1.0.0,"));
-		Assert.Contains("Game state: Login", RunPlayer(save, 120, true));
+		string older = RunPlayer(save, 120, true);
+		Assert.Contains("Game state: Login", older);
 		Assert.NotEqual(stamp, File.GetLastWriteTimeUtc(cachedSign));
+		foreach (string table in CsvMgr.GetInstance().ParserVersion(File.ReadAllText(version)).files.Keys)
+		{
+			Assert.Contains("GET /download/" + table + " HTTP/1.1 200", older);
+		}
+		Assert.DoesNotContain("md5", older);
 		Assert.Equal(DataLoading.ReadShipped(Csv.VersionName), File.ReadAllText(version));
 		Directory.Delete(save, true);
 	}

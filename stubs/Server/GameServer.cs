@@ -8,7 +8,7 @@
  *                                             code, 2 this device already used it, 3 used by another
  * The redeem codes (code,giftId) are read from Server/RedeemCodes.csv beside the build; each server
  * remembers the codes used while it runs. Start() serves on a free port and returns it; the Player
- * points WWW.HostMap at it.
+ * points WWW.HostMap at it. Each request it answers is printed to the console.
  */
 using System;
 using System.Collections.Generic;
@@ -83,6 +83,7 @@ namespace Server
 							body = Encoding.UTF8.GetBytes(Redeem(Get(query, "cdk"), Get(query, "androidId")));
 					}
 				}
+				Console.WriteLine("Server: " + requestLine + (body != null ? " 200" : " 404"));
 				string head = body != null
 					? "HTTP/1.1 200 OK\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"
 					: "HTTP/1.1 404 Not Found\r\nContent-Length: 0\r\nConnection: close\r\n\r\n";

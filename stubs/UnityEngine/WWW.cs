@@ -1,13 +1,13 @@
 // Stand-in for the Unity engine API (WWW, YieldInstruction, WaitForSeconds, AsyncOperation, Coroutine).
 // WWW reads file:// URLs and plain paths at once; an http(s) URL whose host is in WWW.HostMap (host API) is
-// fetched for real from the mapped address on a background task; any other http URL fails with an error.
+// fetched for real from the mapped address asynchronously (no thread is held while it waits); any other
+// http URL fails with an error.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 using System.Web;
 
 namespace UnityEngine
@@ -66,7 +66,7 @@ namespace UnityEngine
                         if (!HostMap.TryGetValue(uri.Authority, out mapped)) HostMap.TryGetValue(uri.Host, out mapped);
                 if (mapped == null) { Finish(null, "Couldn't resolve host name"); return; }
                 var target = new Uri("http://" + mapped + uri.PathAndQuery);
-                Task.Run(() => Fetch(target));
+                Fetch(target);
                 return;
             }
             string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url;
@@ -75,14 +75,13 @@ namespace UnityEngine
             catch (Exception) { Finish(null, "Couldn't open file " + path); }
         }
 
-        void Fetch(Uri target)
+        async void Fetch(Uri target)
         {
             try
             {
-                using (HttpResponseMessage resp = sHttp.Send(new HttpRequestMessage(HttpMethod.Get, target)))
+                using (HttpResponseMessage resp = await sHttp.GetAsync(target))
                 {
-                    byte[] body;
-                    using (var ms = new MemoryStream()) { resp.Content.ReadAsStream().CopyTo(ms); body = ms.ToArray(); }
+                    byte[] body = await resp.Content.ReadAsByteArrayAsync();
                     Finish(body, resp.IsSuccessStatusCode ? null : (int)resp.StatusCode + " " + resp.ReasonPhrase);
                 }
             }
