@@ -47,7 +47,7 @@ namespace Server
 			while (true)
 			{
 				TcpClient client = listener.AcceptTcpClient();
-				ThreadPool.QueueUserWorkItem(_ => Answer(client));
+				new Thread(() => Answer(client)) { IsBackground = true }.Start();
 			}
 		}
 
