@@ -78,22 +78,22 @@ public class BattleTests : IDisposable
 		LobbyScene.Prefab(KXItemUIStruct.PREFAB_UI_ITEM_LOTTERY_CARD, typeof(KXLotteryCardItem));
 		mLobby = new LobbyScene();
 		mLobby.Build();
-		KXLotteryCardPanel cards = Child(mLobby.UIRoot, "RoundRewardPanel").AddComponent<KXLotteryCardPanel>();
+		KXLotteryCardPanel cards = Program.Child(mLobby.UIRoot, "RoundRewardPanel").AddComponent<KXLotteryCardPanel>();
 		LobbyScene.Fill(cards, 0);
 		mLobby.Lobby.RoundRewardPanel = cards;
-		KXBattleResultPanel result = Child(mLobby.UIRoot, "BattleResultPanel").AddComponent<KXBattleResultPanel>();
+		KXBattleResultPanel result = Program.Child(mLobby.UIRoot, "BattleResultPanel").AddComponent<KXBattleResultPanel>();
 		mLobby.Lobby.BattleResultPanel = result;
-		result.mStoryWinCount = Child(result.gameObject, "Story");
-		result.mBossWinCount = Child(result.gameObject, "Boss");
-		result.mFail = Child(result.gameObject, "Fail");
+		result.mStoryWinCount = Program.Child(result.gameObject, "Story");
+		result.mBossWinCount = Program.Child(result.gameObject, "Boss");
+		result.mFail = Program.Child(result.gameObject, "Fail");
 		foreach (string path in new[] { "Story/Result/CompleteTime/TimeText", "Story/Result/KillEnemy/KillText", "Story/Result/ScoreAddition/Num",
 			"Story/Result/CoinIcon/CoinText", "Story/Result/CoinAddition/Num", "Story/Score/Group/ScoreText", "Story/Coin/Group/Text",
 			"Boss/Result/CompleteTime/TimeText", "Boss/Result/BaseScore/Text", "Boss/Result/ScoreAddition/Num", "Boss/Score/Group/ScoreText",
 			"Boss/Buttons/RewardIcon/RewardName", "Boss/Buttons/RewardIcon/RewardQty" })
-			Child(result.gameObject, path).AddComponent<UILabel>();
-		Child(result.gameObject, "Boss/Buttons/RewardIcon").AddComponent<UISprite>();
+			Program.Child(result.gameObject, path).AddComponent<UILabel>();
+		Program.Child(result.gameObject, "Boss/Buttons/RewardIcon").AddComponent<UISprite>();
 		foreach (string path in new[] { "Story/Star/1/star", "Story/Star/2/star", "Story/Star/3/star", "Story/Buttons", "Boss/ChallengeSuccess/Vip", "Boss/Double" })
-			Child(result.gameObject, path);
+			Program.Child(result.gameObject, path);
 	}
 
 	static int Owned(int goods)

@@ -39,21 +39,6 @@ public static class CombatPrefabs
 		return go;
 	}
 
-	public static GameObject Child(GameObject parent, string path)
-	{
-		foreach (string name in path.Split('/'))
-		{
-			Transform t = parent.transform.Find(name);
-			if (t == null)
-			{
-				t = new GameObject(name).transform;
-				t.parent = parent.transform;
-			}
-			parent = t.gameObject;
-		}
-		return parent;
-	}
-
 	public static void Register(string path, GameObject prefab)
 	{
 		Resources.Register(path, prefab);
@@ -69,7 +54,7 @@ public static class CombatPrefabs
 
 	static void Body(GameObject go)
 	{
-		GameObject body = Child(go, "body");
+		GameObject body = Program.Child(go, "body");
 		body.AddComponent<SkeletonAnimation>();
 		body.AddComponent<Renderer>();
 	}
@@ -100,7 +85,7 @@ public static class CombatPrefabs
 		Collider(go, 1f);
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		Body(go);
-		GameObject power = Child(go, "PowerMax_Effect");
+		GameObject power = Program.Child(go, "PowerMax_Effect");
 		power.SetActive(false);
 		SuperMan sm = go.AddComponent<SuperMan>();
 		sm.PowerMax_Effect = power;
@@ -138,7 +123,7 @@ public static class CombatPrefabs
 		GameObject go = Prefab("Boss_Prefab_" + id);
 		Collider(go, 2f);
 		Body(go);
-		GameObject em = Child(go, "gun");
+		GameObject em = Program.Child(go, "gun");
 		BulletEmitter e = em.AddComponent<BulletEmitter>();
 		e.BulletPrefab = EnemyBulletPrefab;
 		e.EmitInterval = 0.5f;
@@ -154,8 +139,8 @@ public static class CombatPrefabs
 	{
 		GameObject go = Prefab("Aircraft_lifebar");
 		Lifebar bar = go.AddComponent<Lifebar>();
-		bar.Background = Child(go, "bg").AddComponent<UISprite>();
-		bar.Foreground = Child(go, "fg").AddComponent<UISprite>();
+		bar.Background = Program.Child(go, "bg").AddComponent<UISprite>();
+		bar.Foreground = Program.Child(go, "fg").AddComponent<UISprite>();
 		Register("Prefabs/UI/Aircraft_lifebar", go);
 	}
 
@@ -166,7 +151,7 @@ public static class CombatPrefabs
 	{
 		GameObject go = Prefab("SpeedLine_Effect");
 		go.AddComponent<Rigidbody>();
-		Child(go, "body").AddComponent<TweenAlpha>();
+		Program.Child(go, "body").AddComponent<TweenAlpha>();
 		Register("Prefabs/Effect/SpeedLine_Effect", go);
 	}
 
@@ -218,19 +203,19 @@ public static class CombatPrefabs
 		Program.BuildMainCamera();
 
 		GameObject root = new GameObject("UI Root");
-		Child(root, "Camera").AddComponent<Camera>();
+		Program.Child(root, "Camera").AddComponent<Camera>();
 		foreach (string slot in new[] { "skill_bg", "shield_bg" })
 		{
-			GameObject bg = Child(root, slot);
+			GameObject bg = Program.Child(root, slot);
 			bg.AddComponent<UISprite>();
-			GameObject time = Child(bg, "time");
+			GameObject time = Program.Child(bg, "time");
 			time.AddComponent<UILabel>();
-			Child(time, "cd").AddComponent<UISprite>();
+			Program.Child(time, "cd").AddComponent<UISprite>();
 		}
-		GameObject player = Child(root, "player");
-		Child(Child(player, "score_desc"), "score").AddComponent<UILabel>();
-		Child(Child(player, "level"), "value").AddComponent<UILabel>();
-		Child(Child(player, "head"), "icon").AddComponent<UISprite>();
+		GameObject player = Program.Child(root, "player");
+		Program.Child(Program.Child(player, "score_desc"), "score").AddComponent<UILabel>();
+		Program.Child(Program.Child(player, "level"), "value").AddComponent<UILabel>();
+		Program.Child(Program.Child(player, "head"), "icon").AddComponent<UISprite>();
 
 		new GameObject("Background").AddComponent<BGScroller>().tileSizeZ = 10;
 		new GameObject("Battle").AddComponent<CombatState>();

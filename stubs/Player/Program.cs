@@ -200,7 +200,7 @@ public static partial class Program
 		lobby.GiftPackagePanel = Child(root, "GiftPackage").AddComponent<KXGiftPackagePanel>();
 	}
 
-	private static GameObject Child(GameObject parent, string path)
+	public static GameObject Child(GameObject parent, string path)
 	{
 		GameObject go = parent;
 		foreach (string name in path.Split('/'))
