@@ -254,8 +254,8 @@ public class ArmorDemo
 			return;
 		}
 
-		// Only ids 50001..50005 set this array. Any other id leaves it null, and
-		// EmitterName.Length below throws.
+		// Only ids 50001..50005 set this array. Any other id leaves it null, and the loop below
+		// then adds four schedules with no emitter.
 		string[] EmitterName = null;
 		
 		switch (id)
@@ -287,7 +287,7 @@ public class ArmorDemo
 		// One schedule per level, in order L01..L04, so schedule index matches mAttackStateIndex.
 		mSuperManAttackStateSchedules = new List<AttackStateSchedule>();
 
-		for (int i = 0; i < EmitterName.Length; i++)
+		for (int i = 0; i < 4; i++)
 		{
 			AttackStateSchedule attackStateSchedule = new AttackStateSchedule();
 			if (EmitterName != null)
@@ -572,9 +572,8 @@ public class ArmorDemo
 		{
 			BulletEmitter bullemit = pet2.GetBulletEmitterByIndex(i) as BulletEmitter;
 			Quaternion quat = bullemit.transform.localRotation;
-			// The new rotation takes raw quaternion components for x and z, and only the y angle
-			// is mirrored.
-			bullemit.transform.localRotation = Quaternion.Euler(new Vector3(quat.x, -quat.eulerAngles.y, quat.z));
+			// The new rotation keeps the x and z angles, and only the y angle is mirrored.
+			bullemit.transform.localRotation = Quaternion.Euler(new Vector3(quat.eulerAngles.x, -quat.eulerAngles.y, quat.eulerAngles.z));
 			bullemit.DistributionAngle = -bullemit.DistributionAngle;
 			bullemit.RotatingSpeed = -bullemit.RotatingSpeed;
 		}
@@ -586,7 +585,7 @@ public class ArmorDemo
 			{
 				BulletEmitter bullemit = list[i] as BulletEmitter;
 				Quaternion quat = bullemit.transform.localRotation;
-				bullemit.transform.localRotation = Quaternion.Euler(new Vector3(quat.x, -quat.eulerAngles.y, quat.z));
+				bullemit.transform.localRotation = Quaternion.Euler(new Vector3(quat.eulerAngles.x, -quat.eulerAngles.y, quat.eulerAngles.z));
 				bullemit.DistributionAngle = -bullemit.DistributionAngle;
 				bullemit.RotatingSpeed = -bullemit.RotatingSpeed;
 			}

@@ -64,6 +64,7 @@ public class KXArmorUpgradePanel : KXPanel {
     private Exp CurrentExp;
     private List<Exp> ExpList = new List<Exp>();
     private int CurrentIndex = -1;
+    private List<int> ItemIndexList = new List<int>();
     private ArrayList ExpRequirementList;
 
     private string soundName;
@@ -88,7 +89,8 @@ public class KXArmorUpgradePanel : KXPanel {
         int index = 0;
         // Walks the whole gang list once, starting at the current gang and wrapping with i % size,
         // so the current gang's item is built first and named "0". Gangs that are not available
-        // get no item, so item names count only available gangs.
+        // get no item, so item names count only available gangs; ItemIndexList maps each item to
+        // its gang's list position.
         for (int i = currentIndex; i < (size + currentIndex); i++)
         {
             Gang g = GameData.Singleton.GangContainer.GangList[i % size] as Gang;
@@ -98,15 +100,15 @@ public class KXArmorUpgradePanel : KXPanel {
                 gObj.name = index.ToString();
                 KXUpgradeItem item = gObj.GetComponent<KXUpgradeItem>();
                 item.SetData(g.SuperManM);
+                ItemIndexList.Add(i % size);
                 index++;
             }
         }
 
-        // CurrentIndex keeps the raw list position of the current gang, while the scroll view is
-        // reset with that same number. The two agree only while every gang before it in the list
-        // is available.
+        // CurrentIndex keeps the list position of the current gang, while the scroll view counts
+        // items and opens on item 0, the current gang's.
         CurrentIndex = currentIndex;
-        ScrollViewUtil.Reset(currentIndex);
+        ScrollViewUtil.Reset(0);
         ScrollViewUtil.mOnIndexChangeCallback = OnIndexChangeCallback;
 
         // The requirement table is indexed by armour level: row N holds the experience needed to
@@ -256,10 +258,10 @@ public class KXArmorUpgradePanel : KXPanel {
      * */
     private void OnIndexChangeCallback(int index)
     {
-        if (CurrentIndex != index)
+        if (CurrentIndex != ItemIndexList[index])
         {
-            CurrentIndex = index;
-            SetGangParams(GameData.Singleton.GangContainer.GangList[index] as Gang, true);
+            CurrentIndex = ItemIndexList[index];
+            SetGangParams(GameData.Singleton.GangContainer.GangList[CurrentIndex] as Gang, true);
         }
     }
 

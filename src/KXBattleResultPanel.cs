@@ -377,6 +377,7 @@ public class KXBattleResultPanel : KXPanel
         newStageResult.StageBestTime = currentBattleResult.RoundTime;
         newStageResult.StageBestMaxCombo = currentBattleResult.RoundMaxCombo;
         newStageResult.StageBestStars = currentBattleResult.RoundStars;
+        isBestScore = true;
 
         if (lastStageResult != null)
         {

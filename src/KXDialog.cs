@@ -175,9 +175,11 @@ public class KXDialog : KXPanel
 		if(BottomButtonUISprite != null)
 		{
 			BottomButtonUISprite.spriteName = spriteName;
-			// The animation sprite is assumed set whenever the bottom button sprite is; only the
-			// latter is null-checked.
-			BottomButtonAnimationSprite.spriteName = spriteName;
+			// The animation sprite may be unset even when the bottom button sprite is.
+			if(BottomButtonAnimationSprite != null)
+			{
+				BottomButtonAnimationSprite.spriteName = spriteName;
+			}
 			Game.Singleton.SetSpriteName(BottomButtonUISprite,spriteName);
 			Game.Singleton.SetSpriteName(BottomButtonAnimationSprite,spriteName);
 		}

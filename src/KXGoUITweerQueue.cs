@@ -139,7 +139,7 @@ public class KXGoUITweerQueue
     }
 
     /// <summary>
-    /// Finishing a tweener continues with GoPlay, which reads the game-object queue, not UtQueue.
+    /// Finishing a tweener continues with UtPlay, which plays the next tweener in UtQueue.
     /// </summary>
     public void UtPlay()
     {
@@ -148,7 +148,8 @@ public class KXGoUITweerQueue
             UITweener ut = UtQueue.Dequeue();
             if (ut != null)
             {
-                ut.SetOnFinished(GoPlay);
+                ut.SetOnFinished(UtPlay);
+                ResetTweenAnimAndPlay(ut);
             }
             else
             {

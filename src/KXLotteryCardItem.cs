@@ -88,6 +88,7 @@ public class KXLotteryCardItem : KXItemUI {
 		this.FrontCard.transform.localRotation = Quaternion.Euler (new Vector3 (0, -90, 0));
 		this.LightGo.SetActive(false);
 		this.VipLightGo.SetActive(false);
+		this.GetTipsGo.SetActive(false);
 		this.RewardItem.gameObject.SetActive(false);
 	}
 	/// <summary>

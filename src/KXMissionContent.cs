@@ -47,12 +47,11 @@ public class KXMissionContent : KXUI
     {
         if (!status)
         {
-			ArrayList list = GameData.Singleton.MissionContainer.getMissionList(MissionType);
 			for(int i = 0,itemCount = Grid.transform.childCount;i<itemCount;i++){
 				GameObject go = Grid.transform.GetChild(i).gameObject;
 				KXMissionItem kmi = go.GetComponent<KXMissionItem>();
 				if(kmi != null){
-					kmi.SetMission(list[i] as MissionModel);
+					kmi.UpdateData();
 				}
 			}
 		}

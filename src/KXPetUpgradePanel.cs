@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -43,6 +44,7 @@ public class KXPetUpgradePanel : KXPanel {
 	private bool FightStrikeStatus;
 	
 	private  int CurrentIndex = -1;
+	private List<int> ItemIndexList = new List<int>();
 
 	protected override void UIAwake() {
 		base.UIAwake ();
@@ -70,15 +72,16 @@ public class KXPetUpgradePanel : KXPanel {
 			{
 				GameObject item = KXUI.BuildAndAddChild(ItemParent, KXItemUIStruct.PREFAB_UI_ITEM_UPGRADE);
 				// Items are named by build order, counting only available pets; CurrentIndex still
-				// indexes the full PetList.
+				// indexes the full PetList, and ItemIndexList maps each item to its pet's position.
 				item.name = count.ToString();
 				KXUpgradeItem ui = item.GetComponent<KXUpgradeItem>();
 				ui.SetData(p);
+				ItemIndexList.Add(i % PetCount);
 				count++;
 			}
 		}
 		CurrentIndex = currentIndex;
-		ScrollViewUtil.Reset(currentIndex);
+		ScrollViewUtil.Reset(0);
 		ScrollViewUtil.mOnIndexChangeCallback = OnIndexChangeCallback;
 	}
 
@@ -120,8 +123,8 @@ public class KXPetUpgradePanel : KXPanel {
 	}
 
 	private void OnIndexChangeCallback(int index){
-		if (CurrentIndex != index) {
-			CurrentIndex = index;
+		if (CurrentIndex != ItemIndexList[index]) {
+			CurrentIndex = ItemIndexList[index];
 			SetPetParams((GameData.Singleton.GangContainer.PetList[CurrentIndex] as PetModel));
 		}
 	}

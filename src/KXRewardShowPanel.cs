@@ -26,8 +26,9 @@ public class KXRewardShowPanel : KXPanel {
 		ResetTweenAnimAndPlay (RewardTa);
 		ResetTweenAnimAndPlay (TitleTa);
 		
-		// Hide and the delegate run one second later; a null model still shows and closes the
-		// popup.
+		// Hide and the delegate run one second after the latest call; a null model still shows
+		// and closes the popup.
+		CancelInvoke ("UIHide");
 		Invoke ("UIHide", 1);
 	}
 
@@ -45,6 +46,7 @@ public class KXRewardShowPanel : KXPanel {
 		ResetTweenAnimAndPlay (RewardTa);
 		ResetTweenAnimAndPlay (TitleTa);
 		
+		CancelInvoke ("UIHide");
 		Invoke ("UIHide", 1);
 	}
 

@@ -176,9 +176,9 @@ public class KXScrollViewUtil : KXUI
 
     public void Remove(int position)
     {
-        // Destroy is deferred to the end of the frame, so the childCount read by Reset(0) still
+        // DestroyImmediate removes the child at once, so the childCount read by Reset(0) no longer
         // includes the removed item.
-        Destroy(this.mUIWrapContent.transform.GetChild(position).gameObject);
+        DestroyImmediate(this.mUIWrapContent.transform.GetChild(position).gameObject);
         Reset(0);
     }
 

@@ -69,11 +69,12 @@ public class KXStageItem : KXUI
 	
 	
     /// <summary>
-    /// Pads the ID to three digits, so 7 becomes "007"; IDs of three or more digits add nothing. It
-    /// appends to stageString, so calling SetStageInfo again on the same item adds to the old text.
+    /// Pads the ID to three digits, so 7 becomes "007"; IDs of three or more digits stay as they
+    /// are. Each call replaces the old text.
     /// </summary>
     private void setStageId(int stage)
     {
+        stageString = string.Empty;
         int nHaving = stage.ToString().Length;
         if (nHaving < 3)
         {
@@ -81,8 +82,8 @@ public class KXStageItem : KXUI
             {
                 stageString += "0";
             }
-            stageString += stage;
         }
+        stageString += stage;
     }
 
 	

@@ -94,9 +94,8 @@ public class KXUpgradePanel : KXPanel {
         }
         ShowStatus = true;
 
-        // This index is used into the filtered GangList. If that list's order differs from the
-        // container's, the wrong gang may be shown.
-        index = GameData.Singleton.GangContainer.GetCurrentGangIndexById();
+        // The current gang's position in the filtered GangList.
+        index = GangList.IndexOf(GameData.Singleton.CurrentGang);
 
         Game.Singleton.SetSpriteName(SuperManBg, ResourceNameUtil.BuildResourceName(GameData.Singleton.CurrentGang.ArmorM.Id, ResourceCatelog.ARMOR, ResourceDetail.BACK));
         SuperManUISprite1.alpha = 1;

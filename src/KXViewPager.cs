@@ -100,11 +100,11 @@ public class KXViewPager : KXUI
         {
             ItemsTp = ItemsParentsGo.GetComponent<TweenPosition>();
         }
-        // Iterating a Transform yields Transforms, so casting each child to GameObject throws if
-        // any child exists.
-        foreach (GameObject go in ItemsTransform)
+        // Iterating a Transform yields its child Transforms; their objects go at the end of the
+        // frame, so the layout below takes the items from GoList, not from the children.
+        foreach (Transform child in ItemsTransform)
         {
-            Destroy(go);
+            Destroy(child.gameObject);
         }
 
         if (ItemsParentsGo != null)
@@ -125,7 +125,7 @@ public class KXViewPager : KXUI
                 }
                 t.parent            = ItemsTransform;
                 t.localPosition     = Vector2.zero;
-                t.localScale        = Vector2.one;
+                t.localScale        = Vector3.one;
             }
         }
 
@@ -287,7 +287,7 @@ public class KXViewPager : KXUI
         // 2 at -1060 when MaxX is 530.
         for (int i = 0, length = ItemCount; i < length; i++)
         {
-            Transform t = ItemsTransform.GetChild(i);
+            Transform t = GoList[i].transform;
             Vector3 v = new Vector3(i * MaxX, t.localPosition.y, t.localPosition.z);
             Vector3 v1 = new Vector3(i * -MaxX, ItemsTransform.localPosition.y, ItemsTransform.localPosition.z);
             t.localPosition = v;
@@ -298,9 +298,8 @@ public class KXViewPager : KXUI
 
     void UpdatePosition()
     {
-        // v3List holds child offsets, which are positive, so this places the parent at the mirror
-        // of updateV3List.
-        ItemsTransform.localPosition = v3List[Position];
+        // updateV3List holds the parent's target for each page, the mirror of the child offsets.
+        ItemsTransform.localPosition = updateV3List[Position];
     }
 
     void UpdatePositionAnimation()

@@ -21,6 +21,7 @@ public class TestUpgrade : KXPanel {
         aLevel = gang.ArmorM.Level;
         sLevel = gang.SuperManM.Level;
         skillLevel = gang.SkillM.Level;
+        petLevel = 0;
         if (gang.LeftPetM != null) {
             petLevel = gang.LeftPetM.Level;
         }

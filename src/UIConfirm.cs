@@ -74,8 +74,8 @@ public class UIConfirm : MonoBehaviour
     {
         if (m_ConfirmInstance != null)
         {
-            // Only drops the reference; an earlier dialog still on screen stays there alongside
-            // the new one.
+            // An earlier dialog still on screen goes before the new one is shown.
+            Destroy(m_ConfirmInstance);
             m_ConfirmInstance = null;
         }
 
