@@ -54,9 +54,9 @@ public class LobbyScene
 	/// <summary>
 	/// A fresh engine and save folder over the shipped data (loaded once per process), entered
 	/// as after an offline login (no server time, battle result or running tutorial step, isSign
-	/// owed or not), then frames to start the state.
+	/// owed or not; server time only if given), then frames to start the state.
 	/// </summary>
-	public static LobbyScene Open(bool signOwed = false)
+	public static LobbyScene Open(bool signOwed = false, ServerTime sTime = null)
 	{
 		DataLoading.EnsureGameData();
 		EngineLoop.Reset();
@@ -66,7 +66,7 @@ public class LobbyScene
 		Lobby.UIID = Lobby.BACK_LOCKED;
 		KXTutorial.Singleton.SetCurEvent(null);	// a new save runs no tutorial chain yet
 		GameData.Singleton.BattleResultModel.BattleStatus = BattleResultModel.Status.Normal;
-		GameData.Singleton.STime = null;
+		GameData.Singleton.STime = sTime;
 		new GameObject("Game").AddComponent<Game>();
 		RegisterPrefabs();
 		LobbyScene s = new LobbyScene();

@@ -394,4 +394,98 @@ public class LobbyTests
 		P.VipDueDate = 0;
 		Assert.False(P.GetVipReward());
 	}
+
+	// ---- the carousels, rows and dialogs show what the player picked ----
+
+	[Fact]
+	public void UpgradeCarouselsActOnTheGangOrPetOfTheItemInViewWhenTheCurrentOneIsNotFirstOrSomeAreHidden()
+	{
+		DataLoading.EnsureGameData();
+		GangContainer gc = GameData.Singleton.GangContainer;
+		Gang first = (Gang)gc.GangList[0], current = (Gang)gc.GangList[2], hidden = (Gang)gc.GangList[3];
+		PetModel pet = (PetModel)gc.PetList[3], hiddenPet = (PetModel)gc.PetList[4];
+		Gang was = GameData.Singleton.CurrentGang;
+		gc.SelectGang(current);
+		gc.SelectPet(pet);
+		hidden.IsAvailability = hiddenPet.IsAvailability = false;
+		try
+		{
+			LobbyScene s = LobbyScene.Open();
+			first.SetArmorLevel(1);
+			first.UpdateExpLeft(0);
+			GameData.Singleton.MaterialPackage.SetMaterialQty(30301, 2);
+			KXArmorUpgradePanel armor = s.Open<KXArmorUpgradePanel>(Lobby.ARMOR_UPGRADE);
+			Assert.Equal(current.ArmorM.Name, armor.ArmorNameLabel.text);
+			armor.ScrollViewUtil.OnRightClick();	// items: current, 1005, 1001, 1002
+			Assert.Equal(((Gang)gc.GangList[4]).ArmorM.Name, armor.ArmorNameLabel.text);
+			armor.ScrollViewUtil.mUICenterOnChild.onCenter1(null, 1);
+			Assert.Equal(((Gang)gc.GangList[4]).ArmorM.Name, armor.ArmorNameLabel.text);
+			armor.ScrollViewUtil.OnRightClick();
+			armor.Upgrade();
+			armor.Upgrade();
+			Assert.Equal(2, first.ArmorM.Level);
+
+			KXPetUpgradePanel pets = s.Open<KXPetUpgradePanel>(Lobby.PET_UPGRADE);
+			Assert.Equal(pet.Name, pets.PetNameLabel.text);
+			pets.ScrollViewUtil.OnRightClick();	// items: pet 3, 5, 6, 0, 1, 2
+			Assert.Equal(((PetModel)gc.PetList[5]).Name, pets.PetNameLabel.text);
+			pets.ScrollViewUtil.mUICenterOnChild.onCenter1(null, 3);
+			Assert.Equal(((PetModel)gc.PetList[0]).Name, pets.PetNameLabel.text);
+		}
+		finally
+		{
+			hidden.IsAvailability = hiddenPet.IsAvailability = true;
+			gc.SelectGang(was);
+			gc.SelectPet(null);
+		}
+	}
+
+	[Fact]
+	public void MissionRowsKeepTheirMissionsWhenTheListHoldsOnesClaimedBefore()
+	{
+		DataLoading.EnsureGameData();
+		ArrayList daily = GameData.Singleton.MissionContainer.getMissionList(MissionContainer.DAILY_MISSION);
+		MissionModel claimed = (MissionModel)daily[0];
+		bool was = claimed.IsGetReward;
+		claimed.IsGetReward = true;	// claimed earlier today: the list keeps it, the rows skip it
+		try
+		{
+			LobbyScene s = LobbyScene.Open(false, new ServerTime(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()));
+			KXMissionPanel missions = s.Open<KXMissionPanel>(Lobby.MISSION);
+			KXMissionItem[] rows = missions.DailyMC.Grid.GetComponentsInChildren<KXMissionItem>();
+			Assert.NotEmpty(rows);
+			foreach (KXMissionItem row in rows)
+			{
+				Assert.NotSame(claimed, row.MissionModel);
+			}
+		}
+		finally
+		{
+			claimed.IsGetReward = was;
+		}
+	}
+
+	[Fact]
+	public void StageDetailDialogOpensWithoutABottomButtonAnimationSprite()
+	{
+		LobbyScene s = LobbyScene.Open();
+		PlayerPrefs.SetInt(KXTutorial.TUTORIAL_FINISHED + 180, 1);
+		s.Lobby.LobbyDialog.BottomButtonAnimationSprite = null;
+		s.Panel<KXMainPanel>().Go2StoryMode();
+		s.Frames(3);
+
+		s.Panel<KXStageSelectPanel>().mScrollViews[0].GetComponentInChildren<KXStageItem>().OnClickListener();
+		Assert.Equal(KXDialog.TITLE_LEVEL_DETAIL, s.Lobby.LobbyDialog.TitleUISprite.spriteName);
+		Assert.NotNull(s.DialogItem<KXDialogItemLevelDetail>());
+	}
+
+	[Fact]
+	public void LobbyDemoShowsAHeroWithoutEmitterNames()
+	{
+		LobbyScene s = LobbyScene.Open();
+		CombatPrefabs.Hero(50006, "ZZ", CombatPrefabs.Bullet("Armor", "Bullet_Hero"));
+		s.Lobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.SuperMan, 50006);
+		s.Frames(25);
+		Assert.True(UnityEngine.Object.FindObjectOfType<SuperMan>().PowerMax_Effect != null);
+	}
 }
