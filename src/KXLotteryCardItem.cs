@@ -76,8 +76,8 @@ public class KXLotteryCardItem : KXItemUI {
 
 	/// <summary>
 	/// Back face starts flat and front face edge-on at -90 degrees, so the open tweens can turn one
-	/// away and the other into view. BackCard, FrontCard, LightGo, VipLightGo and RewardItem must
-	/// all be assigned.
+	/// away and the other into view. BackCard, FrontCard, LightGo, VipLightGo, GetTipsGo and
+	/// RewardItem must all be assigned.
 	/// </summary>
 	public void Reset()
 	{
