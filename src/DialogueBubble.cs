@@ -99,6 +99,7 @@ public class DialogueBubble : TutorialBubble
 			}
 			else
 			{
+				this.mBubbleImage.gameObject.SetActive(true);
 				Game.Singleton.SetSpriteName(this.mBubbleImage, e.mBubbleImage);
 			}
 		}

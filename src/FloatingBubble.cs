@@ -113,6 +113,7 @@ public class FloatingBubble : TutorialBubble
 			}
 			else
 			{
+				this.mBubbleImage.gameObject.SetActive(true);
 				Game.Singleton.SetSpriteName(this.mBubbleImage, e.mBubbleImage);
 			}
 		}
@@ -149,11 +150,15 @@ public class FloatingBubble : TutorialBubble
 				this.mBubbleObject.transform.position = position2;
 			}
 		}
-		// The click indicator is always placed, by the same conversion, from mBubbleIndicatorPos.
-		Vector2 position3 = Game.Singleton.StandWHPt2ScreenPt(e.mBubbleIndicatorPos);
-		Vector3 position4 = e.mGUICamera.ScreenToWorldPoint(position3);
-		position4.z = e.mGUICamera.transform.position.z;
-		this.mClickSpr.transform.position = position4;
+		// With a GUI camera the click indicator is placed, by the same conversion, from
+		// mBubbleIndicatorPos.
+		if (e.mGUICamera != null)
+		{
+			Vector2 position3 = Game.Singleton.StandWHPt2ScreenPt(e.mBubbleIndicatorPos);
+			Vector3 position4 = e.mGUICamera.ScreenToWorldPoint(position3);
+			position4.z = e.mGUICamera.transform.position.z;
+			this.mClickSpr.transform.position = position4;
+		}
 		if (this.mQuadMask != null)
 		{
 			this.mQuadMask.transform.localPosition = Vector3.zero;

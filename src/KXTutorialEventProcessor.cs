@@ -361,7 +361,9 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
             if (!InternalEvent_S(kxt.CurEvent))
             {
                 KXDebug.LogWarning(KXDebug.Module.Common, "引导事件 " + kxt.CurEvent.mID + " 启动失败");
-                // A failed start drops the event, so the next update tries to start a new series.
+                // A failed start leaves and drops the event, so the next update tries to start a new
+                // series.
+                InternalEvent_L(kxt.CurEvent);
                 kxt.SetCurEvent(null);
             }
             else
@@ -597,7 +599,8 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
 
          if (e.mStart != null)
          {
-             // A custom start hook decides success; false makes WaitEnterEvent drop the event.
+             // A custom start hook decides success; false makes WaitEnterEvent leave and drop the
+             // event.
              return e.mStart(e);
          }
 
@@ -614,7 +617,8 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
         // 强制超时的判断到这里
         if (mTimedout > 0)
         {
-            // Uses scaled time, so during FreezeTime the timeout does not count down.
+            // Engine time: FreezeTime zeroes only GameScene's own time scale, so the timeout still
+            // counts down.
             mTimedout -= Time.deltaTime;
             if (mTimedout <= 0)
             {
@@ -645,7 +649,7 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
             }
         }
         
-        // Also scaled time, so a freeze time set together with FreezeTime blocking never runs out.
+        // Also engine time, which FreezeTime blocking does not stop, so the freeze time runs out.
         mInputFreezeTime -= Time.deltaTime;
         if (e.mMethod == TutorialEvent.PredMethod.Input
             || e.mMethod == TutorialEvent.PredMethod.Both)
@@ -753,7 +757,7 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
 
     protected DelayEnterFlag DelayEnter()
     {
-        // Scaled time, so a Delay trigger does not count down while the game time scale is 0.
+        // Engine time, so a Delay trigger counts down even while GameScene's time scale is 0.
         mNextEventTimer -= Time.deltaTime;
         return mNextEventTimer <= 0f ? DelayEnterFlag.Enter : DelayEnterFlag.Wait;
     }

@@ -96,11 +96,12 @@ public class TutorialActions
         {
             if (mActionName == Action_SuperMan_MoveTo) 
             {
-                // The duration divides the lerp in Action_U, so zero or less is rejected before it
-                // could divide by zero.
+                // The duration divides the lerp in Action_U, so zero or less is rejected and the
+                // action cleared before it could divide by zero.
                 if (mActionTimeVar.x <= 0) 
                 {
                     Debug.LogError("错误的时间参数，用于" + mActionName);
+                    ClearAction();
                     return;
                 }
                 mActionPosVar = Game.Singleton.StandWHPt2ScreenPt(mActionPosVar);

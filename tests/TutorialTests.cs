@@ -113,6 +113,79 @@ public class TutorialTests
 		}
 	}
 
+	[Fact]
+	public void AFailedStartHookLeavesItsEventWithInputTimeAndBubbleRestored()
+	{
+		LobbyScene s = LobbyScene.Open();
+		Program.RegisterTutorialBubbles();
+		new GameObject("LobbyTutorial").AddComponent<LobbyTutorial>();
+		KXTutorial kxt = KXTutorial.Singleton;
+		kxt.GetEvent(201).mStart = e => false;
+		try
+		{
+			s.Open<KXPanel>(Lobby.ROUND_REWARD);
+			Step(5);
+			Assert.False(kxt.IsInputBlocked);
+			Assert.Equal(1f, GameScene.Singleton.GameTimeScale);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<DialogueBubble>());
+		}
+		finally
+		{
+			kxt.GetEvent(201).mStart = null;
+		}
+	}
+
+	[Theory]
+	[InlineData("0")]
+	[InlineData("-1")]
+	public void MoveToWithoutAPositiveDurationLeavesTheHeroWhereItStands(string duration)
+	{
+		NewSave(GameState.States.Battle);
+		Step(1);
+		SuperMan hero = new GameObject("Hero").AddComponent<SuperMan>();
+		GameScene.Singleton.mSuperMan = hero;
+		hero.transform.position = new Vector3(1f, 2f, 3f);
+		TutorialEvent e = new TutorialEvent();
+		e.mCustomAction = "SuperMan_MoveTo|100|200|" + duration + "|0|0|0";
+		TutorialActions action = new TutorialActions();
+
+		action.Action_S(e);
+		action.Action_U(e);
+		Assert.Equal(new Vector3(1f, 2f, 3f), hero.transform.position);
+	}
+
+	private static GameObject Child(Transform parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		return go;
+	}
+
+	[Fact]
+	public void FloatingBubbleWithoutAGuiCameraShowsItsEvent()
+	{
+		NewSave(GameState.States.Battle);
+		GameObject prefab = new GameObject("FloatingBubble");
+		prefab.SetActive(false);
+		FloatingBubble fb = prefab.AddComponent<FloatingBubble>();
+		fb.mBubbleObject = Child(prefab.transform, "Bubble");
+		Child(fb.mBubbleObject.transform, "Label").AddComponent<UILabel>();
+		Child(fb.mBubbleObject.transform, "SamplePic").AddComponent<UISprite>();
+		Child(Child(fb.mBubbleObject.transform, "Portrait").transform, "Sprite").AddComponent<UISprite>();
+		Child(fb.mBubbleObject.transform, "Name").AddComponent<UILabel>();
+		fb.mClickSpr = Child(prefab.transform, "Click").AddComponent<SkeletonAnimation>();
+		Resources.Register(KXTutorial.BUBBLE_PATH + "FloatingBubble", prefab);
+		prefab.SetActive(true);
+		TutorialBubble bubble = KXTutorial.Singleton.LoadBubble(TutorialEvent.BubbleStyle.Floating);
+		bubble.gameObject.SetActive(false);
+		TutorialEvent e = new TutorialEvent();
+		e.mBubbleText = "Tap";
+
+		bubble.SetParam(e);
+		Assert.True(bubble.gameObject.activeSelf);
+		Assert.Equal("Tap", bubble.transform.Find("Bubble/Label").GetComponent<UILabel>().text);
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
