@@ -154,13 +154,6 @@ public class TutorialTests
 		Assert.Equal(new Vector3(1f, 2f, 3f), hero.transform.position);
 	}
 
-	private static GameObject Child(Transform parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		return go;
-	}
-
 	[Fact]
 	public void FloatingBubbleWithoutAGuiCameraShowsItsEvent()
 	{
@@ -168,12 +161,12 @@ public class TutorialTests
 		GameObject prefab = new GameObject("FloatingBubble");
 		prefab.SetActive(false);
 		FloatingBubble fb = prefab.AddComponent<FloatingBubble>();
-		fb.mBubbleObject = Child(prefab.transform, "Bubble");
-		Child(fb.mBubbleObject.transform, "Label").AddComponent<UILabel>();
-		Child(fb.mBubbleObject.transform, "SamplePic").AddComponent<UISprite>();
-		Child(Child(fb.mBubbleObject.transform, "Portrait").transform, "Sprite").AddComponent<UISprite>();
-		Child(fb.mBubbleObject.transform, "Name").AddComponent<UILabel>();
-		fb.mClickSpr = Child(prefab.transform, "Click").AddComponent<SkeletonAnimation>();
+		fb.mBubbleObject = Program.Child(prefab, "Bubble");
+		Program.Child(prefab, "Bubble/Label").AddComponent<UILabel>();
+		Program.Child(prefab, "Bubble/SamplePic").AddComponent<UISprite>();
+		Program.Child(prefab, "Bubble/Portrait/Sprite").AddComponent<UISprite>();
+		Program.Child(prefab, "Bubble/Name").AddComponent<UILabel>();
+		fb.mClickSpr = Program.Child(prefab, "Click").AddComponent<SkeletonAnimation>();
 		Resources.Register(KXTutorial.BUBBLE_PATH + "FloatingBubble", prefab);
 		prefab.SetActive(true);
 		TutorialBubble bubble = KXTutorial.Singleton.LoadBubble(TutorialEvent.BubbleStyle.Floating);
