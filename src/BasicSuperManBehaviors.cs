@@ -449,7 +449,7 @@ public class BasicSuperManBehaviors : ActorBehaivorProvider
 
         if (mRageDT <= 0 && sm.attackState == SuperMan.AttackState.attack4 && sm.attackState == SuperMan.AttackState.attack4)
         {
-            sm.ActorAnimator_.SwitchAnimation(7, 1);
+            sm.ActorAnimator_.SwitchAnimation(6, 1);
             sm.mAttackState = SuperMan.AttackState.attack3;
             sm.attackState = SuperMan.AttackState.attack3;
 

@@ -699,7 +699,7 @@ public class GameScene
 			// First level, sub-emitters are not included.
 			BulletEmitter emitter = (BulletEmitter)pet2.GetBulletEmitterByIndex(i);
 			var r2 = emitter.transform.localRotation;
-			emitter.transform.localRotation = Quaternion.Euler(new Vector3(r2.x, -r2.eulerAngles.y, r2.z));
+			emitter.transform.localRotation = Quaternion.Euler(new Vector3(r2.eulerAngles.x, -r2.eulerAngles.y, r2.eulerAngles.z));
 			emitter.DistributionAngle = -emitter.DistributionAngle;
 			emitter.RotatingSpeed = -emitter.RotatingSpeed;
 		}
@@ -709,7 +709,7 @@ public class GameScene
 			for (var j = 0; j < seList.Count; j++) {
 				BulletEmitter br = (BulletEmitter)seList[j];
 				var r2 = br.transform.localRotation;
-				br.transform.localRotation = Quaternion.Euler(new Vector3(r2.x, -r2.eulerAngles.y, r2.z));
+				br.transform.localRotation = Quaternion.Euler(new Vector3(r2.eulerAngles.x, -r2.eulerAngles.y, r2.eulerAngles.z));
 				br.DistributionAngle = -br.DistributionAngle;
 				br.RotatingSpeed = -br.RotatingSpeed;
 			}

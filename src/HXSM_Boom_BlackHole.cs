@@ -46,7 +46,7 @@ public class HXSM_Boom_BlackHole : SuperMan_Boom
         var playerPos = Camera.main.ScreenToWorldPoint(Vector3.zero);        //获取屏幕左下角的坐标
         // Midpoint between the screen's left edge and Game.SceneWidth.
         float SafeCenterW = playerPos.x + (Game.SceneWidth - playerPos.x) / 2;        //中心点位置的宽度
-        float SafeCenterH = playerPos.x + (Game.SceneHeight - Game.SceneZero.y) / 2;      //中心点位置的高度
+        float SafeCenterH = playerPos.z + (Game.SceneHeight - Game.SceneZero.y) / 2;      //中心点位置的高度
         Spawn(new Vector3(SafeCenterW, 0, SafeCenterH));
         mCurAction = ApplyDelay;
     }

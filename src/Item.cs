@@ -251,11 +251,15 @@ public class Item : Actor
     public virtual void OnAdsorbUpdate(Float dt)
     {
         SuperMan mSuperMan = GameScene.Singleton.mSuperMan;
+        // OnGameUpdate runs the phase before its own check, so a player gone meanwhile is checked here.
+        if (mSuperMan == null)
+        {
+            return;
+        }
 
         Vector3 dir = (mSuperMan.transform.position - transform.position).normalized;
 
-        // Moves toward the player at a fixed 20 units per second; this assumes the player is still
-        // set, which OnGameUpdate checks before switching here.
+        // Moves toward the player at a fixed 20 units per second.
         transform.position += dir * 20 * dt;
     }
     public void SetScatterDirection(Vector2 RandomDirection)
@@ -280,8 +284,8 @@ public class Item : Actor
     }
     public virtual void CreateAudio(Actor target)
     {
-        // Without an audioName no sound plays; the audio object is released after the clip's
-        // length.
+        // Without an audioName no sound plays; the audio object is released to its pool after the
+        // clip's length, or at once when there is no clip or no audio source to play it.
         if (audioName != null && audioName != string.Empty)
         {
             GameObject itemAudio1 = AssetsManager.Singleton.LoadGameObjectByResType("Item_Audio", AssetsManager.RestType2PathName(AssetsManager.ResType.Item), AssetsManager.ResType.Item);
@@ -295,12 +299,17 @@ public class Item : Actor
                 {
                     Item_Audio.clip = audio;
                     Item_Audio.Play();
-                    AssetsManager.Singleton.DestroyGameObject(itemAudio1, AssetsManager.ResType.Item, audioName, audio.length);
+                    AssetsManager.Singleton.DestroyGameObject(itemAudio1, AssetsManager.ResType.Item, "Item_Audio", audio.length);
                 }
                 else
                 {
                     KXDebug.LogError("找不到" + audioName);
+                    AssetsManager.Singleton.DestroyGameObject(itemAudio1, AssetsManager.ResType.Item, "Item_Audio");
                 }
+            }
+            else
+            {
+                AssetsManager.Singleton.DestroyGameObject(itemAudio1, AssetsManager.ResType.Item, "Item_Audio");
             }
         }
     }

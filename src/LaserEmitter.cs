@@ -146,7 +146,7 @@ public class LaserEmitter : Emitter
             mCurrentAngle += RotatingSpeed * dt * dir;
             if (mCurrentAngle >= RevertAngle)
             {
-                mRevertRotating = true;
+                mRevertRotating = RotatingSpeed > 0;
                 // Reflects overshoot back inside the range, e.g. RevertAngle 30 and angle 35 gives
                 // offset 5 and a new angle of 25.
                 float times = Mathf.Floor(mCurrentAngle / RevertAngle);
@@ -155,7 +155,7 @@ public class LaserEmitter : Emitter
             }
             else if (mCurrentAngle <= -RevertAngle)
             {
-                mRevertRotating = !mRevertRotating;
+                mRevertRotating = RotatingSpeed < 0;
                 float times = Mathf.Floor(-mCurrentAngle / RevertAngle);
                 float offset = mCurrentAngle + times * RevertAngle;
                 mCurrentAngle -= 2 * offset;
@@ -270,9 +270,13 @@ public class LaserEmitter : Emitter
         Vector3 hitPoint = transform.position + transform.forward * mLaser.EndPosition.z;
 
         float step = Velocity * dt;
-        // The beam only grows while its tip is inside the scene's z range; outside that it keeps
-        // its length.
-        if (hitPoint.z >= Game.SceneZero.y && hitPoint.z <= Game.SceneHeight)
+        // Without a speed the beam spans the scene at once, as the hit point Spawn sets. Otherwise it
+        // only grows while its tip is inside the scene's z range; outside that it keeps its length.
+        if (Velocity <= 0)
+        {
+            hitPoint = r * (Mathf.Abs(Game.SceneZero.y) + Mathf.Abs(Game.SceneHeight) - transform.position.z);
+        }
+        else if (hitPoint.z >= Game.SceneZero.y && hitPoint.z <= Game.SceneHeight)
         {
             hitPoint = mLaser.EndPosition + r * step;
         }

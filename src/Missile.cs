@@ -53,7 +53,7 @@ public class Missile : Projectile
 			Aircraft target = colliders[i].gameObject.GetComponent<Aircraft>();
 			// The mCollider == null test keeps the first match, and since it is never cleared, the
 			// target stays fixed in later frames.
-			if (target != null && target.FactionId != FactionId && AngleBetweenVector3(transform.position, target.transform.position) >= angle - 60 && AngleBetweenVector3(transform.position, target.transform.position) <= angle + 60 && mCollider == null)
+			if (target != null && target.FactionId != FactionId && Mathf.Abs(Mathf.DeltaAngle(angle, AngleBetweenVector3(transform.position, target.transform.position))) <= 60 && mCollider == null)
 			{
 				mCollider = colliders[i];
 			}
@@ -68,9 +68,8 @@ public class Missile : Projectile
 			float ss = source.eulerAngles.y;
 			transform.rotation = Quaternion.Lerp(transform.rotation, source, dt * angleRate);
 
-				// Moves along world +Z at 5 units per second, regardless of Speed or the turned
-				// heading.
-				transform.position += Vector3.forward * 5 * dt;
+				// Moves along its turned heading at Speed units per second.
+				transform.position += transform.forward * Speed * dt;
 
 			#endregion
 		}

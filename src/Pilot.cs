@@ -50,6 +50,7 @@ public class Pilot : Aircraft
 				}
 				else
 				{
+					sprite.fillAmount = 0;
 					AssetsManager.Singleton.DestroyGameObject(mUiRescue, AssetsManager.ResType.Effect, mUiRescue.name);
 					mUiRescue = null;
 					Die();

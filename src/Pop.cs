@@ -29,11 +29,8 @@ public class Pop : Projectile
 	{
 		if(mTarget == null)
 		{
-			// If the target disappears after a capture, the bubble still bursts.
-			if(mPrevBehavior > 0)
-			{
-				Explode();
-			}
+			// If the target disappears, before or after a capture, the bubble bursts.
+			Explode();
 			return;
 		}
 

@@ -47,9 +47,9 @@ public class SpineEffect : SpecialEffect
     }
 
     /// <summary>
-    /// A looping animation sets mDuration to -1. Each non-looping one reads the animation on track
-    /// 0 and raises mDuration if it is longer, so 1.2 s and 2.5 s give 2.5 when starting from a
-    /// smaller value.
+    /// A looping animation sets mDuration to -1, whatever follows it. Each non-looping one reads the
+    /// animation on track 0 and raises mDuration if it is longer, so 1.2 s and 2.5 s give 2.5 when
+    /// starting from a smaller value.
     /// </summary>
     private void ComputeMaxDuration()
     {
@@ -58,6 +58,7 @@ public class SpineEffect : SpecialEffect
             if (skAni.loop)
             {
                 mDuration = -1;
+                break;
             }
             else
             {

@@ -98,11 +98,12 @@ public class SuperMan_Boom : Ability
                     audio.clip = clip;
                     // The object is released clip length plus one second from now, e.g. 4 seconds
                     // for a 3-second clip.
-                    AssetsManager.Singleton.DestroyGameObject(gotAudioSource, AssetsManager.ResType.Item, audioName, clip.length + 1f, 0f);
+                    AssetsManager.Singleton.DestroyGameObject(gotAudioSource, AssetsManager.ResType.Effect, "Effect_Audio", clip.length + 1f, 0f);
                 }
                 else
                 {
                     KXDebug.LogError("找不到" + audioName);
+                    AssetsManager.Singleton.DestroyGameObject(gotAudioSource, AssetsManager.ResType.Effect, "Effect_Audio");
                 }
                 return audio;
             }

@@ -34,17 +34,17 @@ public class SwitchArmor : Ability
     void Leave(float dt)
     {
         mTimeDt += dt;
-        Owner.transform.position += Vector3.back * 4 * dt;
+        Owner.transform.position += Vector3.forward * 4 * dt;
         // The owner is hidden once it passes the scene top plus 1, or after 1 second.
         if (Owner.transform.position.z > Game.SceneHeight + 1f || mTimeDt>1)
         {
             Owner.gameObject.SetActive(false);
             mCurAction = null;
         }
-        if (mTimeDt > 0.5f)
+        if (mTimeDt > 0.5f && !mAfterSwitch)
         {
-            // Setting the timer to -20 makes Switch run only once per Leave.
-            mTimeDt = -20;      //已经超时的标识
+            // The flag makes Switch run only once per Leave.
+            mAfterSwitch = true;      //已经超时的标识
             Switch();
         }
     }
@@ -71,6 +71,7 @@ public class SwitchArmor : Ability
     public void Leave()
     {
         mTimeDt = 0;
+        mAfterSwitch = false;
         mCurAction = Leave;
     }
 

@@ -45,7 +45,7 @@ public class XXSM_Clone : SuperMan_Boom
 					{
 						mCurAction=null;
 					}
-					return;
+					continue;
 				}
 				mSatellite[i].OnGameUpdate(dt);
 				mSatellite[i].IteraterAllEmiters(delegate (Emitter be) {
