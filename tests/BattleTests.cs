@@ -369,4 +369,133 @@ public class BattleTests : IDisposable
 		Run(() => Aircrafts() == 2, 20);
 		Assert.Equal(2, Aircrafts());
 	}
+
+	// A battle where the hero holds fire and takes no harm, for the pickups, pets and skills below.
+	SuperMan QuietHero()
+	{
+		StartStory("Ep001");
+		RunToPlay();
+		SuperMan sm = mScene.mSuperMan;
+		sm.BehaviorFSM.Switch2((int)SuperMan.AIState.EXIT, false);
+		sm.Invincible = true;
+		return sm;
+	}
+
+	Aircraft Spawn(string name, Vector3 pos)
+	{
+		Aircraft a = AssetsManager.Singleton.LoadGameObjectByResType(name, "Prefabs/Aircraft", AssetsManager.ResType.Aircraft).GetComponent<Aircraft>();
+		a.transform.position = pos;
+		a.SetFaction(1);
+		a.SetAircraftInfo(new AircraftInfo());
+		a.SetDropInfo(new ItemDropInfo());
+		a.OnGameInitialize();
+		mScene.OnAircraftSpawn(a);
+		return a;
+	}
+
+	[Fact]
+	public void ASecondPilotIsRescuedOnlyAfterItsOwnTimeNearTheHero()
+	{
+		GameObject bar = Prefab("Rescue_Bar");
+		bar.AddComponent<UISprite>().fillAmount = 0;
+		Register("Prefabs/Effect/Rescue_Bar", bar);
+		GameObject pilot = Prefab("Pilot_Test");
+		pilot.AddComponent<Pilot>().DieEffect = string.Empty;
+		Register("Prefabs/Aircraft/Pilot_Test", pilot);
+		SuperMan sm = QuietHero();
+
+		Aircraft first = Spawn("Pilot_Test", sm.transform.position + Vector3.right * 2);
+		Run(() => first.IsDead, 200);
+		Assert.True(first.IsDead);
+		Aircraft second = Spawn("Pilot_Test", sm.transform.position + Vector3.right * 2);
+		Run(() => second.IsDead, 50);
+		Assert.False(second.IsDead);
+		Run(() => second.IsDead, 100);
+		Assert.True(second.IsDead);
+	}
+
+	[Fact]
+	public void AHomingMissileLocksOnATargetAcrossTheBackwardHeadingAndFliesItsHeadingToIt()
+	{
+		QuietHero();
+		Aircraft target = Spawn("Enemy_Prefab_80010", new Vector3(0.5f, 0, 1));
+		target.Invincible = true;
+		GameObject go = new GameObject("Missile_Test");
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		Missile m = go.AddComponent<Missile>();
+		m.Speed = 5;
+		go.transform.position = new Vector3(0, 0, 5);
+		go.transform.rotation = Quaternion.Euler(0, 180, 0);
+		m.SetLocomotion(0, 0, 1);
+		mScene.OnSpawnProjectile(m);
+		float before = Vector3.Distance(go.transform.position, target.transform.position);
+		Run(() => false, 10);
+		Assert.True(go.transform.position.z < 4.5f);
+		Assert.True(Vector3.Distance(go.transform.position, target.transform.position) < before - 0.5f);
+	}
+
+	[Fact]
+	public void ASpineEffectWithALoopingAnimationPlaysOnAndALaserWithoutSpeedSpansTheScene()
+	{
+		SuperMan sm = QuietHero();
+		GameObject fx = new GameObject("Spine_Test");
+		SpineEffect spine = fx.AddComponent<SpineEffect>();
+		foreach (bool loop in new[] { true, false })
+		{
+			SkeletonAnimation anim = Program.Child(fx, loop ? "loop" : "once").AddComponent<SkeletonAnimation>();
+			anim.loop = loop;
+			anim.AnimationName = loop ? "idle" : "boom";
+		}
+		spine.Initialize();
+
+		GameObject beam = Prefab("Laser_Test");
+		beam.AddComponent<LineRenderer>();
+		Laser laser = beam.AddComponent<Laser>();
+		Register("Prefabs/Projectiles/Armor/Laser_Test", beam);
+		GameObject gun = Program.Child(sm.gameObject, "laser");
+		LaserEmitter emitter = gun.AddComponent<LaserEmitter>();
+		emitter.BulletPrefab = laser;
+		emitter.HitEffect = emitter.ShotEffect = string.Empty;
+		emitter.SetOwner(sm);
+		emitter.Initialize(true);
+		for (int i = 0; i < 5; i++)
+		{
+			emitter.OnGameUpdate(0.02f);
+			EngineLoop.Step(0.02f);
+		}
+		Assert.True(spine.isPlaying);
+		Assert.True(emitter.Laser.EndPosition.z >= Game.SceneHeight - gun.transform.position.z);
+	}
+
+	[Fact]
+	public void TheBlackHoleOpensMidSceneAndASwitchedOutHeroFliesUpAndHidesWithinASecond()
+	{
+		GameObject cutin = Prefab("Skill_Cutin_Effect");
+		cutin.AddComponent<SkeletonAnimation>();
+		Register("Prefabs/Effect/Skill_Cutin_Effect", cutin);
+		GameObject audio = Prefab("Effect_Audio");
+		audio.AddComponent<AudioSource>();
+		Register("Prefabs/Effect/Effect_Audio", audio);
+		GameObject hole = Prefab("Bomb_HXSM");
+		hole.AddComponent<BlackHole>();
+		Register("Prefabs/Projectiles/Armor/Bomb_HXSM", hole);
+		SuperMan sm = QuietHero();
+
+		new HXSM_Boom_BlackHole(sm, "Bomb_HXSM").SpellCast();
+		Assert.Equal((Game.SceneZero.y + Game.SceneHeight) / 2, UnityEngine.Object.FindObjectOfType<BlackHole>().transform.position.z, 3);
+		Run(() => !mScene.Bombing, 10);
+
+		SwitchArmor sa = new SwitchArmor(sm, null);
+		sa.AfterSwitchGangID = sa.beforeSwitchGangID = mGang.Id;
+		sa.Leave();
+		float z = sm.transform.position.z;
+		for (int i = 0; i < 60; i++)
+		{
+			sa.OnGameUpdate(0.02f);
+			EngineLoop.Step(0.02f);
+		}
+		Assert.NotSame(sm, mScene.mSuperMan);
+		Assert.True(sm.transform.position.z > z);
+		Assert.False(sm.gameObject.activeSelf);
+	}
 }
