@@ -9,7 +9,8 @@ using static CombatPrefabs;
 /// scene) to its end in the Lobby, with the battle's prefabs built by CombatPrefabs: story win on
 /// a shipped stage with the card flip and the saved result, loss with revive and the fail flow,
 /// boss-mode win, free gift and battle shop, the tutorial stage; and the rules: exp to level,
-/// stage unlock, wave spawn conditions. The lobby that follows is LobbyScene's with the result
+/// stage unlock, wave spawn conditions; pilots, homing missiles, effects, lasers and the hero's
+/// skills in a running battle. The lobby that follows is LobbyScene's with the result
 /// panel and the card panel added.
 /// </summary>
 public class BattleTests : IDisposable
