@@ -485,6 +485,7 @@ public class BattleTests : IDisposable
 		new HXSM_Boom_BlackHole(sm, "Bomb_HXSM").SpellCast();
 		Assert.Equal((Game.SceneZero.y + Game.SceneHeight) / 2, UnityEngine.Object.FindObjectOfType<BlackHole>().transform.position.z, 3);
 		Run(() => !mScene.Bombing, 10);
+		Assert.False(mScene.Bombing);
 
 		SwitchArmor sa = new SwitchArmor(sm, null);
 		sa.AfterSwitchGangID = sa.beforeSwitchGangID = mGang.Id;
