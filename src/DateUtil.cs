@@ -37,10 +37,9 @@ public class DateUtil
 		public static DateTime GetTime13(string timeStamp)
         {
          DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-         // The string is parsed as ticks, not milliseconds, so a 13-digit value adds only about a
-         // few days to the epoch.
+         // The string is parsed as milliseconds; a tick is a ten-thousandth of one.
          long lTime = long.Parse(timeStamp);
-         TimeSpan toNow = new TimeSpan(lTime);
+         TimeSpan toNow = new TimeSpan(lTime * 10000);
          return dtStart.Add(toNow);
         }
 
@@ -88,9 +87,8 @@ public class DateUtil
 
 	public static int DateDiffOfDayAbs(DateTime d1, DateTime d2)
 	{
-		// Compares only the day-of-month fields, so the 31st and the 1st of the next month give
-		// 30.
-		return Math.Abs(d1.Day - d2.Day);
+		// Compares the calendar dates, so the 31st and the 1st of the next month give 1.
+		return Math.Abs((d1.Date - d2.Date).Days);
 	}
 
 	public static int DateDiffOfDay(DateTime d_start, DateTime d_end)
@@ -205,16 +203,14 @@ public class DateUtil
         int minute = 0;
         int secondLast = 0;
         int temp = second % 3600;
-        // Uses strict comparisons, so exactly 3600 goes to the minute branch as "60:00"; hours are
+        // The hour test is strict, so exactly 3600 goes to the minute branch as "60:00"; hours are
         // computed but not shown in the result.
         if (second > 3600)
         {
             hour = second / 3600;
             if (temp != 0)
             {
-                // A remainder of exactly 60 falls to the else branch and shows as 60 seconds with
-                // 0 minutes.
-                if (temp > 60)
+                if (temp >= 60)
                 {
                     minute = temp / 60;
                     if (temp % 60 != 0)

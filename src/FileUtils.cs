@@ -40,11 +40,11 @@ public class FileUtils
 			// Deleting first means a failed write leaves no file at all.
 			File.Delete(filePath);
 		}
-		FileStream fs = File.Create(filePath);
-		fs.Write(array, 0, count);
-		fs.Flush();
-		fs.Close();
-		fs.Dispose();
+		using (FileStream fs = File.Create(filePath))
+		{
+			fs.Write(array, 0, count);
+			fs.Flush();
+		}
 		// Returns true whenever no exception is thrown; IO errors propagate rather than returning
 		// false.
 		return true;

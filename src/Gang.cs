@@ -36,11 +36,11 @@ public class Gang : IResolver
     public bool IsBuy
     {
         get { return isBuy; }
-        // Setting true adds one to the container's armour count every time, even if isBuy is
-        // already true. Setting false never subtracts.
+        // Setting true adds one to the container's armour count only when isBuy was false.
+        // Setting false never subtracts.
         set
         {
-            if (value)
+            if (value && !isBuy)
             {
                 GameData.Singleton.GangContainer.HaveArmorCount++;
             }
@@ -531,8 +531,8 @@ public class Gang : IResolver
         {
             bombUp += rightPm.Attribute.BombUp * rightPm.Level;
         }
-        // With no skill model, the bomb formula uses skill level 1.
-        bombDamage = FormulaUtil.BombDamageFormula(FinalAtk, am.Attribute.BombAtt, bombUp, sm == null ? 1 : sm.Level);
+        // With no skill model, the bomb formula uses skill level 1; with no armour, no bomb attack.
+        bombDamage = FormulaUtil.BombDamageFormula(FinalAtk, am == null ? 0 : am.Attribute.BombAtt, bombUp, sm == null ? 1 : sm.Level);
 
 
         float combatPower = FormulaUtil.GangsterCombatPowerFormula(FinalAtk, FinalDef, FinalHp, bombDamage);

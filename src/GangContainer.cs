@@ -170,21 +170,25 @@ public class GangContainer : DataLoder {
 		}
 
 		ArrayList petList = db.ReadFullTable(DbUtil.TABLE_PLAYER_PACKAGE_2);
+		havePetCount = 0;
 		if(petList != null && petList.Count > 0){
 			foreach(string[] str in petList){
 				int index = 0;
 				int id = int.Parse(str[index++]);
 				int level = int.Parse(str[index++]);
-				// Unlike the character loop, a saved pet id missing from the spreadsheet is not
-				// checked for null here.
+				// As in the character loop, a saved pet id missing from the spreadsheet is logged
+				// and skipped.
 				PetModel model = GetPetById(id);
+				if(model == null){
+					KXDebug.LogError("本地数据库存在petId : " + id + ",但是服务器csv已经删掉");
+					continue;
+				}
 				model.Level = level;
 				model.IsBuy = true;
 				model.IsAvailability = true;
 				model.CountPetValue();
 
-				// Adds to the existing count rather than resetting it, so UpdateData calling this
-				// again counts the same pets twice.
+				// Counted from zero on each read, so UpdateData does not count the same pets twice.
 				havePetCount++;
 			}
 		}

@@ -259,6 +259,7 @@ public class Initializing : GameState
                     isSuc = false;
                     yield return new WaitForSeconds(1f);
                 }
+                _www.Dispose();
             }
             else
             {
@@ -267,8 +268,12 @@ public class Initializing : GameState
                 callbackValue.Add("intNeedUpdate", Csv.ACTION_LOCAL);
             }
 
-            // The version may be null here if the bundled file failed to load; isSuc is false in
-            // that case.
+            // The version is null here if the local or bundled file failed to load or parse; isSuc
+            // is false in that case, so the callback quits the game.
+            if (version == null)
+            {
+                isSuc = false;
+            }
             CsvMgr.GetInstance().CurrentVersion = version;
         }
 
@@ -323,6 +328,7 @@ public class Initializing : GameState
                 isSuc = false;
                 yield return new WaitForSeconds(1f);
             }
+            _www.Dispose();
         }
         else
         {
@@ -331,6 +337,12 @@ public class Initializing : GameState
             callbackValue.Add("intNeedUpdate", Csv.ACTION_LOCAL);
         }
 
+        // A local or bundled file that failed to load or parse leaves version null, and the
+        // callback then quits the game.
+        if (version == null)
+        {
+            isSuc = false;
+        }
         CsvMgr.GetInstance().CurrentVersion = version;
         // needUpdate is always false here, so CheckVersionCallback uses the shared "intNeedUpdate"
         // action for every table.

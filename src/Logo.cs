@@ -283,8 +283,8 @@ public class Logo : GameState
    {
       // Credits whole resume intervals since lastLogin: for example, 23 minutes at a 5-minute
       // interval gives 4 points. Leftover seconds from this gap and from the last session's
-      // login-to-logout span are added and may give one more point. The remainder of that sum
-      // shortens the countdown to full stamina. Whenever adding would fill stamina, ResetStamina
+      // login-to-logout span are added and may give one more point. That whole sum shortens the
+      // countdown to full stamina. Whenever adding would fill stamina, ResetStamina
       // is called instead.
       KXDebug.Log("当前体力" + PlayerInfo.Singleton.CurStamina);
       if (!PlayerInfo.Singleton.StaminaIsFull())
@@ -328,7 +328,7 @@ public class Logo : GameState
 
             // Example with a 300-second interval: 200 leftover seconds now plus 150 from last
             // session makes 350. That gives one more point and 50 seconds already earned, so
-            // countDown is needResumeStaminaSeconds minus 50.
+            // countDown is needResumeStaminaSeconds minus 350 (300 for the point, 50 earned).
             int resumeSeconds = remainingSeconds + lastLogoutRemainingSeconds;
             int restoreStamina = resumeSeconds / PlayerInfo.StaminaResumeSeconds;
             int restoreStaminaRemainingSeconds = resumeSeconds % PlayerInfo.StaminaResumeSeconds;
@@ -336,7 +336,7 @@ public class Logo : GameState
             if (!PlayerInfo.Singleton.StaminaIsFull(restoreStamina))
             {
                PlayerInfo.Singleton.CurStamina += restoreStamina;
-               int countDown = needResumeStaminaSeconds - restoreStaminaRemainingSeconds;
+               int countDown = needResumeStaminaSeconds - restoreStamina * PlayerInfo.StaminaResumeSeconds - restoreStaminaRemainingSeconds;
                // A countdown at or below zero means the earned time already covers the rest, so
                // stamina is set full.
                if (countDown <= 0)

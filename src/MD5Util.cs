@@ -11,12 +11,14 @@ public class MD5Util
 	{
 	    try
 	    {
-	         // The stream is not closed if hashing throws, and the rethrow keeps only the message
-	         // text.
-	         FileStream file = new FileStream(fileName, FileMode.Open);
-	         MD5 md5 = new MD5CryptoServiceProvider();
-	         byte[] retVal = md5.ComputeHash(file);
-	         file.Close();
+	         // The stream is closed even if hashing throws, and the rethrow keeps the original
+	         // exception as its inner exception.
+	         byte[] retVal;
+	         using (FileStream file = new FileStream(fileName, FileMode.Open))
+	         {
+	             MD5 md5 = new MD5CryptoServiceProvider();
+	             retVal = md5.ComputeHash(file);
+	         }
 	 
 	         StringBuilder sb = new StringBuilder();
 	         for (int i = 0; i < retVal.Length; i++)
@@ -28,7 +30,7 @@ public class MD5Util
 	     }
 	     catch (Exception ex)
 	     {
-	         throw new Exception("GetMD5HashFromFile() fail,error:" + ex.Message);
+	         throw new Exception("GetMD5HashFromFile() fail,error:" + ex.Message, ex);
 	     }
 	}
 }

@@ -92,8 +92,8 @@ public class MaterialPackageContainer : DataLoder{
 	}
 	
 	/// <summary>
-	/// An id that is not yet in the bag is added with the consumed amount as a positive quantity,
-	/// not a negative one.
+	/// An id that is not yet in the bag is added with the consumed amount taken off, which the
+	/// quantity setter clamps to 0.
 	/// </summary>
 	public void ConsumeMaterialQty(int id , int consumeQty){
 		KXMaterial m = null;
@@ -105,7 +105,7 @@ public class MaterialPackageContainer : DataLoder{
 			}
 		}
 		if(m == null){
-			m = new KXMaterial(id,consumeQty);
+			m = new KXMaterial(id,-consumeQty);
 			materialList.Add(m);
 		}
 		UpdateMaterialQty(m);

@@ -277,9 +277,12 @@ public class MissionContainer : DataLoder
         }
 
 
-        // Unlike the other checks, this can clear DailyNotification, because it passes false when
-        // no mission changed in this call, even if one was already claimable.
-        SetNotification(DAILY_MISSION, hasDatalineData);
+        // Like the other checks, this only sets DailyNotification; a mission already claimable
+        // keeps it set when no mission changed in this call.
+        if (hasDatalineData)
+        {
+            SetNotification(DAILY_MISSION, true);
+        }
     }
 
     //检查杀敌成就  在战争结束的时候再做判断

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using CsvHelper;
 using UnityEngine;
 using Xunit;
@@ -79,5 +80,73 @@ public class DataTests
 		BigGiftBag.GetGiftByProductId(9).CanBuyCount = 0;
 		p.Filter();
 		Assert.False(p.Enabled);
+	}
+
+	[Fact]
+	public void SavedBossRecordsAreReadBackWhenTheBossTableLoads()
+	{
+		DataLoading.EnsureGameData();
+		BossConfigContainer bcs = GameData.Singleton.BcContainer;
+		BossConfig b = bcs.ConfigList[0].DiffList[1];
+		b.BestScore = 4321;
+		b.BestTime = 12.5;
+		bcs.ChallengeBossSuccess(b);
+		// A new start builds the rows afresh from the csv, with no records.
+		b.BestScore = 0;
+		b.BestTime = 0;
+		new BossConfigContainer().Load();
+		Assert.Equal(4321, b.BestScore);
+		Assert.Equal(12.5, b.BestTime);
+	}
+
+	[Fact]
+	public void DateHelpersReadMillisecondsAndCountDaysAcrossMonths()
+	{
+		Assert.Equal(DateUtil.GetTime("1700000000000"), DateUtil.GetTime13("1700000000000"));
+		Assert.Equal(1, DateUtil.DateDiffOfDayAbs(new DateTime(2026, 1, 31, 23, 0, 0), new DateTime(2026, 2, 1, 1, 0, 0)));
+		Assert.Equal(29, DateUtil.DateDiffOfDayAbs(new DateTime(2026, 3, 1), new DateTime(2026, 1, 31)));
+	}
+
+	[Fact]
+	public void SavedDataReadAgainCountsPetsAndCharactersOnce_NoArmourHasNoBombAttack()
+	{
+		DataLoading.EnsureGameData();
+		GangContainer gc = GameData.Singleton.GangContainer;
+		PetModel pet = (PetModel)gc.PetList[gc.PetList.Count - 1];
+		if (!pet.IsBuy)
+		{
+			DbMgr.Singleton.DbAccess.InsertInto(DbUtil.TABLE_PLAYER_PACKAGE_2, pet.GetColumnsValues());
+		}
+		gc.UpdateData();
+		int pets = gc.HavePetCount;
+		int armours = gc.HaveArmorCount;
+		gc.UpdateData();
+		Assert.True(pet.IsBuy);
+		Assert.Equal(DbMgr.Singleton.DbAccess.ReadFullTable(DbUtil.TABLE_PLAYER_PACKAGE_2).Count, pets);
+		Assert.Equal(pets, gc.HavePetCount);
+		Assert.Equal(armours, gc.HaveArmorCount);
+
+		// A character with no armour has no armour bomb attack; the pet's bomb bonus stays.
+		Gang noArmour = Gang.CountGangValue(null, gc.GetSuperManById(((Gang)gc.GangList[0]).SuperManId), pet, null, null);
+		Assert.Equal(pet.Attribute.BombUp * pet.Level, noArmour.BombDamage);
+	}
+
+	[Fact]
+	public void ClaimableDailyMissionKeepsItsNotificationAndConsumingAMissingMaterialDeducts()
+	{
+		DataLoading.EnsureGameData();
+		MissionContainer mc = GameData.Singleton.MissionContainer;
+		mc.ResetDailyMission();
+		PlayerInfo.Singleton.DailyKillEnemy = 100000;
+		Assert.True(mc.DailyNotification);
+		mc.CheckDailyAllMission();
+		Assert.True(mc.DailyNotification);
+		mc.ResetDailyMission();
+		PlayerInfo.Singleton.DailyKillEnemy = 0;
+
+		MaterialPackageContainer bag = GameData.Singleton.MaterialPackage;
+		int id = new[] { 30303, 30302, 30301, 20004, 20003, 20002 }.First(i => !bag.MaterialList.Cast<KXMaterial>().Any(m => m.Id == i));
+		bag.ConsumeMaterialQty(id, 2);
+		Assert.Equal(0, bag.GetQtyById(id));
 	}
 }

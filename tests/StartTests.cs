@@ -141,4 +141,16 @@ public class StartTests
 		Assert.Equal(3, output.Split("download/Sign.csv").Length - 1);
 		Directory.Delete(save, true);
 	}
+
+	[Fact]
+	public void SavedPetGoneFromTheTablesIsSkippedAtStart()
+	{
+		string save = CachedSave();
+		RunPlayer(save, 90);
+		Column(Path.Combine(save, DbUtil.DB_NAME), "INSERT INTO " + DbUtil.TABLE_PLAYER_PACKAGE_2 + " VALUES ('79999', '1')");
+		string output = RunPlayer(save, 90);
+		Assert.Contains("Game state: Login", output);
+		Assert.DoesNotContain("Exception", output);
+		Directory.Delete(save, true);
+	}
 }
