@@ -153,4 +153,16 @@ public class StartTests
 		Assert.DoesNotContain("Exception", output);
 		Directory.Delete(save, true);
 	}
+
+	[Fact]
+	public void LocalVersionFileWithNoRowsQuitsTheOfflineStart()
+	{
+		string save = CachedSave();
+		string version = Path.Combine(save, "Version.csv");
+		File.WriteAllText(version, File.ReadAllText(version).Split("\r\n")[0] + "\r\n");
+		string output = RunPlayer(save, 90);
+		Assert.Contains("(Application.Quit)", output);
+		Assert.DoesNotContain("Exception", output);
+		Directory.Delete(save, true);
+	}
 }

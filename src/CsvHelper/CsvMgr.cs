@@ -55,9 +55,10 @@ namespace CsvHelper
 		public Version ParserVersion(string text)
 		{
 			// The header line is skipped, so arrayList[0] is the first data row; it becomes the
-			// root and collects entries for every row, itself included.
+			// root and collects entries for every row, itself included. A text with no data row
+			// cannot be parsed and gives null.
 			ArrayList arrayList = CsvResolver.Parser(new Version(), text);
-			if (arrayList != null) {
+			if (arrayList != null && arrayList.Count > 0) {
 				fileCount = 0;
 				Version root = arrayList[0] as Version;
 				foreach(Version version in arrayList){
