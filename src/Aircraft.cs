@@ -49,6 +49,11 @@ public class Aircraft : Actor
     
     [HideInInspector]
     public bool Towards2Target = true;
+    /// <summary>
+    /// Each aircraft in Attack or FlyAttack adds to and resets its own order timer.
+    /// </summary>
+    [HideInInspector]
+    public float OrderTimeDt;
     [HideInInspector]
     public List<EventDelegate> PathEnd = new List<EventDelegate>();
     Tiers mTier;
@@ -539,7 +544,7 @@ public class Aircraft : Actor
         if (mLifebar != null)
         {
             AssetsManager.Singleton.
-                    DestroyGameObject(mLifebar.gameObject, AssetsManager.ResType.UIObject, "boss_lifebar");
+                    DestroyGameObject(mLifebar.gameObject, AssetsManager.ResType.UIObject, "Aircraft_lifebar");
         }
     }
 

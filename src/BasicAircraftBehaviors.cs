@@ -10,11 +10,6 @@ public class BasicAircraftBehaviors : ActorBehaivorProvider
 	private const int StopBehaviorState = -2;
 
 	/// <summary>
-	/// Static, so every aircraft in Attack or FlyAttack adds to and resets one shared order timer.
-	/// </summary>
-	private static float mOrderTimeDt = 0.0f;
-
-	/// <summary>
 	/// One DisturbMovement per actor, created on first request. It is released only from
 	/// AttackLeave, so an actor that never leaves Attack keeps its entry.
 	/// </summary>
@@ -181,12 +176,12 @@ public class BasicAircraftBehaviors : ActorBehaivorProvider
 			}
 		});
 
-		mOrderTimeDt += timescale;
+		aircraft.OrderTimeDt += timescale;
 		// An OrderTime of zero or below turns ordered attacks off.
-		if (mOrderTimeDt > aircraft.OrderTime() && aircraft.OrderTime() > 0)
+		if (aircraft.OrderTimeDt > aircraft.OrderTime() && aircraft.OrderTime() > 0)
 		{
 			aircraft.OrderAttack();
-			mOrderTimeDt = 0;
+			aircraft.OrderTimeDt = 0;
 		}
 
 		if (ac.BehaviorFSM.CurrentBehaviorInst.Timer_ >= aircraft.PathBehaviorTimedout)
@@ -247,11 +242,11 @@ public class BasicAircraftBehaviors : ActorBehaivorProvider
 				}
 			});
 
-			mOrderTimeDt += timescale;
-			if (mOrderTimeDt > aircraft.OrderTime() && aircraft.OrderTime() > 0)
+			aircraft.OrderTimeDt += timescale;
+			if (aircraft.OrderTimeDt > aircraft.OrderTime() && aircraft.OrderTime() > 0)
 			{
 				aircraft.OrderAttack();
-				mOrderTimeDt = 0;
+				aircraft.OrderTimeDt = 0;
 			}
 		}
 

@@ -119,17 +119,16 @@ public class BasicBossBehaviors : ActorBehaivorProvider
         if (move != null) {
             float actorDt = ac.SelfTimeScale * GameScene.Singleton.TimeDelta;
             move.OnGameUpdate (actorDt);
-            // The refill lives inside the motor check, so with no Locomotion the HP is never
-            // raised above the 1 set on entry and the boss stays in SPAWN unless something else
-            // fills the bar.
-            boss.UpdateLifeValue (delegate(Lifebar lifeValue) {
-                if (boss.HP < boss.MaxHP) {
-                    // Each frame adds 1% of MaxHP, not a time-scaled amount. A full refill
-                    // therefore takes about 100 updates whatever the frame rate.
-                    boss.SetHP (boss.HP + boss.MaxHP * 0.01f);
-                }
-            });
         }
+        // The refill runs with or without a Locomotion, so a boss with no path also fills its
+        // bar from the 1 set on entry.
+        boss.UpdateLifeValue (delegate(Lifebar lifeValue) {
+            if (boss.HP < boss.MaxHP) {
+                // Each frame adds 1% of MaxHP, not a time-scaled amount. A full refill
+                // therefore takes about 100 updates whatever the frame rate.
+                boss.SetHP (boss.HP + boss.MaxHP * 0.01f);
+            }
+        });
         // This reads the life bar value, not HP, so the handoff waits for the bar's own value to
         // reach 1.
         if ((boss.lifebar.value >= 1)) {

@@ -27,7 +27,8 @@ public class CountDownProgress : MonoBehaviour
 
     void Start()
     {
-        // Ticks every 10 ms on a System.Timers thread, not on Unity's update loop.
+        // Ticks every 10 ms on a System.Timers thread; each tick's work is queued to the main
+        // thread.
         timer = new System.Timers.Timer(10);
         timer.Elapsed += new ElapsedEventHandler(this.UpdateProgress);
         timer.AutoReset = true;
@@ -35,16 +36,25 @@ public class CountDownProgress : MonoBehaviour
         StartCountDown();
     }
 
+    void OnDestroy()
+    {
+        if (timer != null)
+            timer.Dispose();
+    }
+
     /// <summary>
     /// 处理计时器超时事件  
     /// </summary>
     private void UpdateProgress(object source, ElapsedEventArgs e)
     {
-        mProgress.fillAmount -= progressTemp;
-        if (mProgress.fillAmount <= 0)
+        Game.Singleton.QueueOnMainThread(() =>
         {
-            StopCountDown();
-        }
+            mProgress.fillAmount -= progressTemp;
+            if (mProgress.fillAmount <= 0)
+            {
+                StopCountDown();
+            }
+        });
     }
 
 

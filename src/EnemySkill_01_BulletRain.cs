@@ -121,10 +121,10 @@ public class EnemySkill_01_BulletRain : Ability
 			mNormalized = Vector3.left;
 			break;
 		case (EmitPosition.Random):
-			// Random.Range with int arguments excludes the upper bound, so only 0..2 (Top, Left,
-			// buttom) are picked and Right never is. Because Random (4) is never picked, this does
-			// not recurse again.
-			return CalcRandomPoint((EmitPosition)UnityEngine.Random.Range (0, 3));
+			// Random.Range with int arguments excludes the upper bound, so 0..3 (Top, Left,
+			// buttom, Right) are picked. Because Random (4) is never picked, this does not recurse
+			// again.
+			return CalcRandomPoint((EmitPosition)UnityEngine.Random.Range (0, 4));
 		}
 		return new Vector3 (x.x, 0, z.z);
 	}

@@ -52,11 +52,9 @@ public class EnemySkill_02_Summon : Ability
 				}
 				pAircraft.Force = model.FinalAtk;
 				pAircraft.InitEmittersBySubTransfroms();
-				// OnGameStart runs here on every spawned craft, and Emit calls it again later on
-				// the same craft in sequence order.
+				// OnGameStart is left to Emit, which calls it on each craft in sequence order.
 				pAircraft.OnGameInitialize();
 				pAircraft.SetPath(path);
-                pAircraft.OnGameStart();
 				pAircraft.Def = model.FinalDef;
 				pAircraft.SetMaxHP(model.FinalHp);
 				pAircraft.tag = "Aircraft";
@@ -97,9 +95,16 @@ public class EnemySkill_02_Summon : Ability
 			mTimeDt = 0;
 			int index = 0;
 			EnemySkill_02_Schedule spawn = mSchedules [Level - 1];
-			// The random ordering matches neither branch, so index stays 0 and the first craft is
-			// started Count times.
 			if (spawn.mSequential == EnemySkill_02_Schedule.Sequential.positive) {
+				index = i;
+			}
+
+			if (spawn.mSequential == EnemySkill_02_Schedule.Sequential.random) {
+				// A random craft of those not started yet is swapped into place i and started.
+				index = UnityEngine.Random.Range(i, spawn.Count);
+				Aircraft next = mSequential [index];
+				mSequential [index] = mSequential [i];
+				mSequential [i] = next;
 				index = i;
 			}
 

@@ -1,8 +1,8 @@
 /*
  * Per-state event registry and delayed queue. Each GameState owns one, so handlers registered in a
- * scene go away with it and do not pile up across battles. SendEvent may be called from any thread
- * (CountDownProgress sends from a timer thread); Update runs on the main thread once a frame and
- * hands every due event, oldest first, to the handlers of its code.
+ * scene go away with it and do not pile up across battles. SendEvent may be called from any
+ * thread; Update runs on the main thread once a frame and hands every due event, oldest first, to
+ * the handlers of its code.
  */
 using System.Collections.Generic;
 

@@ -1716,14 +1716,7 @@ public class GameScene
 			Boss b = e.mActor as Boss;
 			if(b != null)
 			{
-				mBattleResultModel.RoundScore += (int)(ac.AircraftInfo_.mScore * mSuperMan.MultipleScore);
-				if(mSuperMan.Pet.Count > 0 && mSuperMan.Pet[0] != null)
-				{
-					mBattleResultModel.RoundPetScore += (int)(ac.AircraftInfo_.mScore * mSuperMan.Pet[0].MultipleScore);
-				}
-				mBattleResultModel.RoundTotalScore = mBattleResultModel.RoundScore + mBattleResultModel.RoundPetScore;
-				mScore.text = string.Empty + mBattleResultModel.RoundTotalScore;
-				mBattleResultModel.RoundKill++;
+				// The kill was scored and counted above, like any aircraft's.
 				mBattleResultModel.RoundBossDeath++;
 				// The boss counts as last only if no pending wave entry has a higher wave index.
 				// With an empty wave list the flag stays false, and the residue check below
@@ -2062,7 +2055,8 @@ public class GameScene
 	private float mEndlessTimedt;
 	/// <summary>
 	/// The battle keeps updating during the bonus allocation. Once the allocation is finished, a 10
-	/// second pause passes before the next round is settled and rebuilt.
+	/// second pause passes before the next round is settled and rebuilt; once its preload is done
+	/// the battle plays on.
 	/// </summary>
 	private void EndlessUpdate(float dt) {
 		InGameUpdate(dt);
@@ -2071,7 +2065,9 @@ public class GameScene
 			return;
 		}
 		
-		mEndlessTimedt += dt;
+		// -1 marks a rebuilt round that waits for its preload, so the pause is not counted then.
+		if (mEndlessTimedt != -1)
+			mEndlessTimedt += dt;
 		if (mEndlessTimedt > 10) {
 			UnityEngine.Debug.Log("-->刷怪");
 			mBattle.GameSettlement();
@@ -2080,6 +2076,7 @@ public class GameScene
 		} else if (mEndlessTimedt == -1) {
 			if (SignalCheck(string.Empty)) {
 				UnityEngine.Debug.Log("-->SignalCheck");
+				mEndlessTimedt = 0;
 				mGameUpdateProc = InGameUpdate;
 			}
 		}

@@ -71,12 +71,15 @@ public class PathLibraryContainer : DataLoder
         List<string> paths = spss[(int)spawnPoint].Paths;
 
 
-        // If this tier has only one path at the chosen point and it was the last one used, the
-        // recursion repeats until another spawn point is drawn.
+        // If the pair drawn was the last one used, the draw repeats, as long as the tier has
+        // another pair to draw; a tier with a single pair repeats it.
         int num = Random.Range(0, paths.Count);
         string pathName = paths[num];
+        int pairs = 0;
+        foreach (SpawnPointSchedule sps in spss)
+            pairs += sps.Paths.Count;
 
-        if (EqualPreviousSpawnPoint(spawnPoint, paths[num]))
+        if (pairs > 1 && EqualPreviousSpawnPoint(spawnPoint, paths[num]))
         {
             Debug.Log("SpawnPoint和path相同重新匹配路径");
             return QuickRandom(tier);
@@ -95,10 +98,9 @@ public class PathLibraryContainer : DataLoder
     //随机获得出生点
     public GameScene.SpawnPoint getRandomSpawnPoint(Aircraft.Tiers  Tier)
     {
-        // Random.Range with ints excludes the upper bound, so only points 0-7 are drawn and index
-        // 8 is never picked; it retries until the list is not empty, so a tier with no paths at
-        // all recurses without end.
-        SpawnPoint sp = (GameScene.SpawnPoint)Random.Range(0, 8);
+        // Random.Range with ints excludes the upper bound, so all 9 points 0-8 are drawn; it
+        // retries until the list is not empty, so a tier with no paths at all recurses without end.
+        SpawnPoint sp = (GameScene.SpawnPoint)Random.Range(0, (int)SpawnPoint.NumSpawnPoints);
 
         List<SpawnPointSchedule> spss = mTierSchedules[(int)Tier].SpawnPointSchedules;
         List<string> paths = spss[(int)sp].Paths;
@@ -120,9 +122,11 @@ public class PathLibraryContainer : DataLoder
 
         int num = Random.Range(0, paths.Count);
 
-        // An empty list makes paths[num] throw before the Count check, and the retry keeps the
-        // same spawn point, so a single repeated path recurses without end.
-        if (paths.Count == 0 || EqualPreviousSpawnPoint(SpawnPoint, paths[num]))
+        // A point with no paths gives null. The retry keeps the same spawn point, so it is taken
+        // only when the point has another path; a single path is used again.
+        if (paths.Count == 0)
+            return null;
+        if (paths.Count > 1 && EqualPreviousSpawnPoint(SpawnPoint, paths[num]))
         {
             return getRandomPath(Tier, SpawnPoint);
         }
