@@ -195,5 +195,79 @@ public class CombatTests
 		Run(50);
 		Assert.Same(boss, died.mActor);
 		Assert.Equal(1, mScene.mBattleResultModel.RoundBossDeath);
+		Assert.Equal(1, mScene.mBattleResultModel.RoundKill);
+		Assert.Equal((int)(boss.AircraftInfo_.mScore * mScene.mSuperMan.MultipleScore), mScene.mBattleResultModel.RoundScore);
+	}
+
+	[Fact]
+	public void BossWithoutAPathFillsItsBarAndFights()
+	{
+		CombatPrefabs.Boss(90099);
+		mScene.mBattle = new GameObject("Battle UI").AddComponent<Battle>();
+		Boss boss = AssetsManager.Singleton.LoadGameObjectByResType("Boss_Prefab_90099",
+			AssetsManager.RestType2PathName(AssetsManager.ResType.Boss), AssetsManager.ResType.Boss).GetComponent<Boss>();
+		boss.SetFaction(1);
+		boss.SetAircraftInfo(new AircraftInfo());
+		boss.Tier = Aircraft.Tiers.Boss;
+		boss.OnGameInitialize();
+		boss.OnGameStart();
+		mScene.OnAircraftSpawn(boss);
+
+		for (int i = 0; i < 150 && boss.BehaviorFSM.CurrentBehavior == BasicBossBehaviors.SPAWN; i++)
+			Run(1);
+		Assert.Null(boss.Locomotion);
+		Assert.Equal(boss.MaxHP, boss.HP);
+		Assert.Equal(BasicBossBehaviors.MOVE_ATTACK, boss.BehaviorFSM.CurrentBehavior);
+		Assert.True(boss.collider.enabled);
+	}
+
+	[Fact]
+	public void ReviveCountdownDrainsItsBarOnlyInFramesThenSendsTheRestart()
+	{
+		GameObject go = new GameObject("Revive");
+		CountDownProgress cd = go.AddComponent<CountDownProgress>();
+		cd.mProgress = go.AddComponent<UISprite>();
+		cd.CountDownTime = 1;
+		RestartEvent restart = null;
+		Game.Singleton.RegisterEventHandler((int)FrameworkGameEvent.RESTART_GAME, e => restart = (RestartEvent)e);
+		Run(1);
+		System.Threading.Thread.Sleep(300);
+		Assert.Equal(1f, cd.mProgress.fillAmount);
+		Run(1);
+		Assert.True(cd.mProgress.fillAmount < 1f);
+		for (int i = 0; i < 300 && restart == null; i++)
+		{
+			System.Threading.Thread.Sleep(10);
+			Run(1);
+		}
+		Assert.Equal(1, restart.actionType);
+		UnityEngine.Object.Destroy(go);
+		Run(1);
+	}
+
+	[Fact]
+	public void EndlessPathDrawsReachTheLastSpawnPointAndEndWithASinglePathOrNone()
+	{
+		var tables = CsvHelper.CsvMgr.GetInstance().CsvParserCollection;
+		object given = tables["EndlessMode.csv"];
+		tables["EndlessMode.csv"] = new System.Collections.ArrayList { new PathLibraryModel().onLoadCsvToObject(new[] { "_P", "S", "RightLow" }) };
+		try
+		{
+			PathLibraryContainer plc = new PathLibraryContainer();
+			plc.Load();
+			for (int i = 0; i < 3; i++)
+			{
+				QuickSchedule qs = plc.QuickRandom(Aircraft.Tiers.S);
+				Assert.Equal(GameScene.SpawnPoint.RightLow, qs.SpawnPoint);
+				Assert.Equal("P", qs.Path);
+			}
+			Assert.Equal(GameScene.SpawnPoint.RightLow, plc.getRandomSpawnPoint(Aircraft.Tiers.S));
+			Assert.Equal("P", plc.getRandomPath(Aircraft.Tiers.S, GameScene.SpawnPoint.RightLow));
+			Assert.Null(plc.getRandomPath(Aircraft.Tiers.S, GameScene.SpawnPoint.TopLeft));
+		}
+		finally
+		{
+			tables["EndlessMode.csv"] = given;
+		}
 	}
 }
