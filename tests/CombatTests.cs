@@ -246,6 +246,31 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void EndlessRoundIsRebuiltOnceAfterItsPauseThenPlaysOn()
+	{
+		GameObject gems = CombatPrefabs.Prefab("BonusGemManager");
+		gems.AddComponent<BonusGemManager>();
+		CombatPrefabs.Register("Prefabs/Item/BonusGemManager", gems);
+		mScene.OnGameUninitialize();
+		Game._GameMode = Game.GameMode.Endless;
+		StageInfo given = GameData.Singleton.CurrentStage;
+		GameData.Singleton.CurrentStage = GameData.Singleton.EastStageContainer.StageList[0] as StageInfo;
+		mScene.OnGameInitialize();
+		GameData.Singleton.CurrentStage = given;
+		Game._RunMode = Game.RunMode.OfflineTest;
+		mScene.OnGameStart();
+		Game._RunMode = Game.RunMode.Release;
+		mScene.mBattle = new GameObject("Battle UI").AddComponent<Battle>();
+
+		Game.Singleton.SendEvent(new AllWavesDieEvent(), null, 0);
+		Run(200, 0.1f);
+		float secondRound = ((EndlessCFModel)GameData.Singleton.CurrentEC[9]).suggestCF;
+		Assert.Equal(secondRound, mScene.RecommendCombatPower);
+		Run(150, 0.1f);
+		Assert.Equal(secondRound, mScene.RecommendCombatPower);
+	}
+
+	[Fact]
 	public void EndlessPathDrawsReachTheLastSpawnPointAndEndWithASinglePathOrNone()
 	{
 		var tables = CsvHelper.CsvMgr.GetInstance().CsvParserCollection;
