@@ -271,6 +271,32 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void SummonedCraftStartOneByOneInRandomOrder()
+	{
+		Aircraft owner = Enemy(new Vector3(0, 0, 8), 1);
+		owner.Invincible = true;
+		EnemySkill_02_Summon summon = new EnemySkill_02_Summon(owner, "");
+		summon.SetSchedule(LitJson.JsonMapper.ToObject("{\"mSequential\":\"2\",\"SequentialInterval\":\"1.5\",\"SpawnDistance\":\"0\",\"SpawnAngle\":\"180\",\"Distance\":\"3\",\"Effect\":\"\",\"EnemyID\":\"80010\",\"Count\":\"3\",\"DiffLevel\":\"3\",\"Level\":\"1\"}"));
+		owner.AddAbility(summon);
+		summon.SpellCast();
+		var seen = new System.Collections.Generic.HashSet<Projectile>();
+		int[] shots = new int[3];
+		for (int i = 0; i < 300; i++)
+		{
+			Run(1);
+			mScene.IterateProjectiles(p =>
+			{
+				if (p.FactionId == 1 && seen.Add(p))
+					shots[Mathf.Clamp(Mathf.RoundToInt(p.transform.position.x / 3) + 1, 0, 2)]++;
+				return false;
+			});
+			if (i == 70)
+				Assert.Equal(new[] { 0, 0, 0 }, shots);
+		}
+		Assert.All(shots, n => Assert.True(n > 0));
+	}
+
+	[Fact]
 	public void EndlessPathDrawsReachTheLastSpawnPointAndEndWithASinglePathOrNone()
 	{
 		var tables = CsvHelper.CsvMgr.GetInstance().CsvParserCollection;
