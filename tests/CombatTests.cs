@@ -297,6 +297,21 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void BulletRainFromARandomEdgeComesFromEachOfTheFour()
+	{
+		CombatPrefabs.Bullet("Boss", "Bullet_Rain");
+		EnemySkill_01_BulletRain rain = new EnemySkill_01_BulletRain(Enemy(new Vector3(0, 0, 8), 1), "Bullet_Rain");
+		rain.SetSchedule(LitJson.JsonMapper.ToObject("{\"Level\":\"1\",\"Position\":\"4\",\"Interval\":\"0\",\"InitVelocity\":\"0\",\"Acc\":\"0\",\"Aiming\":\"False\"}"));
+		rain.SpellCast();
+		for (int i = 0; i < 100; i++)
+			rain.OnGameUpdate(0.1f);
+		var edges = new System.Collections.Generic.HashSet<Vector3>();
+		mScene.IterateProjectiles(p => { edges.Add(new Vector3(Mathf.RoundToInt(p.transform.forward.x), 0, Mathf.RoundToInt(p.transform.forward.z))); return false; });
+		Assert.Contains(Vector3.left, edges);
+		Assert.Equal(4, edges.Count);
+	}
+
+	[Fact]
 	public void EndlessPathDrawsReachTheLastSpawnPointAndEndWithASinglePathOrNone()
 	{
 		var tables = CsvHelper.CsvMgr.GetInstance().CsvParserCollection;
