@@ -392,12 +392,12 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
                 DetermineDelayTime(kxt.CurEvent);
             }
             // Handlers are registered once per instance and never unregistered here.
-            Game.Singleton.RegisterEventHandler(7, SpecialGameEventProc);
-            Game.Singleton.RegisterEventHandler(8, SpecialGameEventProc);
+            Game.Singleton.RegisterEventHandler((int)FrameworkGameEvent.ACTOR_SPAWN, SpecialGameEventProc);
+            Game.Singleton.RegisterEventHandler((int)FrameworkGameEvent.SUPERMAN_COLLIDE_WITH_ITEM, SpecialGameEventProc);
             Game.Singleton.RegisterEventHandler(GameEvent.EventType.WaveSpawn, SpecialGameEventProc);
-            Game.Singleton.RegisterEventHandler(6, SpecialGameEventProc);
-            Game.Singleton.RegisterEventHandler(10, SpecialGameEventProc);
-            Game.Singleton.RegisterEventHandler(15, SpecialGameEventProc);
+            Game.Singleton.RegisterEventHandler((int)FrameworkGameEvent.ACTOR_DIE, SpecialGameEventProc);
+            Game.Singleton.RegisterEventHandler((int)FrameworkGameEvent.DOUBLE_CLICK, SpecialGameEventProc);
+            Game.Singleton.RegisterEventHandler((int)FrameworkGameEvent.ALL_WAVES_DIE, SpecialGameEventProc);
             mOneTimeInitialized = true;
             return false;
         }
