@@ -472,8 +472,7 @@ public partial class KXTutorialEventProcessor : MonoBehaviour
 
     private void InternalGameEventDel(GameEvent ge)
     {
-        GameEventSnapshot snap = mGameEventSnapshot;
-        snap.mGameEventId = ge.GetEventType();
+        mGameEventSnapshot.mGameEventId = ge.GetEventType();
     }
 
     private bool VerifyGameEventParam(GameEventSnapshot ges)
