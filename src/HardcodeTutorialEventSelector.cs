@@ -68,8 +68,8 @@ public class HardcodeTutorialEventSelector : TutorialEventSelector
 			}
 			else if (e.mConditionId == 1 && !string.IsNullOrEmpty(e.mConditionParam))
 			{
-				bool flag = kxt.IsEventFinished(e.mID, false);
-				if (!flag && proc.MatchLocationName(e.mLocation))
+				bool finished = kxt.IsEventFinished(e.mID, false);
+				if (!finished && proc.MatchLocationName(e.mLocation))
 				{
 					if (this.CheckConditions(e.mConditionParam))
 					{
@@ -77,7 +77,7 @@ public class HardcodeTutorialEventSelector : TutorialEventSelector
 						return true;
 					}
 				}
-				else if (flag)
+				else if (finished)
 				{
 					// A finished event no longer needs its condition, so its cache entry is
 					// dropped.
@@ -106,18 +106,18 @@ public class HardcodeTutorialEventSelector : TutorialEventSelector
 	/// </summary>
 	public override TutorialEvent Next(TutorialEvent e)
 	{
-		int num = -1;
+		int nextIndex = -1;
 		for (int i = 0; i < this.mEventQueue.Count; i++)
 		{
 			if (e.mID == this.mEventQueue[i].mID)
 			{
-				num = i + 1;
+				nextIndex = i + 1;
 				break;
 			}
 		}
-		if (num >= 0 && num < this.mEventQueue.Count)
+		if (nextIndex >= 0 && nextIndex < this.mEventQueue.Count)
 		{
-			return this.mEventQueue[num];
+			return this.mEventQueue[nextIndex];
 		}
 		return null;
 	}
