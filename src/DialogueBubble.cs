@@ -24,41 +24,41 @@ public class DialogueBubble : TutorialBubble
 	/// </summary>
 	private void Awake()
 	{
-		Transform transform = base.transform.FindChild("Label");
-		if (transform == null)
+		Transform labelNode = base.transform.FindChild("Label");
+		if (labelNode == null)
 		{
 			Debug.LogError("DialogueBubble缺少子控件'Label'");
 		}
 		else
 		{
-			this.mTextLabel = transform.GetComponent<UILabel>();
+			this.mTextLabel = labelNode.GetComponent<UILabel>();
 		}
-		Transform transform2 = base.transform.FindChild("SamplePic");
-		if (transform2 == null)
+		Transform picNode = base.transform.FindChild("SamplePic");
+		if (picNode == null)
 		{
 			Debug.LogError("FloatingBubble缺少子控件'BubbleImage'");
 		}
 		else
 		{
-			this.mBubbleImage = transform2.GetComponent<UISprite>();
+			this.mBubbleImage = picNode.GetComponent<UISprite>();
 		}
-		Transform transform3 = base.transform.FindChild("Portrait");
-		if (transform3 == null)
+		Transform portraitNode = base.transform.FindChild("Portrait");
+		if (portraitNode == null)
 		{
 			Debug.LogError("DialogueBubble缺少子控件'Portrait'");
 		}
 		else
 		{
-			this.mPortrait = transform3.Find("Sprite").GetComponent<UISprite>();
+			this.mPortrait = portraitNode.Find("Sprite").GetComponent<UISprite>();
 		}
-		Transform transform4 = base.transform.FindChild("Name");
-		if (transform4 == null)
+		Transform nameNode = base.transform.FindChild("Name");
+		if (nameNode == null)
 		{
 			Debug.LogError("DialogueBubble缺少子控件'Name'");
 		}
 		else
 		{
-			this.mName = transform4.GetComponent<UILabel>();
+			this.mName = nameNode.GetComponent<UILabel>();
 		}
 		// Reuses a TypewriterEffect already on the label, or adds one, and keeps it disabled until
 		// SetParam runs.
