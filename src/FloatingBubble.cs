@@ -34,41 +34,41 @@ public class FloatingBubble : TutorialBubble
 	/// </summary>
 	private void Awake()
 	{
-		Transform transform = this.mBubbleObject.transform.FindChild("Label");
-		if (transform == null)
+		Transform labelNode = this.mBubbleObject.transform.FindChild("Label");
+		if (labelNode == null)
 		{
 			Debug.LogError("FloatingBubble缺少子控件'Label'");
 		}
 		else
 		{
-			this.mTextLabel = transform.GetComponent<UILabel>();
+			this.mTextLabel = labelNode.GetComponent<UILabel>();
 		}
-		Transform transform2 = this.mBubbleObject.transform.FindChild("SamplePic");
-		if (transform2 == null)
+		Transform picNode = this.mBubbleObject.transform.FindChild("SamplePic");
+		if (picNode == null)
 		{
 			Debug.LogError("FloatingBubble缺少子控件'BubbleImage'");
 		}
 		else
 		{
-			this.mBubbleImage = transform2.GetComponent<UISprite>();
+			this.mBubbleImage = picNode.GetComponent<UISprite>();
 		}
-		Transform transform3 = this.mBubbleObject.transform.FindChild("Portrait");
-		if (transform3 == null)
+		Transform portraitNode = this.mBubbleObject.transform.FindChild("Portrait");
+		if (portraitNode == null)
 		{
 			Debug.LogError("FloatingBubble缺少子控件'Portrait'");
 		}
 		else
 		{
-			this.mPortrait = transform3.Find("Sprite").GetComponent<UISprite>();
+			this.mPortrait = portraitNode.Find("Sprite").GetComponent<UISprite>();
 		}
-		Transform transform4 = this.mBubbleObject.transform.FindChild("Name");
-		if (transform4 == null)
+		Transform nameNode = this.mBubbleObject.transform.FindChild("Name");
+		if (nameNode == null)
 		{
 			Debug.LogError("FloatingBubble缺少子控件'Name'");
 		}
 		else
 		{
-			this.mName = transform4.GetComponent<UILabel>();
+			this.mName = nameNode.GetComponent<UILabel>();
 		}
 	}
 
