@@ -121,10 +121,10 @@ public class DialogueBubble : TutorialBubble
 		if (e.mGUICamera != null)
 		{
 			Vector3 lossyScale = base.transform.lossyScale;
-			Vector3 vector = base.transform.position;
+			Vector3 worldPosition = base.transform.position;
 			base.transform.parent = e.mGUICamera.transform;
 			base.transform.localScale = lossyScale;
-			base.transform.localPosition = vector;
+			base.transform.localPosition = worldPosition;
 			base.transform.gameObject.layer = e.mGUICamera.gameObject.layer;
 		}
 		// Rewinding after the new text is set makes every event's text type from its first

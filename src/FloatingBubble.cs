@@ -132,10 +132,10 @@ public class FloatingBubble : TutorialBubble
 		if (e.mGUICamera != null)
 		{
 			Vector3 lossyScale = base.transform.lossyScale;
-			Vector3 vector = base.transform.position;
+			Vector3 worldPosition = base.transform.position;
 			base.transform.parent = e.mGUICamera.transform;
 			base.transform.localScale = lossyScale;
-			base.transform.localPosition = vector;
+			base.transform.localPosition = worldPosition;
 			base.transform.gameObject.layer = e.mGUICamera.gameObject.layer;
 			// A coordinate of -999 on either axis means the event gives no position, so the panel
 			// keeps the placement it got from the reparenting.
