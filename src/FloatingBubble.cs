@@ -144,20 +144,20 @@ public class FloatingBubble : TutorialBubble
 				// The event point goes through StandWHPt2ScreenPt and then the GUI camera's
 				// ScreenToWorldPoint. The z value is pinned to the camera's own z so the panel
 				// sits on the camera plane.
-				Vector2 position = Game.Singleton.StandWHPt2ScreenPt(e.mBubblePos);
-				Vector3 position2 = e.mGUICamera.ScreenToWorldPoint(position);
-				position2.z = e.mGUICamera.transform.position.z;
-				this.mBubbleObject.transform.position = position2;
+				Vector2 screenPos = Game.Singleton.StandWHPt2ScreenPt(e.mBubblePos);
+				Vector3 worldPos = e.mGUICamera.ScreenToWorldPoint(screenPos);
+				worldPos.z = e.mGUICamera.transform.position.z;
+				this.mBubbleObject.transform.position = worldPos;
 			}
 		}
 		// With a GUI camera the click indicator is placed, by the same conversion, from
 		// mBubbleIndicatorPos.
 		if (e.mGUICamera != null)
 		{
-			Vector2 position3 = Game.Singleton.StandWHPt2ScreenPt(e.mBubbleIndicatorPos);
-			Vector3 position4 = e.mGUICamera.ScreenToWorldPoint(position3);
-			position4.z = e.mGUICamera.transform.position.z;
-			this.mClickSpr.transform.position = position4;
+			Vector2 indicatorScreenPos = Game.Singleton.StandWHPt2ScreenPt(e.mBubbleIndicatorPos);
+			Vector3 indicatorWorldPos = e.mGUICamera.ScreenToWorldPoint(indicatorScreenPos);
+			indicatorWorldPos.z = e.mGUICamera.transform.position.z;
+			this.mClickSpr.transform.position = indicatorWorldPos;
 		}
 		if (this.mQuadMask != null)
 		{
