@@ -60,27 +60,27 @@ public class TutorialActions
         }
         if (!string.IsNullOrEmpty(e.mCustomAction))
         {   // "方法名｜参数1｜参数2｜参数3｜..."
-            string[] tmp = e.mCustomAction.Split('|');
+            string[] fields = e.mCustomAction.Split('|');
             // Needs a name and at least six params, seven fields in all, even for actions that
             // read only one, e.g. "UI_Show|Panel|0|0|0|0|0".
-            if (tmp != null && tmp.Length >= 7)
+            if (fields != null && fields.Length >= 7)
             {
-                mActionName = tmp[0];
+                mActionName = fields[0];
                 switch (mActionName)
                 {
                     case Action_SuperMan_MoveTo:
                         // Position in standard width/height units, converted to screen space in
                         // StartAction.
-                        mActionPosVar.x = System.Convert.ToSingle(tmp[1]);
-                        mActionPosVar.y = System.Convert.ToSingle(tmp[2]);
-                        mActionTimeVar.x = System.Convert.ToSingle(tmp[3]);
+                        mActionPosVar.x = System.Convert.ToSingle(fields[1]);
+                        mActionPosVar.y = System.Convert.ToSingle(fields[2]);
+                        mActionTimeVar.x = System.Convert.ToSingle(fields[3]);
                         break;
                     case Action_SuperMan_Switch:
-                        mActionAfterSwitchGangID = System.Convert.ToInt32(tmp[1]);
-                        mActionAfterSwitchState = System.Convert.ToInt32(tmp[2]);
+                        mActionAfterSwitchGangID = System.Convert.ToInt32(fields[1]);
+                        mActionAfterSwitchState = System.Convert.ToInt32(fields[2]);
                         break;
                     case Action_UI_Show:
-                        mUIName = tmp[1];
+                        mUIName = fields[1];
                         break;
                 }
                 // A short string leaves mActionName as "Unknown", which no action matches.
@@ -105,12 +105,12 @@ public class TutorialActions
                     return;
                 }
                 mActionPosVar = Game.Singleton.StandWHPt2ScreenPt(mActionPosVar);
-                Vector3 tmp = Camera.main.ScreenToWorldPoint(mActionPosVar);
+                Vector3 target = Camera.main.ScreenToWorldPoint(mActionPosVar);
                 // Start point is the hero's current position; the end point keeps the hero's
                 // height.
                 mActionPosVar = GameScene.Singleton.mSuperMan.transform.position;
-                tmp.y = mActionPosVar.y;
-                mActionPosVar2 = tmp;
+                target.y = mActionPosVar.y;
+                mActionPosVar2 = target;
             }
             else if (mActionName == Action_SuperMan_Switch)
             {
@@ -140,10 +140,10 @@ public class TutorialActions
             }
             else if (mActionName == Action_UI_Show)
             {
-                Transform a = Game.NGUIRoot.transform.Find(mUIName);
-                if (a != null)
+                Transform ui = Game.NGUIRoot.transform.Find(mUIName);
+                if (ui != null)
                 {
-                    a.gameObject.SetActive(true);
+                    ui.gameObject.SetActive(true);
                 }
                 else
                 {
