@@ -59,7 +59,6 @@ public class TutorialConditions {
 
         for(int i=0; i<msConstStringTemplates.Count; ++i) {
             if(s.Contains(msConstStringTemplates[i])) {
-                string condstr = s;
                 s.Remove(0, msConstStringTemplates[i].Length);
                 CondParam cond = new CondParam();
                 // Two-character operators are tested first, because a rule containing ">=" also
