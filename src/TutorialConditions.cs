@@ -194,7 +194,7 @@ public class TutorialConditions {
             return ParamOpInt(cond, GameScene.Singleton.mBattleResultModel.RoundHitCount);
         case TutorialConditions.SuperManHPRatio:
             // HP as a percentage, from 0 to 100. For example, 30 HP out of 120 gives 25.
-            float ratio = GameScene.Singleton.mSuperMan.HP * 100f / (float)GameScene.Singleton.mSuperMan.MaxHP;
+            float ratio = GameScene.Singleton.mSuperMan.HP * 100f / GameScene.Singleton.mSuperMan.MaxHP;
             return ParamOpFloat(cond, ratio);
         case TutorialConditions.SuperManDeadTimes:
             return ParamOpInt(cond, GameScene.Singleton.mBattleResultModel.RoundDeath);
