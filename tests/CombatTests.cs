@@ -276,12 +276,13 @@ public class CombatTests
 		Aircraft owner = Enemy(new Vector3(0, 0, 8), 1);
 		owner.Invincible = true;
 		EnemySkill_02_Summon summon = new EnemySkill_02_Summon(owner, "");
-		summon.SetSchedule(LitJson.JsonMapper.ToObject("{\"mSequential\":\"2\",\"SequentialInterval\":\"1.5\",\"SpawnDistance\":\"0\",\"SpawnAngle\":\"180\",\"Distance\":\"3\",\"Effect\":\"\",\"EnemyID\":\"80010\",\"Count\":\"3\",\"DiffLevel\":\"3\",\"Level\":\"1\"}"));
+		summon.SetSchedule(LitJson.JsonMapper.ToObject("{\"mSequential\":\"2\",\"SequentialInterval\":\"0.5\",\"SpawnDistance\":\"0\",\"SpawnAngle\":\"180\",\"Distance\":\"3\",\"Effect\":\"\",\"EnemyID\":\"80010\",\"Count\":\"3\",\"DiffLevel\":\"3\",\"Level\":\"1\"}"));
 		owner.AddAbility(summon);
 		summon.SpellCast();
 		var seen = new System.Collections.Generic.HashSet<Projectile>();
 		int[] shots = new int[3];
-		for (int i = 0; i < 300; i++)
+		// Starts at 0.5 s, 1 s and 1.5 s, while the row is still high above the hero.
+		for (int i = 0; i < 110; i++)
 		{
 			Run(1);
 			mScene.IterateProjectiles(p =>
@@ -290,8 +291,8 @@ public class CombatTests
 					shots[Mathf.Clamp(Mathf.RoundToInt(p.transform.position.x / 3) + 1, 0, 2)]++;
 				return false;
 			});
-			if (i == 70)
-				Assert.Equal(new[] { 0, 0, 0 }, shots);
+			if (i == 20 || i == 35 || i == 60)
+				Assert.Equal(i < 30 ? 0 : i < 50 ? 1 : 2, Array.FindAll(shots, n => n > 0).Length);
 		}
 		Assert.All(shots, n => Assert.True(n > 0));
 	}
