@@ -203,7 +203,7 @@ public class KXDialogItemFast : KXUI
     {
         if (KXUIdelegate != null)
         {
-            KXUIdelegate((object)Click.OK);
+            KXUIdelegate(Click.OK);
         }
     }
 
@@ -211,14 +211,14 @@ public class KXDialogItemFast : KXUI
     {
         if (KXUIdelegate != null)
         {
-            KXUIdelegate((object)Click.ARMOR);
+            KXUIdelegate(Click.ARMOR);
         }
     }
 
     public void UpgradePet()
     {
         if (KXUIdelegate != null) {
-            KXUIdelegate((object)Click.PET);
+            KXUIdelegate(Click.PET);
         }
     }
 }
