@@ -156,13 +156,13 @@ public class KXDialogItemFast : KXUI
         }
     }
 
-    private void SetState(bool b1, bool b2, bool b3, bool b4, bool b5)
+    private void SetState(bool titleActive, bool descActive, bool battleFailInfoActive, bool okButtonActive, bool checkboxActive)
     {
-        SetGOActive(TitleLabel.gameObject, b1);
-        SetGOActive(DescLabel.gameObject, b2);
-        SetGOActive(BattleFailInfo, b3);
-        SetGOActive(OkButton, b4);
-        SetGOActive(Checkbox.gameObject, b5);
+        SetGOActive(TitleLabel.gameObject, titleActive);
+        SetGOActive(DescLabel.gameObject, descActive);
+        SetGOActive(BattleFailInfo, battleFailInfoActive);
+        SetGOActive(OkButton, okButtonActive);
+        SetGOActive(Checkbox.gameObject, checkboxActive);
     }
 
     public void SetUpgradePetActive(bool a)
