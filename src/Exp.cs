@@ -103,24 +103,24 @@ public class Exp
         Exp exp = new Exp();
         if (type == Type.SMALL)
         {
-            exp.Id = 30301;
+            exp.Id = KXMaterial.EXP_SMALL_ID;
             exp.Name = "初级经验卡";
-            exp.ExpValue = 100;
-            exp.Pirce = 10;
+            exp.ExpValue = SMALL_VALUE;
+            exp.Pirce = KXPrice.EXP_PRICE_SMALL;
         }
         else if (type == Type.MEDIUM)
         {
-            exp.Id = 30302;
+            exp.Id = KXMaterial.EXP_MEDIUM_ID;
             exp.Name = "中级经验卡";
-            exp.ExpValue = 200;
-            exp.Pirce = 20;
+            exp.ExpValue = MEDIUM_VALUE;
+            exp.Pirce = KXPrice.EXP_PRICE_MEDIUM;
         }
         else if (type == Type.LARGE)
         {
-            exp.Id = 30303;
+            exp.Id = KXMaterial.EXP_LARGE_ID;
             exp.Name = "高级经验卡";
-            exp.ExpValue = 500;
-            exp.Pirce = 30;
+            exp.ExpValue = LARGE_VALUE;
+            exp.Pirce = KXPrice.EXP_PRICE_LARGE;
         }
         exp.ExpType = type;
         return exp;
