@@ -127,10 +127,10 @@ public class KXArmorUpgradePanel : KXPanel {
 
     protected override void PanelShow()
     {
-        mLobby.BackId = 1;
+        mLobby.BackId = Lobby.MAIN;
 
-        ShowUI(-4);
-        ShowUI(-2, new Title(true, "title_ArmorInfo"));
+        ShowUI(Lobby.PLAYER_PROPERTY);
+        ShowUI(Lobby.TITLE, new Title(true, "title_ArmorInfo"));
 
         RefreshCombatPower();
         RefreshExpSelect();
@@ -694,7 +694,7 @@ public class KXArmorUpgradePanel : KXPanel {
                         int what = (int)o;
                         if (what == 1)
                         {
-                            SwitchUI(16);
+                            SwitchUI(Lobby.LUCKY_DRAW);
                         }
                         else
                         {
