@@ -307,15 +307,15 @@ public class KXBattleResultPanel : KXPanel
         //打开结算面板的时候隐藏战力显示面板
         mLobby.HideCombatPower();
         mLobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.Null, 0, 0);
-        mLobby.BackId = -1000;
+        mLobby.BackId = Lobby.BACK_LOCKED;
         BattleResultModel bInfo = GameData.Singleton.BattleResultModel;
         BattleResultModel.Status _bs = bInfo.BattleStatus;
         currentBattleResult = bInfo;
 
         if (_bs == BattleResultModel.Status.Success)
         {
-            ShowUI(-2, new Title(false, "title_GameResult"));
-            ShowUI(-4);
+            ShowUI(Lobby.TITLE, new Title(false, "title_GameResult"));
+            ShowUI(Lobby.PLAYER_PROPERTY);
             if (Game._GameMode == Game.GameMode.StoryMode)
             {
                 mStoryWinCount.SetActive(true);
@@ -342,12 +342,12 @@ public class KXBattleResultPanel : KXPanel
         KXDialogItemFast.Click c = (KXDialogItemFast.Click)(int)o;
         if (c == KXDialogItemFast.Click.ARMOR)
         {
-            SwitchUI(20);
+            SwitchUI(Lobby.ARMOR_UPGRADE);
             mLobby.DismissDialog();
         }
         else if (c == KXDialogItemFast.Click.PET)
         {
-            SwitchUI(21);
+            SwitchUI(Lobby.PET_UPGRADE);
             mLobby.DismissDialog();
         }
     }
@@ -512,7 +512,7 @@ public class KXBattleResultPanel : KXPanel
 
         // In story mode SaveData switches to switchID after a delay, so it must be set before
         // saving.
-        switchID = 1;
+        switchID = Lobby.MAIN;
         if (Game._GameMode == Game.GameMode.StoryMode)
         {
             SaveData();
@@ -526,12 +526,12 @@ public class KXBattleResultPanel : KXPanel
     {
         if (Game._GameMode == Game.GameMode.StoryMode)
         {
-            switchID = 23;
+            switchID = Lobby.STAGE_SELECT;
             SaveData();
         }
         else if (Game._GameMode == Game.GameMode.BossMode)
         {
-            switchID = 14;
+            switchID = Lobby.BOSS_MODE;
             SwitchUI(switchID);
         }
     }
