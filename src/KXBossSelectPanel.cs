@@ -68,9 +68,9 @@ public class KXBossSelectPanel : KXPanel{
         mLobby.HideCombatPower();
         SetDiffChallenge(GameData.Singleton.BcContainer.ConfigList[CurrentIndex]);
         mLobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.Null, 0, 0);
-        mLobby.BackId = 1;
-        ShowUI(-4);
-        ShowUI(-2, new Title(true, "title_ChallengeDetails"));
+        mLobby.BackId = Lobby.MAIN;
+        ShowUI(Lobby.PLAYER_PROPERTY);
+        ShowUI(Lobby.TITLE, new Title(true, "title_ChallengeDetails"));
         // The display assumes a daily limit of 3 challenges.
         ChallengeCountLabel.text = "今日剩余挑战次数：[ffff00]" + GameData.Singleton.BossChallengeCount + "/3";
     }
@@ -216,7 +216,7 @@ public class KXBossSelectPanel : KXPanel{
 
     private void UpgradeListener(object o)
     {
-        SwitchUI(20);
+        SwitchUI(Lobby.ARMOR_UPGRADE);
         mLobby.DismissDialog();
     }
 }
