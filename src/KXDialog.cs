@@ -160,7 +160,7 @@ public class KXDialog : KXPanel
 		DialogHeight = h;
 	}
 
-	private int cacheId = -1000;
+	private int cacheId = Lobby.BACK_LOCKED;
 
 	//设置大小
 	public void SetWindowsSize(Vector2 v)
@@ -472,10 +472,10 @@ public class KXDialog : KXPanel
 	{ 
 		// Stashes the lobby back id once and replaces it with -1002 while the dialog is open; the
 		// guard stops a second show from overwriting the stash with -1002 itself.
-		if(mLobby.BackId != -1002)
+		if(mLobby.BackId != Lobby.BACK_DIALOG)
 		{
 			cacheId = mLobby.BackId;
-			mLobby.BackId = -1002;
+			mLobby.BackId = Lobby.BACK_DIALOG;
 		}
 	}
 
