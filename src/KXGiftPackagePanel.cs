@@ -38,7 +38,7 @@ public class KXGiftPackagePanel : KXPanel {
 			this.p = PanelParams as PopupConfig;
 			if(p != null){
 					if(mLobby!=null)
-						mLobby.BackId = -1000 ;
+						mLobby.BackId = Lobby.BACK_LOCKED ;
 					// ClickRect picks the tap area: 1 covers nearly the whole screen, 2 a middle
 					// block, and anything else a strip below centre.
 					if (p.ClickRect == 1) {
