@@ -52,7 +52,7 @@ public class KXLuckyDrawPanel : KXPanel
     {
         mLobby.HideCombatPower();
         mLobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.Null,0,0);
-        mLobby.BackId = 1;
+        mLobby.BackId = Lobby.MAIN;
         ShowUI(KXUI_Event.STARS);
         ShowUI(KXUI_Event.TITLE, new Title(true,"title_DrawTreasures",false));
         UpdateEnable = true;
@@ -119,7 +119,7 @@ public class KXLuckyDrawPanel : KXPanel
     }
     void Step3()
     {
-        mLobby.BackId = 1;
+        mLobby.BackId = Lobby.MAIN;
         if (mStep3 != null)
         {
             mStep3.SetActive(true);
