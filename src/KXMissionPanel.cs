@@ -64,9 +64,9 @@ public class KXMissionPanel : KXPanel {
 	{
 		mLobby.HideCombatPower ();
 		mLobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.Null);
-		mLobby.BackId = 1;
-		ShowUI(-2, new Title(true, "title_TaskList", false));
-		ShowUI(-4);
+		mLobby.BackId = Lobby.MAIN;
+		ShowUI(Lobby.TITLE, new Title(true, "title_TaskList", false));
+		ShowUI(Lobby.PLAYER_PROPERTY);
 		UpdateNotification ();
 		MainMC.UpdateData ();
 		DailyMC.UpdateData ();
