@@ -141,7 +141,7 @@ public class KXArmorUpgradePanel : KXPanel {
         mLobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.SuperMan, g.ArmorM.Id, 0);
         SetGangParams(g, true);
 
-        if (KXTutorial.Singleton.IsEventFinished(430) && GameData.Singleton.PopContainer.CheckPopup6())
+        if (KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID) && GameData.Singleton.PopContainer.CheckPopup6())
         {
             mLobby.ShowGift(GameData.Singleton.PopContainer.GetPCById(6));
         }
