@@ -14,7 +14,7 @@ public class KXLotteryCardPanel : KXPanel
                                              new Vector3(-191, -277), new Vector3(0, -277),new Vector3(191, -277)};
     protected override void UIStart()
     {
-        if (KXTutorial.Singleton.IsEventFinished(201))
+        if (KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_FANPAI))
         {
 			SetGOActive(PurchaseLabel1.gameObject, true);
 			SetGOActive(PurchaseLabel2.gameObject, false);
@@ -58,7 +58,7 @@ public class KXLotteryCardPanel : KXPanel
         for (int i = 0,icount = LotteryCardItems.Count;i<icount;i++){
             LotteryCardItems[i].Reset();
         }
-        if (KXTutorial.Singleton.IsEventFinished(430) && GameData.Singleton.PopContainer.CheckPopup3())
+        if (KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID) && GameData.Singleton.PopContainer.CheckPopup3())
         {
             mLobby.ShowGift(GameData.Singleton.PopContainer.GetPCById(PopContainer.POPUP_3));
         }
