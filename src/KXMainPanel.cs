@@ -87,7 +87,7 @@ public class KXMainPanel : KXPanel {
 
     protected override void PanelShow()
     {
-        if (KXTutorial.Singleton.IsEventFinished(430) && !GameData.Singleton.GangContainer.IsByGangById(1005))
+        if (KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID) && !GameData.Singleton.GangContainer.IsByGangById(1005))
         {
             Game.Singleton.StartCountDownExtremeTime();
             SetGOActive(ExtremeGo, true);
@@ -104,7 +104,7 @@ public class KXMainPanel : KXPanel {
 		
 		
 		bool f = GameData.Singleton.MissionContainer.CheckNotication();
-        if (KXTutorial.Singleton.IsEventFinished(430) && f)
+        if (KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID) && f)
         {
             ShowToast("[ffff00]你有新的任务奖励可领取！");
         }
@@ -124,13 +124,13 @@ public class KXMainPanel : KXPanel {
         mLobby.HideCombatPower();
         RefreshVipInfo();
         mLobby.RefreshPlayerProperty();
-        if (KXTutorial.Singleton.IsEventFinished(430) && GameData.Singleton.PopContainer.CheckPopup1())
+        if (KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID) && GameData.Singleton.PopContainer.CheckPopup1())
         {
             mLobby.ShowGift(GameData.Singleton.PopContainer.GetPCById(PopContainer.POPUP_1));
 		}
 		RefreshMode();
-		KXDebug.Log("新手引导是否结束 : "+KXTutorial.Singleton.IsEventFinished(430));
-		Game.Singleton.SetSpriteName(BossSprite,KXTutorial.Singleton.IsEventFinished(430)?"btn_BossRush":"btn_BossRush_locked");
+		KXDebug.Log("新手引导是否结束 : "+KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID));
+		Game.Singleton.SetSpriteName(BossSprite,KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID)?"btn_BossRush":"btn_BossRush_locked");
     }
 
     public void RefreshVipInfo(){
@@ -157,7 +157,7 @@ public class KXMainPanel : KXPanel {
     public void Go2StoryMode()
     {
         Game._GameMode = Game.GameMode.Story;
-        if (!KXTutorial.Singleton.IsEventFinished(180))
+        if (!KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_STORY))
         {
             Lobby.LocationName = string.Empty;
             StageInfo si = new StageInfo();
@@ -180,7 +180,7 @@ public class KXMainPanel : KXPanel {
 	
     public void Go2BossMode(){
         Game._GameMode = Game.GameMode.BossMode;
-        if (KXTutorial.Singleton.IsEventFinished(430))
+        if (KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID))
         {
             SwitchUI(KXUI_Event.liangaBossChapterPanel);
 		}
