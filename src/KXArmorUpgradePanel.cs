@@ -692,7 +692,7 @@ public class KXArmorUpgradePanel : KXPanel {
                         // The dialog passes an int button code; only 1 is handled and leads to UI
                         // 16.
                         int what = (int)o;
-                        if (what == 1)
+                        if (what == KXDialogItemButtonTips.MID)
                         {
                             SwitchUI(Lobby.LUCKY_DRAW);
                         }
