@@ -424,7 +424,7 @@ public class KXBattleResultPanel : KXPanel
         if (currentBattleResult.BattleStatus == BattleResultModel.Status.Success)
         {
 
-            GameData.Singleton.MaterialPackage.CheckGoods(10003, currentBattleResult.RoundCoin, "故事模式战斗奖励");
+            GameData.Singleton.MaterialPackage.CheckGoods(KXMaterial.COIN_ID, currentBattleResult.RoundCoin, "故事模式战斗奖励");
             PlayerInfo.Singleton.TotalScore += currentBattleResult.RoundScore;
             PlayerInfo.Singleton.TotalDistance += currentBattleResult.RoundDistance;
             PlayerInfo.Singleton.TotalTime += currentBattleResult.RoundTime;
