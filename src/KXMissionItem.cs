@@ -55,7 +55,7 @@ public class KXMissionItem : KXUI {
 		}
 		}
 		// A SwitchId of -10000 always hides Go, even for incomplete missions.
-		if (mm != null && mm.SwitchId == -10000)
+		if (mm != null && mm.SwitchId == Lobby.PANEL_NONE)
 			SetGOActive(GoGameObject, false);
 	}
 	public void UpdateData()
