@@ -46,7 +46,7 @@ public class KXLuckyDrawPanel : KXPanel
         }
         UpdateEnable = false;
         OneLuckDrawPriceLabel.text = KXPrice.LUCKY_DRAW_ONE.ToString();
-        TenLuckDrawPriceLabel.text = 98.ToString();
+        TenLuckDrawPriceLabel.text = KXPrice.LUCKY_DRAW_TEN.ToString();
     }
     protected override void PanelShow()
     {
@@ -183,7 +183,7 @@ public class KXLuckyDrawPanel : KXPanel
                 }
                 else if (mCurrentAction == TEN)
                 {
-                    DCItem.buy(reward.Name, "道具", reward.Qty, 98, "钻石", "寻宝十次");
+                    DCItem.buy(reward.Name, "道具", reward.Qty, KXPrice.LUCKY_DRAW_TEN, "钻石", "寻宝十次");
                 }
                 GameData.Singleton.MaterialPackage.CheckGoods(reward);
             }
