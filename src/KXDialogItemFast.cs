@@ -32,10 +32,10 @@ public class KXDialogItemFast : KXUI
     [HideInInspector]
     public string CONTENT_STAMINA
     {
-        // Display text only. The 10 diamonds to 30 stamina figures are fixed in the string.
+        // Display text only. The 10 diamonds to 30 stamina figures come from KXPrice.
         get
         {
-            return "消耗[ffff00]" + 10 + "[ffffff]个钻石补充[ffff00]" + 30 + "[ffffff]体力";
+            return "消耗[ffff00]" + KXPrice.FAST_PURCHASE_STAMINA_PRICE + "[ffffff]个钻石补充[ffff00]" + KXPrice.FAST_RESUME_STAMINA + "[ffffff]体力";
         }
     }
 
@@ -44,7 +44,7 @@ public class KXDialogItemFast : KXUI
     {
         get
         {
-            return "消耗[ffff00]" + 10 + "[ffffff]个钻石兑换[ffff00]" + 1000 + "[ffffff]金币";
+            return "消耗[ffff00]" + KXPrice.FAST_PURCHASE_COIN_PRICE + "[ffffff]个钻石兑换[ffff00]" + KXPrice.FAST_ADD_COIN + "[ffffff]金币";
         }
     }
 
