@@ -281,7 +281,7 @@ public class ArmorDemo
 		mSuperMan.Safeguard = new SM_Safeguard(mSuperMan, string.Empty);
 		mSuperMan.mAttackStateArgs += AttackStateArgs;
 		mSuperMan.OnGameInitialize();
-		mSuperMan.SetFaction(0);
+		mSuperMan.SetFaction((int)Game.Faction.Hero);
 		mSuperMan.SetRageDurationTime(10);
 
 		// One schedule per level, in order L01..L04, so schedule index matches mAttackStateIndex.
@@ -361,7 +361,7 @@ public class ArmorDemo
 		}
 		mSuperMan.mAttackStateArgs += AttackStateArgs;
 		mSuperMan.OnGameInitialize();
-		mSuperMan.SetFaction(0);
+		mSuperMan.SetFaction((int)Game.Faction.Hero);
 		mSuperMan.SetRageDurationTime(10);
 
 		mSuperManAttackStateSchedules = null;
@@ -484,7 +484,7 @@ public class ArmorDemo
 
 				enemyAircraft.ParameterId = 6;
 				enemyAircraft.Towards2Target = false;
-				enemyAircraft.SetFaction(1);
+				enemyAircraft.SetFaction((int)Game.Faction.Enemy);
 
 				//设置行为行为路径
 				string path = "path_default";
