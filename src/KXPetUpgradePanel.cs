@@ -86,9 +86,9 @@ public class KXPetUpgradePanel : KXPanel {
 	}
 
 	protected override void PanelShow(){
-		mLobby.BackId = 1;
-		ShowUI (-4);
-		ShowUI (-2, new Title (true, "title_PetsInfo", false));
+		mLobby.BackId = Lobby.MAIN;
+		ShowUI (Lobby.PLAYER_PROPERTY);
+		ShowUI (Lobby.TITLE, new Title (true, "title_PetsInfo", false));
 		RefreshCombatPower ();
 		
 		// CurrentIndex indexes the full PetList, so it must stay within that list's range.

@@ -15,7 +15,7 @@ public class KXRewardShowPanel : KXPanel {
 	public void ShowContent(SignModel signModel , KXUI.UIdelegate ud){
 		Show ();
 		// Same back id as the sign panel while the popup is up.
-		mLobby.BackId = -1000;
+		mLobby.BackId = Lobby.BACK_LOCKED;
 		KXUIdelegate = ud;
 		if (signModel != null) {
 			RewardInfo.text = "[ffffff]"+signModel.name+"[ffff00]+"+signModel.qty;
@@ -35,7 +35,7 @@ public class KXRewardShowPanel : KXPanel {
 	public void ShowContent(RewardModel rewardModel , KXUI.UIdelegate ud)
 	{
 		Show ();
-		mLobby.BackId = -1000;
+		mLobby.BackId = Lobby.BACK_LOCKED;
 		KXUIdelegate = ud;
 		if (rewardModel != null) {
 			RewardInfo.text = "[ffffff]"+rewardModel.Name+"[ffff00]+"+rewardModel.Qty;

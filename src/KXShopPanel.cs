@@ -91,9 +91,9 @@ public class KXShopPanel : KXPanel {
 		ViewPager.Reset ();
 
 		mLobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.Null);
-		mLobby.BackId = 1;
-		ShowUI (-4);
-		ShowUI (-2, new Title (true, "title_Shop", false));
+		mLobby.BackId = Lobby.MAIN;
+		ShowUI (Lobby.PLAYER_PROPERTY);
+		ShowUI (Lobby.TITLE, new Title (true, "title_Shop", false));
 		mLobby.HideCombatPower ();
 		ViewPager.SetUpdateEnable (true);
 		

@@ -60,10 +60,10 @@ public class KXSignPanel : KXPanel {
 	{
 		mLobby.HideCombatPower ();
 		mLobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.Null);
-		mLobby.BackId = -1000;
+		mLobby.BackId = Lobby.BACK_LOCKED;
 
 		
-		ShowUI (-2, new Title (false, "title_LoginReward", false));
+		ShowUI (Lobby.TITLE, new Title (false, "title_LoginReward", false));
 	}
 	
 	/// <summary>
@@ -97,7 +97,7 @@ public class KXSignPanel : KXPanel {
 	}
 	
 	private void TakenDestory(){
-		SwitchUI (1);
+		SwitchUI (Lobby.MAIN);
 		Destroy (gameObject);
 	}
 }

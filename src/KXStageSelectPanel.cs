@@ -70,9 +70,9 @@ public class KXStageSelectPanel : KXPanel {
         mLobby.HideCombatPower();
         mLobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.Null, 0, 0);
         // BackId 1 is read by the lobby's back handling for this screen.
-        mLobby.BackId = 1;
-        ShowUI(-4, null);
-        ShowUI(-2, new Title(true, Title.STAGE_SELECT, false));
+        mLobby.BackId = Lobby.MAIN;
+        ShowUI(Lobby.PLAYER_PROPERTY, null);
+        ShowUI(Lobby.TITLE, new Title(true, Title.STAGE_SELECT, false));
         if (KXTutorial.Singleton.IsEventFinished(430, true) && GameData.Singleton.PopContainer.CheckPopup5()) {
             mLobby.ShowGift(GameData.Singleton.PopContainer.GetPCById(5));
         }
@@ -256,7 +256,7 @@ public class KXStageSelectPanel : KXPanel {
                             GameData.Singleton.ConsumeStamina(GameData.Singleton.CurrentStage.RequiredStamina);
                             Game.Singleton.SwitchSceneAsyncWaitSignal("Battle", GameScene.Singleton.ResetSignal, GameScene.Singleton.SignalCheck, true);
                         } else if (index == 2) {// 显示为突进的时候
-                            SwitchUI(20, null);
+                            SwitchUI(Lobby.ARMOR_UPGRADE, null);
                         } else {
                             KXDebug.LogError("战机升级界面去寻宝弹出框,逻辑错误 : " + index);
                             mLobby.ShowToast("出错啦~");
@@ -273,7 +273,7 @@ public class KXStageSelectPanel : KXPanel {
     /// <param name="_si">KXStageItem</param>
     private void FightAnimation(KXStageItem _si) {
         // BackId is set to -1000 while the stamina animation plays.
-        mLobby.BackId = -1000;
+        mLobby.BackId = Lobby.BACK_LOCKED;
         mLobby.mStaminaEneryCost.StartAniamtion(delegate(String state) {
             // A null state means the animation has ended, and only then does the battle start.
             if(state == null) {

@@ -87,7 +87,7 @@ public class KXUpgradePanel : KXPanel {
 
     protected override void PanelShow() {
         // 初始化标题信息
-        ShowUI(-2, new Title(true, Title.UPGRADE, false));
+        ShowUI(Lobby.TITLE, new Title(true, Title.UPGRADE, false));
         if (PanelParams != null) {
             // PanelParams must be a boxed int when present, or the cast throws.
             mLobby.BackId = (int)PanelParams;

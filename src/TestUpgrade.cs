@@ -15,8 +15,8 @@ public class TestUpgrade : KXPanel {
     int petLevel;
 
     protected override void PanelShow() {
-        mLobby.BackId = 1;
-        ShowUI(-2, new Title(true, Title.UPGRADE, false));
+        mLobby.BackId = Lobby.MAIN;
+        ShowUI(Lobby.TITLE, new Title(true, Title.UPGRADE, false));
         gang = GameData.Singleton.CurrentGang;
         aLevel = gang.ArmorM.Level;
         sLevel = gang.SuperManM.Level;
