@@ -88,7 +88,7 @@ public class KXPetUpgradePanel : KXPanel {
 	protected override void PanelShow(){
 		mLobby.BackId = Lobby.MAIN;
 		ShowUI (Lobby.PLAYER_PROPERTY);
-		ShowUI (Lobby.TITLE, new Title (true, "title_PetsInfo", false));
+		ShowUI (Lobby.TITLE, new Title (true, Title.PET_INFO, false));
 		RefreshCombatPower ();
 		
 		// CurrentIndex indexes the full PetList, so it must stay within that list's range.

@@ -93,7 +93,7 @@ public class KXShopPanel : KXPanel {
 		mLobby.SwitchArmorDemoEnum(ArmorDemo.DemoType.Null);
 		mLobby.BackId = Lobby.MAIN;
 		ShowUI (Lobby.PLAYER_PROPERTY);
-		ShowUI (Lobby.TITLE, new Title (true, "title_Shop", false));
+		ShowUI (Lobby.TITLE, new Title (true, Title.SHOP, false));
 		mLobby.HideCombatPower ();
 		ViewPager.SetUpdateEnable (true);
 		

@@ -63,7 +63,7 @@ public class KXSignPanel : KXPanel {
 		mLobby.BackId = Lobby.BACK_LOCKED;
 
 		
-		ShowUI (Lobby.TITLE, new Title (false, "title_LoginReward", false));
+		ShowUI (Lobby.TITLE, new Title (false, Title.LOGIN, false));
 	}
 	
 	/// <summary>
