@@ -45,13 +45,13 @@ public class KXSignPanel : KXPanel {
 			int judgeCount = (totalCount - 1) % 7;
 			if(i == judgeCount){
 
-				ui.UpdateStatus("_active");
+				ui.UpdateStatus(KXSignItem.ACTIVE);
 				TodaySign = ui;
 			}else if(i < judgeCount){
-				ui.UpdateStatus("_taken");
+				ui.UpdateStatus(KXSignItem.TAKEN);
 			}else if(i > judgeCount){
 
-				ui.UpdateStatus("_locked");
+				ui.UpdateStatus(KXSignItem.LOCKED);
 			}
 		}
 	}
