@@ -42,14 +42,14 @@ public class KXSignPanel : KXPanel {
 			ui.setGift((SignModel)signList[i] );
 			// Day in the cycle from the streak: a streak of 9 gives (9-1)%7 = 1, the second slot.
 			// A streak of 0 gives -1, so no slot is today and all are locked.
-			int judgeCount = (totalCount - 1) % 7;
-			if(i == judgeCount){
+			int todayIndex = (totalCount - 1) % 7;
+			if(i == todayIndex){
 
 				ui.UpdateStatus(KXSignItem.ACTIVE);
 				TodaySign = ui;
-			}else if(i < judgeCount){
+			}else if(i < todayIndex){
 				ui.UpdateStatus(KXSignItem.TAKEN);
-			}else if(i > judgeCount){
+			}else if(i > todayIndex){
 
 				ui.UpdateStatus(KXSignItem.LOCKED);
 			}
