@@ -29,7 +29,7 @@ public class KXScrollViewUtil : KXUI
 
     [HideInInspector]
     int index = 0;
-    float ChangeTime = 4f;
+    float ChangeTime = ChangeTimeValue;
     public OnIndexChangeCallback mOnIndexChangeCallback;
     public OnIndexClickCallback mOnIndexClickCallback;
 
@@ -73,7 +73,7 @@ public class KXScrollViewUtil : KXUI
         else 
         {
             AutoSwitch = true;
-            ChangeTime = 4f;
+            ChangeTime = ChangeTimeValue;
         }
     }
 
@@ -222,7 +222,7 @@ public class KXScrollViewUtil : KXUI
                 // Each tick uses the same path as a right click, so onRightClick listeners fire on
                 // auto-advance too.
                 OnRightClick();
-                ChangeTime = 4f;
+                ChangeTime = ChangeTimeValue;
             }
         }
     }

@@ -35,7 +35,7 @@ public class KXViewPager : KXUI
     #region Pulbic property
     [HideInInspector]
     public bool MinTouchMode = false;
-    float ChangeTime = 4f;
+    float ChangeTime = ChangeTimeValue;
     float PressStartTime;
     float PressEndTime;
 
@@ -226,7 +226,7 @@ public class KXViewPager : KXUI
                 }
             }
             UpdatePositionAnimation();
-            ChangeTime = 4f;
+            ChangeTime = ChangeTimeValue;
             SetUpdateEnable(true);
         }
     }
@@ -237,7 +237,7 @@ public class KXViewPager : KXUI
     /// </summary>
     void KXonClick(GameObject go)
     {
-        ChangeTime = 4f;
+        ChangeTime = ChangeTimeValue;
         if (!IsCanHandler)
         {
             return;
@@ -325,13 +325,13 @@ public class KXViewPager : KXUI
             {
                 Position++;
                 UpdatePositionAnimation();
-                ChangeTime = 4f;
+                ChangeTime = ChangeTimeValue;
             }
         }
         else 
         {
             // Whenever auto-play is off the countdown is held at the full 4 seconds.
-            ChangeTime = 4f;
+            ChangeTime = ChangeTimeValue;
         }
     }
 
