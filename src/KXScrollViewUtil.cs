@@ -155,12 +155,12 @@ public class KXScrollViewUtil : KXUI
 
     public void OnMoveLeft()
     {
-        OnMove(0);
+        OnMove(LEFT);
     }
 
     public void OnMoveRight()
     {
-        OnMove(1);
+        OnMove(RIGHT);
     }
     #endregion
 
