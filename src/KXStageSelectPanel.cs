@@ -86,12 +86,12 @@ public class KXStageSelectPanel : KXPanel {
         // Nothing is built until GameData has loaded, and UIStart runs only once, so a map locked
         // at that moment is not built later by this panel.
         if (GameData.Singleton.IsLoad) {
-            StartCoroutine(CreateStageByCsvData(GameData.Singleton.EastStageContainer, mScrollViews[0]));
+            StartCoroutine(CreateStageByCsvData(GameData.Singleton.EastStageContainer, mScrollViews[EASY]));
             if (GameData.Singleton.EastStageContainer.Stage12AndStar32()) {
-                StartCoroutine(CreateStageByCsvData(GameData.Singleton.NormalStageContainer, mScrollViews[1]));
+                StartCoroutine(CreateStageByCsvData(GameData.Singleton.NormalStageContainer, mScrollViews[NORAML]));
             }
             if (GameData.Singleton.NormalStageContainer.Stage12AndStar32()) {
-                StartCoroutine(CreateStageByCsvData(GameData.Singleton.HardStageContainer, mScrollViews[2]));
+                StartCoroutine(CreateStageByCsvData(GameData.Singleton.HardStageContainer, mScrollViews[HARD]));
             }
         }
     }
