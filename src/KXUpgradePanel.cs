@@ -123,10 +123,10 @@ public class KXUpgradePanel : KXPanel {
     }
 
     /// <summary>
-    /// o true means moving right: the visible sprite leaves toward v2 and the incoming one enters
+    /// toRight true means moving right: the visible sprite leaves toward v2 and the incoming one enters
     /// from v1. False is the mirror case.
     /// </summary>
-    private void PlaySwitchAnimation(bool o) {
+    private void PlaySwitchAnimation(bool toRight) {
         Gang gang = GangList[index] as Gang;
         string nextSpriteName = ResourceNameUtil.BuildResourceName(gang.SuperManM.Id, ResourceCatelog.SUPERMAN, ResourceDetail.FRONT);
         if (ShowStatus) {
@@ -139,7 +139,7 @@ public class KXUpgradePanel : KXPanel {
         SuperManTp2.RemoveAllOnFinished();
         Vector3 from;
         Vector3 to;
-        if (o) {
+        if (toRight) {
             from = v2;
             to = v1;
         } else {
