@@ -217,7 +217,7 @@ public class KXUpgradePanel : KXPanel {
             Game.Singleton.SetSpriteName(mPurchaseUnit, ResourceNameUtil.BuildResourceName(g.PurchaseUnitId, ResourceCatelog.ITEM, ResourceDetail.ICON));
             mPriceText.text = g.Price.ToString();
         } else {
-            CombatPowerLabel.text = System.Math.Floor((double)g.CombatPower).ToString();
+            CombatPowerLabel.text = System.Math.Floor(g.CombatPower).ToString();
 
             ItemRects[SUPERMAN_SELECT].SetText(g.SuperManM.Name);
             ItemRects[SUPERMAN_SELECT].SetItemContent(ResourceNameUtil.BuildResourceName(g.SuperManM.Id, ResourceCatelog.SUPERMAN, ResourceDetail.ICON));
@@ -335,6 +335,6 @@ public class KXUpgradePanel : KXPanel {
             }
         }
         g.Count();
-        CombatPowerLabel.text = System.Math.Floor((double)g.CombatPower).ToString();
+        CombatPowerLabel.text = System.Math.Floor(g.CombatPower).ToString();
     }
 }
