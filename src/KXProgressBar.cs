@@ -85,9 +85,9 @@ public class KXProgressBar : KXUI {
     }
 
     /// <summary>
-    /// When f is true, an empty bar is hidden and a non-empty one is shown again.
+    /// When hideWhenEmpty is true, an empty bar is hidden and a non-empty one is shown again.
     /// </summary>
-    public void SetEnergyProgress(float p , bool f)
+    public void SetEnergyProgress(float p , bool hideWhenEmpty)
     {
         if (p > 1)
         {
@@ -104,14 +104,14 @@ public class KXProgressBar : KXUI {
         if (energyWidth <= 0)
         {
             energyWidth = 0;
-            if (f)
+            if (hideWhenEmpty)
             {
                 ProgressBarEnergy.gameObject.SetActive(false);
             }
         }
         else 
         {
-            if (f)
+            if (hideWhenEmpty)
             {
                 ProgressBarEnergy.gameObject.SetActive(true);
             }
