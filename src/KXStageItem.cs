@@ -75,10 +75,10 @@ public class KXStageItem : KXUI
     private void setStageId(int stage)
     {
         stageString = string.Empty;
-        int nHaving = stage.ToString().Length;
-        if (nHaving < 3)
+        int digitCount = stage.ToString().Length;
+        if (digitCount < 3)
         {
-            for (int i = 0; i < (3 - nHaving); i++)
+            for (int i = 0; i < (3 - digitCount); i++)
             {
                 stageString += "0";
             }
