@@ -36,10 +36,10 @@ public class UIViewport : MonoBehaviour
 			// E.g. on a 1000x800 screen with markers at (100,700) and (500,300), the rect is (0.1,
 			// 0.375, 0.4, 0.5), giving orthographic size 0.5 when fullSize is 1.
 			Rect r = new Rect(tl.x / Screen.width, br.y / Screen.height, (br.x-tl.x) / Screen.width, (tl.y-br.y) / Screen.height);
-			float aspectRatio = fullSize * r.height;
+			float orthoSize = fullSize * r.height;
 
 			if (r != mCam.rect) mCam.rect = r;
-			if (mCam.orthographicSize != aspectRatio) mCam.orthographicSize = aspectRatio;
+			if (mCam.orthographicSize != orthoSize) mCam.orthographicSize = orthoSize;
 		}
 	}
 }
