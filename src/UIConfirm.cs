@@ -86,9 +86,9 @@ public class UIConfirm : MonoBehaviour
         m_ConfirmInstance = Instantiate(m_Prefab) as GameObject;
         m_ConfirmInstance.transform.parent = mUIRoot;
         m_ConfirmInstance.transform.position = Vector3.zero;
-        UIConfirm sgm = m_ConfirmInstance.GetComponent<UIConfirm>();
-        sgm.m_Confirm = func;
-        sgm.lab.text = text;
+        UIConfirm confirm = m_ConfirmInstance.GetComponent<UIConfirm>();
+        confirm.m_Confirm = func;
+        confirm.lab.text = text;
     }
 
     void OnOkClicked(GameObject sender)
