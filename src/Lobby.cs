@@ -231,7 +231,7 @@ public class Lobby : GameState {
 				// LobbySwitchUI has just rewritten locationName through GetGOById, so this
 				// compares the new location against MAIN's id as a string, while oldLocation still
 				// holds where the player came from.
-				if(locationName.Equals(1.ToString())){
+				if(locationName.Equals(MAIN.ToString())){
 					// Once back on the main panel there is no earlier panel, so the next Back
 					// press exits the game instead of switching.
 					BackId = BACK_EXIT_GAME;
