@@ -119,12 +119,12 @@ public class KXStageSelectPanel : KXPanel {
             stageItem.SetStageInfo(stageInfo, stageContainer.MaxStage);
             stageItem.setOnClickListener(Fight);
             // 5.构建黄色星星点UI对象（第一个跳过）
-            Vector3 temp = _gObject.transform.localPosition;
+            Vector3 itemPosition = _gObject.transform.localPosition;
             // The dots go from the previous item towards this one, so the first item has none.
             if (i > 0) {
-                BuildYellowPoint(temp - lastIndexV3, lastIndexV3, ScrollView);
+                BuildYellowPoint(itemPosition - lastIndexV3, lastIndexV3, ScrollView);
             }
-            lastIndexV3 = temp;
+            lastIndexV3 = itemPosition;
         }
         // 如果当前关卡大于第5个关卡 就将视图移动到当前关卡的位置
         int locationStageIndex = stageContainer.MaxStage;
