@@ -34,18 +34,18 @@ public class BasicSuperManBehaviors : ActorBehaivorProvider
     /// </summary>
     public override bool InitializeFSM(ActorBehaviorFSM fsm)
     {
-        fsm.InitialAddBehavior(new ActorBehavior((int)SPAWN, SpawnEnter, SpawnUpdate, SpawnLeave, null, "Spawn"));
+        fsm.InitialAddBehavior(new ActorBehavior(SPAWN, SpawnEnter, SpawnUpdate, SpawnLeave, null, "Spawn"));
 
-        fsm.InitialAddBehavior(new ActorBehavior((int)IDLE, IdleEnter, IdleUpdate, IdleLeave, null, "Idle"));
-        fsm.InitialAddBehavior(new ActorBehavior((int)MOVE, MoveEnter, MoveUpdate, MoveLeave, null, "Move"));
-        fsm.InitialAddBehavior(new ActorBehavior((int)ATTACK, AttackEnter, AttackUpdate, AttackLeave, null, "Attack"));
+        fsm.InitialAddBehavior(new ActorBehavior(IDLE, IdleEnter, IdleUpdate, IdleLeave, null, "Idle"));
+        fsm.InitialAddBehavior(new ActorBehavior(MOVE, MoveEnter, MoveUpdate, MoveLeave, null, "Move"));
+        fsm.InitialAddBehavior(new ActorBehavior(ATTACK, AttackEnter, AttackUpdate, AttackLeave, null, "Attack"));
 
-        fsm.InitialAddBehavior(new ActorBehavior((int)MOVE_ATTACK, MoveNAttackEnter, MoveNAttackUpdate, MoveNAttackLeave, null, "MoveNAttack"));
-        fsm.InitialAddBehavior(new ActorBehavior((int)RAGE_ATTACK, RageEnter, RageAttackUpdate, RageLeave, null, "RAGE_ATTACK"));
-        fsm.InitialAddBehavior(new ActorBehavior((int)RAGE_MOVE_ATTACK, RageEnter, RageMoveAttaackUpdate, RageLeave, null, "RAGE_MOVE_ATTACK"));
+        fsm.InitialAddBehavior(new ActorBehavior(MOVE_ATTACK, MoveNAttackEnter, MoveNAttackUpdate, MoveNAttackLeave, null, "MoveNAttack"));
+        fsm.InitialAddBehavior(new ActorBehavior(RAGE_ATTACK, RageEnter, RageAttackUpdate, RageLeave, null, "RAGE_ATTACK"));
+        fsm.InitialAddBehavior(new ActorBehavior(RAGE_MOVE_ATTACK, RageEnter, RageMoveAttaackUpdate, RageLeave, null, "RAGE_MOVE_ATTACK"));
 
-        fsm.InitialAddBehavior(new ActorBehavior((int)TRANS_FORM, TransFormEnter, TransFormUpdate, TransFormLeave, null, "Transform"));
-        fsm.InitialAddBehavior(new ActorBehavior((int)DIE, DieEnter, DieUpdate, DieLeave, null, "DIE"));
+        fsm.InitialAddBehavior(new ActorBehavior(TRANS_FORM, TransFormEnter, TransFormUpdate, TransFormLeave, null, "Transform"));
+        fsm.InitialAddBehavior(new ActorBehavior(DIE, DieEnter, DieUpdate, DieLeave, null, "DIE"));
 
         // SMback is static, so clearing it makes the next spawn start in the fly-in phase whatever
         // an earlier hero left behind.
