@@ -276,7 +276,7 @@ public class BasicSuperManBehaviors : ActorBehaivorProvider
     /// </summary>
     public static void MoveEnter(Actor ac, ActorBehavior last)
     {
-        ac.ActorAnimator_.SwitchAnimation(6, 1);
+        ac.ActorAnimator_.SwitchAnimation(MOVE_ATTACK, 1);
 
         SuperMan sm = ac as SuperMan;
 
@@ -305,7 +305,7 @@ public class BasicSuperManBehaviors : ActorBehaivorProvider
 
     public static void AttackEnter(Actor ac, ActorBehavior last)
     {
-        ac.ActorAnimator_.SwitchAnimation(6, 1);
+        ac.ActorAnimator_.SwitchAnimation(MOVE_ATTACK, 1);
     }
 
     /// <summary>
@@ -382,7 +382,7 @@ public class BasicSuperManBehaviors : ActorBehaivorProvider
     {
         SuperMan sm = ac as SuperMan;
 
-        sm.ActorAnimator_.SwitchAnimation(7, 1);
+        sm.ActorAnimator_.SwitchAnimation(RAGE_ATTACK, 1);
 
         // 建立rage的技能特效
         UnityEngine.GameObject be = AssetsManager.Singleton.LoadGameObjectByResType("Rage_Active", AssetsManager.RestType2PathName(AssetsManager.ResType.Effect), AssetsManager.ResType.Effect, true, false);
@@ -423,7 +423,7 @@ public class BasicSuperManBehaviors : ActorBehaivorProvider
         // rage at once.
         if(mRageDT <= 0 && sm.attackState == SuperMan.AttackState.attack4 && sm.attackState == SuperMan.AttackState.attack4)
         {
-            sm.ActorAnimator_.SwitchAnimation(7, 1);
+            sm.ActorAnimator_.SwitchAnimation(RAGE_ATTACK, 1);
             sm.mAttackState = SuperMan.AttackState.attack3;
             sm.attackState = SuperMan.AttackState.attack3;
 
@@ -449,7 +449,7 @@ public class BasicSuperManBehaviors : ActorBehaivorProvider
 
         if (mRageDT <= 0 && sm.attackState == SuperMan.AttackState.attack4 && sm.attackState == SuperMan.AttackState.attack4)
         {
-            sm.ActorAnimator_.SwitchAnimation(6, 1);
+            sm.ActorAnimator_.SwitchAnimation(MOVE_ATTACK, 1);
             sm.mAttackState = SuperMan.AttackState.attack3;
             sm.attackState = SuperMan.AttackState.attack3;
 
@@ -487,7 +487,7 @@ public class BasicSuperManBehaviors : ActorBehaivorProvider
     {
         SuperMan sa = ac as SuperMan;
         sa.ActorAnimator_.SpineAnim.loop = false;
-        sa.ActorAnimator_.SwitchAnimation(2, 1);
+        sa.ActorAnimator_.SwitchAnimation(TRANS_FORM, 1);
 
         mTransFormDT = 0;
         mTransFormTime = sa.ActorAnimator_.SpineAnim.state.GetCurrent(0).Animation.Duration;
