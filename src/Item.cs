@@ -2,9 +2,6 @@ using System;
 
 using UnityEngine;
 
-
-using Float = System.Single;
-
 public class Item : Actor
 {
     public enum InitialAction
@@ -27,21 +24,21 @@ public class Item : Actor
     [Tooltip("初始动作")]
     public InitialAction InitAction;
     [Tooltip("扩散距离")]
-    public Float ScatterDistance;
+    public float ScatterDistance;
     /// <summary>
     /// Scatter lasts ScatterDistance / ScatterVelocity seconds; with distance 6 and velocity 3 that
     /// is 2 s before the item stays.
     /// </summary>
-    public Float ScatterVelocity = 3f;
-    public Float DropInitialVeloc;
-    public Float DropAccVeloc = 9.8f;
-    protected Float AdsorbTime = 0.1f;
+    public float ScatterVelocity = 3f;
+    public float DropInitialVeloc;
+    public float DropAccVeloc = 9.8f;
+    protected float AdsorbTime = 0.1f;
     /// <summary>
     /// Once the player comes within this distance, the item switches to flying toward the player.
     /// </summary>
-    public Float AdsorbDistance = 1.5f;
-    public Float StayTime;
-    public Float RotationVelocity;
+    public float AdsorbDistance = 1.5f;
+    public float StayTime;
+    public float RotationVelocity;
 
 
     [HideInInspector]
@@ -49,11 +46,11 @@ public class Item : Actor
     [HideInInspector]
     public SpecialEffect SpecialEffect;
 
-    private Float mDropVeloc;
+    private float mDropVeloc;
     private Vector3 mScatterDirection;
     private Vector2 mRandomDirection = new Vector2(0, 360);
-    private Action<Float> mCurrentUpdate;
-    private Action<Float> mSwitch;
+    private Action<float> mCurrentUpdate;
+    private Action<float> mSwitch;
 
     //特效
     [Tooltip("特效")]
@@ -62,10 +59,10 @@ public class Item : Actor
 
     private Vector3 mLastPos;
 
-    private Float time;
-    private Float off;
+    private float time;
+    private float off;
 
-    private Float adsorbVelocity;
+    private float adsorbVelocity;
 
     public virtual ItemType GetItemType()
     {
@@ -126,7 +123,7 @@ public class Item : Actor
         return Actor.ActorType.Item;
     }
 
-    public override void OnGameUpdate(Float dt)
+    public override void OnGameUpdate(float dt)
     {
         // Skipped while paused (dt of zero or less) or while inactive.
         if (dt <= 0 || !gameObject.activeSelf)
@@ -175,7 +172,7 @@ public class Item : Actor
         transform.Rotate(Vector3.up * dt * RotationVelocity);
     }
 
-    public virtual void OnScatterUpdate(Float dt)
+    public virtual void OnScatterUpdate(float dt)
     {
         // A ScatterDistance of zero or less never ends the scatter, and the item keeps bouncing
         // inside the screen.
@@ -233,7 +230,7 @@ public class Item : Actor
         }
     }
 
-    public virtual void OnStayUpdate(Float dt)
+    public virtual void OnStayUpdate(float dt)
     {
         // StayTime is cleared so the stay phase ends at once if it is entered again.
         if (time > StayTime)
@@ -242,13 +239,13 @@ public class Item : Actor
             mSwitch = OnDropUpdate;
         }
     }
-    public virtual void OnDropUpdate(Float dt)
+    public virtual void OnDropUpdate(float dt)
     {
         mDropVeloc += DropAccVeloc * dt;
         // Moves toward negative z, which is down the screen in this scene.
         transform.position -= mDropVeloc * Vector3.forward * dt;
     }
-    public virtual void OnAdsorbUpdate(Float dt)
+    public virtual void OnAdsorbUpdate(float dt)
     {
         SuperMan mSuperMan = GameScene.Singleton.mSuperMan;
         // OnGameUpdate runs the phase before its own check, so a player gone meanwhile is checked here.
@@ -269,16 +266,16 @@ public class Item : Actor
         Vector3 v1 = PolarProjection(transform.position, 1, UnityEngine.Random.Range(RandomDirection.x, RandomDirection.y));
         mScatterDirection = (v1 - transform.position).normalized;//始终保持1的长度
     }
-    public void SetScatterDistance(Float scatterDistance)
+    public void SetScatterDistance(float scatterDistance)
     {
         ScatterDistance = scatterDistance;
     }
 
-    Vector3 PolarProjection(Vector3 source, Float dist, Float angle)
+    Vector3 PolarProjection(Vector3 source, float dist, float angle)
     {
         Vector3 targe = Vector3.zero;
-        Float x = source.x + dist * Mathf.Sin(angle * Mathf.Deg2Rad);
-        Float z = (source.z)+ dist * Mathf.Cos(angle * Mathf.Deg2Rad);
+        float x = source.x + dist * Mathf.Sin(angle * Mathf.Deg2Rad);
+        float z = (source.z)+ dist * Mathf.Cos(angle * Mathf.Deg2Rad);
         targe.Set(x, source.y, z);
         return targe;
     }
