@@ -1,7 +1,7 @@
 /*
  * Locks a homing pop onto enemy aircraft for four seconds after the cast, then detonates whichever
- * pops are still alive. SpellCast zeroes the timer and installs Test as the current action, and
- * each Test call can hand one unlocked enemy to Spawn.
+ * pops are still alive. SpellCast zeroes the timer and installs UpdatePops as the current action,
+ * and each UpdatePops call can hand one unlocked enemy to Spawn.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ public class TXSM_Boom_Pop : SuperMan_Boom{
 
 	}
 
-	void Test(float dt){
+	void UpdatePops(float dt){
 		mRunTime += dt;
 		// At the 4-second mark every live pop explodes and the action is cleared, so no further
 		// locks start.
@@ -62,6 +62,6 @@ public class TXSM_Boom_Pop : SuperMan_Boom{
 	{
 		base.SpellCast();
 		mRunTime = 0;
-		mCurAction = Test;
+		mCurAction = UpdatePops;
 	}
 }
