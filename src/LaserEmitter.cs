@@ -109,7 +109,6 @@ public class LaserEmitter : Emitter
     public override void Initialize(bool resetTimer = true)
     {
 		base.Initialize(resetTimer);
-	    float oriY = OrientateByParent ? mExternalOriY : mInitialAngle;
 	    Spawn(transform.rotation);
         // Clears the shared target slot so FindTarget does not start from a target held before.
         Owner.value["OwnerTarget"] = null;

@@ -65,7 +65,6 @@ public class Missile : Projectile
 			Vector3 vector = mCollider.transform.position - transform.position;
 			Quaternion source = Quaternion.LookRotation(vector.normalized, Vector3.up);
 
-			float ss = source.eulerAngles.y;
 			transform.rotation = Quaternion.Lerp(transform.rotation, source, dt * angleRate);
 
 				// Moves along its turned heading at Speed units per second.
