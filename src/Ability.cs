@@ -157,8 +157,8 @@ public class Ability
     {
         Vector3 v = Vector3.zero;
         float x = source.x + dist * Mathf.Sin(angle * Mathf.Deg2Rad);
-        float y = source.z + dist * Mathf.Cos(angle * Mathf.Deg2Rad);
-        v.Set(x, source.y, y);
+        float z = source.z + dist * Mathf.Cos(angle * Mathf.Deg2Rad);
+        v.Set(x, source.y, z);
         return v;
     }
 }
