@@ -125,8 +125,8 @@ public class BasicSuperManBehaviors : ActorBehaivorProvider
             // 0.1 of it.
             if (Vector3.Distance(sm.transform.position, stayPos) > 0.1f)
             {
-                Vector3 dir2Opponent = (stayPos - sm.transform.position).normalized;
-                sm.transform.position += dir2Opponent * 8f * dt;
+                Vector3 dir2StayPos = (stayPos - sm.transform.position).normalized;
+                sm.transform.position += dir2StayPos * 8f * dt;
             }
             else
             {
