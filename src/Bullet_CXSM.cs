@@ -26,7 +26,7 @@ public class Bullet_CXSM : Projectile
         mLife += dt;
         if (ExplodeDelay > 0 && mLife > ExplodeDelay)
             Explode();
-        else if (mLife >= 30.0f)
+        else if (mLife >= GameScene.MaxProjectileLife)
             Die();
     }
 }
