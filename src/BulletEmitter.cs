@@ -94,7 +94,7 @@ public class BulletEmitter : Emitter
 
         Projectile p = go.GetComponent<Projectile>();
         p.OnSpawn(this);
-        p.FactionId = Owner != null ? Owner.FactionId : 1;
+        p.FactionId = Owner != null ? Owner.FactionId : (int)Game.Faction.Enemy;
         p.setForce(Force);
         p.PrefabName = BulletPrefab.name;
         GameScene.Singleton.OnSpawnProjectile(p);

@@ -533,7 +533,7 @@ public class LaserEmitter : Emitter
         mLaser.ShotEffect = ShotEffect;
 		mLaser.OnSpawn(this);
 		// Without an owner, faction 1 is used.
-		mLaser.FactionId = mOwner != null ? mOwner.FactionId : 1;
+		mLaser.FactionId = mOwner != null ? mOwner.FactionId : (int)Game.Faction.Enemy;
 
         mLaser.SetVertexCount(VertexCount);
 		mLaser.SetWidth(LaserWidth, LaserWidth);
