@@ -164,25 +164,25 @@ public class BasicBossBehaviors : ActorBehaivorProvider
     {
         float actorDt = ac.SelfTimeScale * GameScene.Singleton.TimeDelta;
         mRandomTime += actorDt;
-        Boss Moveonfigt = ac as Boss;
+        Boss boss = ac as Boss;
         // These timers are static, so every boss using this provider shares one attack timer and
         // one target. The first interval is mRandomTime2's initial 2 seconds, and every later one
         // is 1.5 seconds.
         if (mRandomTime > mRandomTime2) {
-            Moveonfigt.OrderAttack ();
+            boss.OrderAttack ();
             mRandomTime = 0.0f;
             mRandomTime2 = 1.5f;
             // Range(1, 3) with int arguments returns 1 or 2. The sign flip sends the target to the
             // opposite side of x = 0, for example from x = 1.7 to -1 or -2.
-            mTargetManeuverX = UnityEngine.Random.Range (1, 3) * -Mathf.Sign (Moveonfigt.transform.position.x);
+            mTargetManeuverX = UnityEngine.Random.Range (1, 3) * -Mathf.Sign (boss.transform.position.x);
         }
         // Speed is 2 units per scaled second. The clamp uses BoundSize.x on the left edge and
         // BoundSize.z on the right edge.
-        float x = Mathf.MoveTowards (Moveonfigt.transform.position.x, mTargetManeuverX, 2 * actorDt);
-        Moveonfigt.transform.position = new Vector3 (
-            Mathf.Clamp (x, Game.SceneZero.x + Moveonfigt.BoundSize.x / 2.0f, Game.SceneWidth - Moveonfigt.BoundSize.z / 2.0f),
-            Moveonfigt.transform.position.y,
-            Moveonfigt.transform.position.z);
+        float x = Mathf.MoveTowards (boss.transform.position.x, mTargetManeuverX, 2 * actorDt);
+        boss.transform.position = new Vector3 (
+            Mathf.Clamp (x, Game.SceneZero.x + boss.BoundSize.x / 2.0f, Game.SceneWidth - boss.BoundSize.z / 2.0f),
+            boss.transform.position.y,
+            boss.transform.position.z);
         return MOVE;
     }
 
@@ -202,24 +202,24 @@ public class BasicBossBehaviors : ActorBehaivorProvider
     {
         float actorDt = ac.SelfTimeScale * GameScene.Singleton.TimeDelta;
         mRandomTime += actorDt;
-        Boss Moveonfigt = ac as Boss;
+        Boss boss = ac as Boss;
         if (mRandomTime > mRandomTime2) {
-            Moveonfigt.OrderAttack ();
+            boss.OrderAttack ();
             mRandomTime = 0.0f;
             // MOVE2 fires more often than MOVE, every 1 second after the first interval.
             mRandomTime2 = 1.0f;
-            mTargetManeuverX = UnityEngine.Random.Range (1, 3) * -Mathf.Sign (Moveonfigt.transform.position.x);
+            mTargetManeuverX = UnityEngine.Random.Range (1, 3) * -Mathf.Sign (boss.transform.position.x);
             // The z step is 1 or 2 times a value in [-1.00, 0.99]. MoveTowards aims at the current
             // z plus that step, so the boss keeps drifting every frame until the clamp to
             // PathEndPoint.z ± 1 stops it.
             mTargetManeuverZ = UnityEngine.Random.Range (1, 3) * UnityEngine.Random.Range (-100, 100) * 0.01f;
         }
-        float x = Mathf.MoveTowards (Moveonfigt.transform.position.x, mTargetManeuverX, 2 * actorDt);
-        float z = Mathf.MoveTowards (Moveonfigt.transform.position.z, Moveonfigt.transform.position.z + mTargetManeuverZ, 2 * actorDt);
-        Moveonfigt.transform.position = new Vector3 (
-            Mathf.Clamp (x, Game.SceneZero.x + Moveonfigt.BoundSize.x / 2.0f, Game.SceneWidth - Moveonfigt.BoundSize.z / 2.0f),
-            Moveonfigt.transform.position.y,
-            Mathf.Clamp (z, Moveonfigt.PathEndPoint.z - 1, Moveonfigt.PathEndPoint.z + 1));
+        float x = Mathf.MoveTowards (boss.transform.position.x, mTargetManeuverX, 2 * actorDt);
+        float z = Mathf.MoveTowards (boss.transform.position.z, boss.transform.position.z + mTargetManeuverZ, 2 * actorDt);
+        boss.transform.position = new Vector3 (
+            Mathf.Clamp (x, Game.SceneZero.x + boss.BoundSize.x / 2.0f, Game.SceneWidth - boss.BoundSize.z / 2.0f),
+            boss.transform.position.y,
+            Mathf.Clamp (z, boss.PathEndPoint.z - 1, boss.PathEndPoint.z + 1));
         return MOVE2;
     }
 
@@ -365,9 +365,9 @@ public class BasicBossBehaviors : ActorBehaivorProvider
         // dieTimeDT starts at 4 and only grows here. DIE itself never returns another state, so
         // leaving it is left to the FSM's caller.
         dieTimeDT += actorDt;
-        Boss Motor = ac as Boss;
-        Motor.UpdateExplodeEffect (actorDt);
-        Motor.UpdateShake (actorDt);
+        Boss boss = ac as Boss;
+        boss.UpdateExplodeEffect (actorDt);
+        boss.UpdateShake (actorDt);
         return DIE;
     }
 
