@@ -88,7 +88,6 @@ public class BasicBossBehaviors : ActorBehaivorProvider
 
     public static  int IdleUpdate (Actor ac)
     {
-        Boss boss = ac as Boss;
         return IDLE;
     }
 
@@ -312,8 +311,6 @@ public class BasicBossBehaviors : ActorBehaivorProvider
 
     public static  int TransFormUpdate (Actor ac)
     {
-        float actorDt = ac.SelfTimeScale * GameScene.Singleton.TimeDelta;
-        Boss Motor = ac as Boss;
         return TRANS_FORM;
     }
 
@@ -373,7 +370,6 @@ public class BasicBossBehaviors : ActorBehaivorProvider
 
     public static void DieLeave (Actor ac, ActorBehavior next)
     {
-        Boss Motor = ac as Boss;
     }
     #endregion     
     #endregion
