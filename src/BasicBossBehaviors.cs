@@ -153,7 +153,7 @@ public class BasicBossBehaviors : ActorBehaivorProvider
         boss.ActorAnimator_.loop = false;
         boss.OrderAttack ();
         // When the boss finishes spawning it also switches the hero's FSM to state 6.
-        GameScene.Singleton.mSuperMan.BehaviorFSM.Switch2 (6, false);
+        GameScene.Singleton.mSuperMan.BehaviorFSM.Switch2 (BasicSuperManBehaviors.MOVE_ATTACK, false);
     }
     #region  TargetManeuv
     public static void MoveEnter (Actor ac, ActorBehavior last)
