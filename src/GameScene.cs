@@ -2170,7 +2170,7 @@ public class GameScene
 			if (null == proj) {
 				continue;
 			}
-			if (proj.FactionId == 1) {
+			if (proj.FactionId == EntityFactionLabel.ENEMY) {
 				if (showEffect) {
 					var obj = AssetsManager.Singleton.LoadGameObjectByResType("BulletExplosion",
 							AssetsManager.RestType2PathName(AssetsManager.ResType.Effect),
@@ -2434,7 +2434,7 @@ public class GameScene
                 a.ParameterId = ac.mParameterId;
                 a.Towards2Target = sc.mTowards2Target;
 				a.WaveIndex = sc.mWaveIndex;
-				a.SetFaction(1);
+				a.SetFaction(EntityFactionLabel.ENEMY);
 				a.SetDropInfo(ac.mDropInfo);
 
 				int len = ac.mPrefabName.LastIndexOf("_");
