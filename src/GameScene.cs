@@ -308,7 +308,7 @@ public class GameScene
 		}
 
         // The hero's stay line uses the z of spawn point index 5, which is LeftLow.
-        mSuperStayPoint = new Vector3(0, 0, mSpawnPts[5].z);
+        mSuperStayPoint = new Vector3(0, 0, mSpawnPts[(int)SpawnPoint.LeftLow].z);
 		mCurrentWaveIndex = -1;
 		mProjClipFunc = ClipProjectile;
         mDelay2Push = 0.0f;
