@@ -1481,7 +1481,7 @@ public class GameScene
 			break;
 		case Item.ItemType.Gift:
 			FreeGift fg = e.mItem as FreeGift;
-			if(KXTutorial.Singleton.IsEventFinished(430))
+			if(KXTutorial.Singleton.IsEventFinished((int)EventID.SHOW_VIP_POPUP))
 			{
 				mBattle.PopFreeGift(fg.Pid);
 				mBattle.KXGiftPackagePanel.GiftCloseEvent += delegate() {
