@@ -419,10 +419,10 @@ public class GameScene
 			if (mBattle.mTest != null) {
 				Transform uiTest = mBattle.mTest.transform;
 				if (mLevelInfo == null) {
-					mLevelInfo = (UILabel)uiTest.FindChild("LevelInfo").GetComponent<UILabel>();
+					mLevelInfo = uiTest.FindChild("LevelInfo").GetComponent<UILabel>();
 				}
 				if (mPlayerInfo == null) {
-					mPlayerInfo = (UILabel)uiTest.FindChild("PlayerInfo").GetComponent<UILabel>();
+					mPlayerInfo = uiTest.FindChild("PlayerInfo").GetComponent<UILabel>();
 				}
 
 				switch(Game._GameMode)
@@ -519,8 +519,8 @@ public class GameScene
 		sm.SuperUlt.SetCD(10);
 		sm.Safeguard.SetCD(5);
 
-		UISprite abilitySlotUI = ((UISprite)Game.NGUIRoot.transform.Find("skill_bg").GetComponent<UISprite>());
-		UISprite safeguardAbilitySlotUI = ((UISprite)Game.NGUIRoot.transform.Find("shield_bg").GetComponent<UISprite>());
+		UISprite abilitySlotUI = Game.NGUIRoot.transform.Find("skill_bg").GetComponent<UISprite>();
+		UISprite safeguardAbilitySlotUI = Game.NGUIRoot.transform.Find("shield_bg").GetComponent<UISprite>();
 		if (abilitySlotUI != null) {
 			sm.SuperUlt.SetAbilitySlot(new AbilitySlot(abilitySlotUI));
 		}
@@ -766,7 +766,7 @@ public class GameScene
 
 				// Crews triggered purely by time go to the timed list. Every wave-dependent
 				// condition goes to the wave list.
-				if ((int)agsc.mSpawnCondition == (int)SpawnCond.Time) {
+				if (agsc.mSpawnCondition == SpawnCond.Time) {
 					mAircraftGroup2Spawns.Add(agsc);
 				} else {
 					mAircraftWave2Spawns.Add(agsc);
@@ -1252,14 +1252,14 @@ public class GameScene
 			
 			Transform score = Game.NGUIRoot.transform.Find("player/score_desc/score");
 			if (score != null) {
-				mScore = (UILabel)score.GetComponent<UILabel>();
+				mScore = score.GetComponent<UILabel>();
 			} else {
 				KXDebug.LogError("找不到得分组件");
 			}
 			
 			Transform levelText = Game.NGUIRoot.transform.Find("player/level/value");
 			if (levelText != null) {
-				UILabel value = (UILabel)levelText.GetComponent<UILabel>();
+				UILabel value = levelText.GetComponent<UILabel>();
                 value.text = string.Empty + mGang.ArmorM.Level;
 			} else {
 				KXDebug.LogError("找不到level组件");
@@ -1330,7 +1330,7 @@ public class GameScene
 		{
 			GameObject readyGoObj = readyGo.gameObject;
 			readyGoObj.SetActive(true);
-			SkeletonAnimation sa = (SkeletonAnimation)readyGoObj.GetComponent<SkeletonAnimation>();
+			SkeletonAnimation sa = readyGoObj.GetComponent<SkeletonAnimation>();
 			if(sa!=null)
 			{
 				sa.state.End += delegate(Spine.AnimationState state, int trackIndex) {
