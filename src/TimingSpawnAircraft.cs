@@ -71,7 +71,7 @@ public class TimingSpawnAircraft : Ability {
 				
 				// Stats always come from enemy entry 1, whatever enemyID is; the prefab and
 				// aircraft info still follow enemyID.
-				spawnIns.ParameterId = (int)1;
+				spawnIns.ParameterId = 1;
 				EnemyModel em = GameData.Singleton.EnemyContainer.getEnemyValueFromIndex (spawnIns.ParameterId);
 				spawnIns.Towards2Target = false;
 				spawnIns.WaveIndex = owner.WaveIndex;
