@@ -604,7 +604,6 @@ public class GameScene
 				AssetsManager.ResType.Pet);
 
 		Pet p = go.GetComponent<Pet>();
-		AttackStateSchedule[] n_ss = new AttackStateSchedule[4];
 		var emittersName = new string[] {"Emitter_Pet_" + id, 
 			"Emitter_Pet_" + id, "Emitter_Pet_" + id, "Emitter_Pet_" + id + "_PUP"};
 		var forces = new float[] {intAtt, intAtt * 1.5f, intAtt * 2, intAtt * 3};
