@@ -726,12 +726,12 @@ public class GameScene
 		mAircraftDelaySpawns.Clear();
 		mAircraftWave2Spawns.Clear();
 
-		var these = context.Split(new string[] { Environment.NewLine },
+		var lines = context.Split(new string[] { Environment.NewLine },
 				StringSplitOptions.RemoveEmptyEntries);
         // Counts non-empty lines, which is the number of aircraft in the stage.
-        mRoundAircraftSum = these.Length;
-		for (var i = 0; i < these.Length; i++) {
-			var line = these[i];
+        mRoundAircraftSum = lines.Length;
+		for (var i = 0; i < lines.Length; i++) {
+			var line = lines[i];
 			JsonData J = JsonMapper.ToObject(line);
 			
 			var sc =  new AircraftSpawnSchedule();
