@@ -755,10 +755,10 @@ public class GameScene
 				
 				// BooleanFlags is a bit set: 1 means ignore the per-aircraft offset, 2 means face
 				// the target, and 4 means the crew is a boss.
-				var ori = (int)J["BooleanFlags"];
-				agsc.mIgnoreOffset 	= Misc.FlagAnd(ori, 1);
-				agsc.mTowards2Target = Misc.FlagAnd(ori, 2);
-				agsc.mIsBoss		= Misc.FlagAnd(ori, 4);
+				var flags = (int)J["BooleanFlags"];
+				agsc.mIgnoreOffset 	= Misc.FlagAnd(flags, 1);
+				agsc.mTowards2Target = Misc.FlagAnd(flags, 2);
+				agsc.mIsBoss		= Misc.FlagAnd(flags, 4);
 				
 				var rot = (float)((double)J["GRot"]);
 				agsc.mGroupRot = Quaternion.Euler(0, rot, 0);
@@ -997,9 +997,9 @@ public class GameScene
 			agsc.mSpeedMultiplier = mSpeedMultiplier;
 			agsc.mScrollMultiplier = 1;
 			
-		    int ori = 0;
-			agsc.mIgnoreOffset 	= Misc.FlagAnd(ori, 1);
-			agsc.mTowards2Target = Misc.FlagAnd(ori, 2);
+		    int flags = 0;
+			agsc.mIgnoreOffset 	= Misc.FlagAnd(flags, 1);
+			agsc.mTowards2Target = Misc.FlagAnd(flags, 2);
 		
 		    agsc.mSpawnPoint    = ess.SpawnPoint;
 			agsc.mIsBoss		= ess.IsBoss;
@@ -1065,9 +1065,9 @@ public class GameScene
 			agsc.mSpeedMultiplier = 1.0f;
 			agsc.mScrollMultiplier = 1;
 			
-			int ori = 0;
-			agsc.mIgnoreOffset 	= Misc.FlagAnd(ori, 1);
-			agsc.mTowards2Target = Misc.FlagAnd(ori, 2);
+			int flags = 0;
+			agsc.mIgnoreOffset 	= Misc.FlagAnd(flags, 1);
+			agsc.mTowards2Target = Misc.FlagAnd(flags, 2);
 			
 			agsc.mSpawnPoint 	= SpawnPoint.TopCenter;//BOOS路径文件里面的设计是需要在上位出现的
 			agsc.mIsBoss		= true;//是boss
