@@ -396,8 +396,8 @@ public class GameScene
 			var b = mPreloadStuff.Bosss[0] as Boss;
 			
 			if (null != b) {
-				int len = b.name.LastIndexOf("_");
-				string resourceId = b.name.Substring(len + 1, 5);
+				int underscoreIndex = b.name.LastIndexOf("_");
+				string resourceId = b.name.Substring(underscoreIndex + 1, 5);
 				string emitterFileName = Battle.MakeFileName(resourceId, "json");
 				string context = BinaryReadNWrite.ReadAsString("EnemySkillSet/" + emitterFileName);
 				b.OnLoadedJSON(int.Parse(resourceId), context);
@@ -786,8 +786,8 @@ public class GameScene
 				// The resource id is the text after the last underscore of the prefab name and
 				// must parse as an int key of mAllAircraftInfo. The warning prefab 86010 has no
 				// emitter schedule file, so it is skipped.
-				int len = sc.mPrefabName.LastIndexOf("_");
-				string resourceId = sc.mPrefabName.Substring(len + 1);
+				int underscoreIndex = sc.mPrefabName.LastIndexOf("_");
+				string resourceId = sc.mPrefabName.Substring(underscoreIndex + 1);
 				if (resourceId != "86010")
 				{
 					string emitterFileName = Battle.MakeFileName(resourceId, "json");
@@ -2436,8 +2436,8 @@ public class GameScene
 				a.SetFaction(EntityFactionLabel.ENEMY);
 				a.SetDropInfo(ac.mDropInfo);
 
-				int len = ac.mPrefabName.LastIndexOf("_");
-				string resourceId = ac.mPrefabName.Substring(len + 1);
+				int underscoreIndex = ac.mPrefabName.LastIndexOf("_");
+				string resourceId = ac.mPrefabName.Substring(underscoreIndex + 1);
 				if(mAllAircraftInfo.ContainsKey(int.Parse(resourceId)))
 				{
 					a.SetAircraftInfo(mAllAircraftInfo[int.Parse(resourceId)]);
