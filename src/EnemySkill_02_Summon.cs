@@ -13,7 +13,7 @@ public class EnemySkill_02_Summon : Ability
 	float mTimeDt;
 
 	#region BehaviorTreeAction
-    private int i;
+    private int mSequenceIndex;
 
     public EnemySkill_02_Summon(Actor actor, string shot) : base(actor, shot)
     {
@@ -96,31 +96,31 @@ public class EnemySkill_02_Summon : Ability
 			int index = 0;
 			EnemySkill_02_Schedule spawn = mSchedules [Level - 1];
 			if (spawn.mSequential == EnemySkill_02_Schedule.Sequential.positive) {
-				index = i;
+				index = mSequenceIndex;
 			}
 
 			if (spawn.mSequential == EnemySkill_02_Schedule.Sequential.random) {
-				// A random craft of those not started yet is swapped into place i and started.
-				index = UnityEngine.Random.Range(i, spawn.Count);
+				// A random craft of those not started yet is swapped into place mSequenceIndex and started.
+				index = UnityEngine.Random.Range(mSequenceIndex, spawn.Count);
 				Aircraft next = mSequential [index];
-				mSequential [index] = mSequential [i];
-				mSequential [i] = next;
-				index = i;
+				mSequential [index] = mSequential [mSequenceIndex];
+				mSequential [mSequenceIndex] = next;
+				index = mSequenceIndex;
 			}
 
 			if (spawn.mSequential == EnemySkill_02_Schedule.Sequential.inverted) {
-				// Reverse order. With Count 5, i = 0..4 gives index 4..0.
-				index = spawn.Count - i -1;
+				// Reverse order. With Count 5, mSequenceIndex = 0..4 gives index 4..0.
+				index = spawn.Count - mSequenceIndex -1;
 			}
 
 			if (mSequential [index] != null) {
 				mSequential [index].OnGameStart ();
 			}
-			i++;
+			mSequenceIndex++;
 			// Once all Count craft have been started, the list is cleared and the action ends.
 			// Casting again rebuilds the list.
-			if (i >= spawn.Count) {
-				i = 0;
+			if (mSequenceIndex >= spawn.Count) {
+				mSequenceIndex = 0;
 				mSequential.Clear ();
 				mCurAction = null;
 			}
