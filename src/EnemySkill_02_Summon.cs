@@ -23,13 +23,13 @@ public class EnemySkill_02_Summon : Ability
 		// Id indexes AllAircraftInfo and also forms the preloaded prefab name "Enemy_Prefab_<Id>".
 		int numId = mSchedules [Level - 1].Id;
 		mAircraftInfo = GameScene.Singleton.AllAircraftInfo[numId];
-		var player = GameScene.Singleton.PreloadStuff.FetchPreloadedItem ("Enemy_Prefab_" + mSchedules [Level - 1].Id,AssetsManager.ResType.Aircraft,true);
+		var enemyObj = GameScene.Singleton.PreloadStuff.FetchPreloadedItem ("Enemy_Prefab_" + mSchedules [Level - 1].Id,AssetsManager.ResType.Aircraft,true);
 		Aircraft pAircraft = null;
-		if (player != null) {
-			player.SetActive (true);
-			player.transform.rotation = Quaternion.identity;
-			player.transform.position = position;
-			pAircraft = player.GetComponent<Aircraft>();
+		if (enemyObj != null) {
+			enemyObj.SetActive (true);
+			enemyObj.transform.rotation = Quaternion.identity;
+			enemyObj.transform.position = position;
+			pAircraft = enemyObj.GetComponent<Aircraft>();
 			var self = Owner as Aircraft;
 			if (pAircraft != null) {
 				if (mAircraftInfo != null) {
@@ -59,7 +59,7 @@ public class EnemySkill_02_Summon : Ability
 				pAircraft.SetMaxHP(model.FinalHp);
 				pAircraft.tag = "Aircraft";
 			} else {
-				KXDebug.LogError (player.name + " 没有Aircraft组件!");
+				KXDebug.LogError (enemyObj.name + " 没有Aircraft组件!");
 			}
 		}
 		return pAircraft;

@@ -66,12 +66,12 @@ public class EnemySkill_03_MobilizedEmitter : Ability
 	Aircraft Spawn(Vector3 position){
 		int numId = mSchedules [Level - 1].Id;
 		mAircraftInfo = GameScene.Singleton.AllAircraftInfo[numId];
-		var player = GameScene.Singleton.PreloadStuff.FetchPreloadedItem ("Enemy_Prefab_" + mSchedules [Level - 1].Id,AssetsManager.ResType.Aircraft,true);
-		if (player != null) {
-			player.SetActive (true);
-			player.transform.rotation = Quaternion.identity;
-			player.transform.position = position;
-			mAircraft = player.GetComponent<Aircraft>();
+		var enemyObj = GameScene.Singleton.PreloadStuff.FetchPreloadedItem ("Enemy_Prefab_" + mSchedules [Level - 1].Id,AssetsManager.ResType.Aircraft,true);
+		if (enemyObj != null) {
+			enemyObj.SetActive (true);
+			enemyObj.transform.rotation = Quaternion.identity;
+			enemyObj.transform.position = position;
+			mAircraft = enemyObj.GetComponent<Aircraft>();
 			var self = Owner as Aircraft;
 			if (mAircraft != null) {
 				if (mAircraftInfo != null) {
@@ -117,7 +117,7 @@ public class EnemySkill_03_MobilizedEmitter : Ability
 				// removed only by Stop.
 				mAircraft.Invincible = true;
 			} else {
-				KXDebug.LogError (player.name + " 没有Aircraft组件!");
+				KXDebug.LogError (enemyObj.name + " 没有Aircraft组件!");
 			}
 		}
 		return mAircraft;

@@ -82,13 +82,13 @@ public class EnemySkill_03_StationaryEmitter : Ability
 	    // Level must be between 1 and the number of schedule rows, or the index goes out of range.
 	    int vId = mSchedules[Level - 1].Id;
 		mAircraftInfo = GameScene.Singleton.AllAircraftInfo [vId];
-	    GameObject bullet = GameScene.Singleton.PreloadStuff.FetchPreloadedItem("Enemy_Prefab_" + mSchedules[Level - 1].Id, AssetsManager.ResType.Aircraft, true);
-	    if (null != bullet)
+	    GameObject enemyObj = GameScene.Singleton.PreloadStuff.FetchPreloadedItem("Enemy_Prefab_" + mSchedules[Level - 1].Id, AssetsManager.ResType.Aircraft, true);
+	    if (null != enemyObj)
 	    {
-		    bullet.SetActive(true);
-		    bullet.transform.rotation = Quaternion.identity;
-		    bullet.transform.position = position;
-		    mAircraft = bullet.GetComponent<Aircraft>();
+		    enemyObj.SetActive(true);
+		    enemyObj.transform.rotation = Quaternion.identity;
+		    enemyObj.transform.position = position;
+		    mAircraft = enemyObj.GetComponent<Aircraft>();
             Aircraft owner = Owner as Aircraft;
 		    if (null != mAircraft)
 		    {
@@ -150,7 +150,7 @@ public class EnemySkill_03_StationaryEmitter : Ability
             }
 		    else
 		    {
-		        KXDebug.LogError(bullet.name + " 没有Aircraft组件!");
+		        KXDebug.LogError(enemyObj.name + " 没有Aircraft组件!");
 		    }
 	    }
 		return mAircraft;
