@@ -135,8 +135,8 @@ public class EnemySkill_02_Summon : Ability
 		for (int i = 0; i < mSchedule.Count; i++) {
 			// -(Count-1)/2 uses integer division, so the row is centred only when Count is odd.
 			// With Count 5 and Distance 1 the offsets are -2..2. With Count 4 they are -1..2.
-			Vector3 distance =startSppawn + (-(mSchedule.Count-1)/2+i)*mSchedule.Distance*Vector3.right;
-			Aircraft pAircraft =	Spawn (distance);
+			Vector3 position =startSppawn + (-(mSchedule.Count-1)/2+i)*mSchedule.Distance*Vector3.right;
+			Aircraft pAircraft =	Spawn (position);
 			mSequential.Add (pAircraft);
 		}
 		mCurAction = Emit;
