@@ -202,10 +202,9 @@ public class EnemySkill_03_MobilizedEmitter : Ability
 	public override void SpellCast ()
 	{
 		base.SpellCast ();
-		EnemySkill_03_Schedule mSchedule = mSchedules[Level - 1];
 		// CalcWayPoint must run before MoveNAttack because it sets mNormalized.
 		Vector3 wPoint =CalcWayPoint(mWayPoint);
-		Aircraft pAircraft =	Spawn (wPoint);
+		Spawn (wPoint);
 		mCurAction = MoveNAttack;
 	}
 

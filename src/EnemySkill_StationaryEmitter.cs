@@ -245,7 +245,6 @@ public class EnemySkill_03_StationaryEmitter : Ability
     public override void SpellCast()
 	{
 		base.SpellCast();
-	    EnemySkill_03_Schedule vSchedule = mSchedules[Level - 1];
         Vector3 posStart = CalcWayPoint(mWayPoint);
         // This local hides the field, but Spawn also stores the aircraft in the field, so Stop can
         // still find it.
