@@ -86,7 +86,6 @@ public class BossConfigContainer : DataLoder
 
         if (list != null)
         {
-            int size = list.Count;
             foreach (string[] values in list)
             {
                 int index = 0;
