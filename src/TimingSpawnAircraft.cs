@@ -143,10 +143,10 @@ public class TimingSpawnAircraft : Ability {
 					{
 						ItemDropInfo drop ;
 						drop = new ItemDropInfo();
-						int nan = LotteryUtil.lottery(mOrignalRates);
+						int dropIndex = LotteryUtil.lottery(mOrignalRates);
 						
-						drop.mBonusItem01 = mBossItemDropModels[nan].itemID;
-						drop.mItemQty01 = mBossItemDropModels[nan].qty;
+						drop.mBonusItem01 = mBossItemDropModels[dropIndex].itemID;
+						drop.mItemQty01 = mBossItemDropModels[dropIndex].qty;
 						ac.SetDropInfo(drop);
 					}
 					mQutIndex++;
