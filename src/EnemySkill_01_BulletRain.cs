@@ -72,8 +72,8 @@ public class EnemySkill_01_BulletRain : Ability
 		{
 			// When aiming, the bullet heads from the edge point toward the player's current
 			// position. The edge-based mNormalized is ignored.
-			var inectDir = GameScene.Singleton.mSuperMan.transform.position - EmitPosition;
-			orienation = Quaternion.LookRotation(inectDir.normalized, Game.Up);
+			var aimDir = GameScene.Singleton.mSuperMan.transform.position - EmitPosition;
+			orienation = Quaternion.LookRotation(aimDir.normalized, Game.Up);
 		}else{
 			orienation = Quaternion.LookRotation(mNormalized, Game.Up);
 		}
