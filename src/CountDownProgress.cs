@@ -19,7 +19,7 @@ public class CountDownProgress : MonoBehaviour
     /// <summary>
     /// 每次tick减少的值
     /// </summary>
-    float progressTemp;
+    float fillPerTick;
     /// <summary>
     /// 计时器
     /// </summary>
@@ -49,7 +49,7 @@ public class CountDownProgress : MonoBehaviour
     {
         Game.Singleton.QueueOnMainThread(() =>
         {
-            mProgress.fillAmount -= progressTemp;
+            mProgress.fillAmount -= fillPerTick;
             if (mProgress.fillAmount <= 0)
             {
                 StopCountDown();
@@ -63,7 +63,7 @@ public class CountDownProgress : MonoBehaviour
         // Each tick removes 0.01/CountDownTime of fill. With 5 s that is 0.002 per tick, so 500
         // ticks of 10 ms give 5 s. A CountDownTime of 0 gives infinity and empties the bar on the
         // first tick.
-        progressTemp = rate / CountDownTime;
+        fillPerTick = rate / CountDownTime;
         timer.Start();
     }
 
