@@ -96,9 +96,9 @@ public class Game : MonoBehaviour
 	/// <summary>
 	/// Stamina countdown text (empty hides it), stamina changed, extreme-offer time (null = ended).
 	/// </summary>
-	public SCallback SCallback1;
-	public SCallback SCallback2;
-	public SCallback SCallback3;
+	public SCallback StaminaTimeCallback;
+	public SCallback StaminaChangedCallback;
+	public SCallback ExtremeTimeCallback;
 
 	/// <summary>
 	/// Design resolution of the tutorial's screen points.
@@ -393,7 +393,7 @@ public class Game : MonoBehaviour
 	#region 体力
 	/// <summary>
 	/// Counts down the seconds until stamina is full: one point every StaminaResumeSeconds, the
-	/// time to the next point through SCallback1 every second.
+	/// time to the next point through StaminaTimeCallback every second.
 	/// </summary>
 	public void StartCountDownStamina(int seconds)
 	{
@@ -416,9 +416,9 @@ public class Game : MonoBehaviour
 				StartCountDownStamina((PlayerInfo.DefaultStamina - PlayerInfo.Singleton.CurStamina) * PlayerInfo.StaminaResumeSeconds);
 			}
 		}
-		if (SCallback2 != null)
+		if (StaminaChangedCallback != null)
 		{
-			SCallback2(PlayerInfo.Singleton.CurStamina.ToString());
+			StaminaChangedCallback(PlayerInfo.Singleton.CurStamina.ToString());
 		}
 	}
 
@@ -433,18 +433,18 @@ public class Game : MonoBehaviour
 		{
 			mStaminaSeconds -= value * PlayerInfo.StaminaResumeSeconds;
 		}
-		if (SCallback2 != null)
+		if (StaminaChangedCallback != null)
 		{
-			SCallback2(PlayerInfo.Singleton.CurStamina.ToString());
+			StaminaChangedCallback(PlayerInfo.Singleton.CurStamina.ToString());
 		}
 	}
 
 	private void StopCountDownStamina()
 	{
 		mStaminaCounting = false;
-		if (SCallback1 != null)
+		if (StaminaTimeCallback != null)
 		{
-			SCallback1("");
+			StaminaTimeCallback("");
 		}
 	}
 
@@ -462,19 +462,19 @@ public class Game : MonoBehaviour
 			if (mStaminaSeconds % PlayerInfo.StaminaResumeSeconds == 0)
 			{
 				PlayerInfo.Singleton.CurStamina += 1;
-				if (SCallback2 != null)
+				if (StaminaChangedCallback != null)
 				{
-					SCallback2(PlayerInfo.Singleton.CurStamina.ToString());
+					StaminaChangedCallback(PlayerInfo.Singleton.CurStamina.ToString());
 				}
 			}
 			if (mStaminaSeconds <= 0 || PlayerInfo.Singleton.StaminaIsFull())
 			{
 				StopCountDownStamina();
 			}
-			else if (SCallback1 != null)
+			else if (StaminaTimeCallback != null)
 			{
 				int next = mStaminaSeconds % PlayerInfo.StaminaResumeSeconds;
-				SCallback1(FormatTime(next == 0 ? PlayerInfo.StaminaResumeSeconds : next));
+				StaminaTimeCallback(FormatTime(next == 0 ? PlayerInfo.StaminaResumeSeconds : next));
 			}
 		}
 	}
@@ -516,7 +516,7 @@ public class Game : MonoBehaviour
 
 	/// <summary>
 	/// Time left on the extreme offer, EXTREME_SECONDS from the first start in a session, through
-	/// SCallback3 every second; null once it has run out.
+	/// ExtremeTimeCallback every second; null once it has run out.
 	/// </summary>
 	public void StartCountDownExtremeTime()
 	{
@@ -527,9 +527,9 @@ public class Game : MonoBehaviour
 			mExtremeTick = 0;
 		}
 		mExtremeCounting = true;
-		if (SCallback3 != null)
+		if (ExtremeTimeCallback != null)
 		{
-			SCallback3(mExtremeSeconds > 0 ? FormatTime(mExtremeSeconds) : null);
+			ExtremeTimeCallback(mExtremeSeconds > 0 ? FormatTime(mExtremeSeconds) : null);
 		}
 	}
 
@@ -549,9 +549,9 @@ public class Game : MonoBehaviour
 		{
 			mExtremeTick -= 1f;
 			mExtremeSeconds--;
-			if (SCallback3 != null)
+			if (ExtremeTimeCallback != null)
 			{
-				SCallback3(mExtremeSeconds > 0 ? FormatTime(mExtremeSeconds) : null);
+				ExtremeTimeCallback(mExtremeSeconds > 0 ? FormatTime(mExtremeSeconds) : null);
 			}
 		}
 	}

@@ -55,7 +55,7 @@ public class KXMainPanel : KXPanel {
         SetGOActive(AboutSprite.gameObject, Game.Singleton.IsDianxin());
         SetGOActive(MoreSprite.gameObject, Game.Singleton.IsDianxin());
         SetSoundState(AudioListener.pause);
-        Game.Singleton.SCallback3 = ExtremeTimeCallback;
+        Game.Singleton.ExtremeTimeCallback = ExtremeTimeCallback;
     }
 
     private void ExtremeTimeCallback(string time){

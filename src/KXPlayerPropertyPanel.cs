@@ -30,8 +30,8 @@ public class KXPlayerPropertyPanel : KXPanel {
 			DiamondNumUILabel = Diamond.transform.FindChild("Num").GetComponent<UILabel>();
 		}
 		// Registers itself on the game singleton, replacing any earlier panel's handlers.
-		Game.Singleton.SCallback1 = StaminaCallback1;
-		Game.Singleton.SCallback2 = StaminaCallback2;
+		Game.Singleton.StaminaTimeCallback = StaminaCallback1;
+		Game.Singleton.StaminaChangedCallback = StaminaCallback2;
 		SetStamina (PlayerInfo.Singleton.CurStamina);
 		SetCoin (PlayerInfo.Singleton.TotalCoin);
 		SetDiamond (PlayerInfo.Singleton.TotalDiamond);

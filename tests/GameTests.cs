@@ -140,7 +140,7 @@ public class GameTests
 		NewSaveFolder();
 		Game game = new GameObject("Game").AddComponent<Game>();
 		List<string> countdown = new List<string>();
-		game.SCallback1 = t => countdown.Add(t);
+		game.StaminaTimeCallback = t => countdown.Add(t);
 		EngineLoop.Step(0);
 		PlayerInfo.Singleton.CurStamina = PlayerInfo.DefaultStamina - 2;
 
