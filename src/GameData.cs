@@ -234,7 +234,7 @@ public class GameData
 	/// Holds the easy-difficulty stages; LoadData reads its MaxStage to decide whether to switch on
 	/// boss mode.
 	/// </summary>
-	public StageContainer EastStageContainer{
+	public StageContainer EasyStageContainer{
 		get{return easyStageContainer;}	
 	}
 	
@@ -518,7 +518,7 @@ public class GameData
 		
 		// Boss mode is only switched on here, once the easy MaxStage reaches 4 or the player is
 		// VIP; this method never switches it off.
-		if(EastStageContainer.MaxStage >= 4 || PlayerInfo.Singleton.IsVip())
+		if(EasyStageContainer.MaxStage >= 4 || PlayerInfo.Singleton.IsVip())
 		{
 			GameData.Singleton.BossModeEnabled = true;
 		}
@@ -605,7 +605,7 @@ public class GameData
 		switch(sType)
 		{
 		case StageDifficulty.EASY:
-			EastStageContainer.PassStage(si.Result);
+			EasyStageContainer.PassStage(si.Result);
 			break;
 		case StageDifficulty.NORMAL:
 			NormalStageContainer.PassStage(si.Result);

@@ -61,7 +61,7 @@ public class KXStageSelectPanel : KXPanel {
         BuildStages();
         // The Normal tab only appears once the Easy container passes Stage12AndStar32, and Hard
         // likewise depends on Normal, matching the gating in BuildStages.
-        StageSprites[NORAML].gameObject.SetActive(GameData.Singleton.EastStageContainer.Stage12AndStar32());
+        StageSprites[NORAML].gameObject.SetActive(GameData.Singleton.EasyStageContainer.Stage12AndStar32());
         StageSprites[HARD].gameObject.SetActive(GameData.Singleton.NormalStageContainer.Stage12AndStar32());
     }
 
@@ -86,8 +86,8 @@ public class KXStageSelectPanel : KXPanel {
         // Nothing is built until GameData has loaded, and UIStart runs only once, so a map locked
         // at that moment is not built later by this panel.
         if (GameData.Singleton.IsLoad) {
-            StartCoroutine(CreateStageByCsvData(GameData.Singleton.EastStageContainer, mScrollViews[EASY]));
-            if (GameData.Singleton.EastStageContainer.Stage12AndStar32()) {
+            StartCoroutine(CreateStageByCsvData(GameData.Singleton.EasyStageContainer, mScrollViews[EASY]));
+            if (GameData.Singleton.EasyStageContainer.Stage12AndStar32()) {
                 StartCoroutine(CreateStageByCsvData(GameData.Singleton.NormalStageContainer, mScrollViews[NORAML]));
             }
             if (GameData.Singleton.NormalStageContainer.Stage12AndStar32()) {

@@ -107,7 +107,7 @@ public class BattleTests : IDisposable
 	void StartStory(string level, StageContainer stages = null)
 	{
 		Game._GameMode = Game.GameMode.Story;
-		GameData.Singleton.CurrentStage = (stages ?? GameData.Singleton.EastStageContainer).StageList[0] as StageInfo;
+		GameData.Singleton.CurrentStage = (stages ?? GameData.Singleton.EasyStageContainer).StageList[0] as StageInfo;
 		Battle.SetLevelName(level);
 		mScene.OnGameUninitialize();
 		Game.Singleton.SwitchSceneAsyncWaitSignal("Battle", mScene.ResetSignal, mScene.SignalCheck, true);
@@ -189,7 +189,7 @@ public class BattleTests : IDisposable
 		Assert.Equal((coin + r.RoundCoin).ToString(), LobbyScene.Saved("TotalCoin"));
 		Assert.Equal(kills + 4, PlayerInfo.Singleton.TotalKill);
 		Assert.Equal((replayed + 1).ToString(), LobbyScene.Saved(DbUtil.TABLE_BATTLE_RESULT_EASY, "1", 12));
-		Assert.True(GameData.Singleton.EastStageContainer.MaxStage >= 1);
+		Assert.True(GameData.Singleton.EasyStageContainer.MaxStage >= 1);
 		Assert.NotEqual(exp, g.ArmorM.Level * 10000 + g.ExpLeft);
 		foreach (MissionModel m in GameData.Singleton.MissionContainer.getMissionList(MissionContainer.ACHIEVE_MISSION))
 			if (m.ActionID == MissionContainer.ACHIEVE_TOTAL_KILL_ENEMY)

@@ -254,7 +254,7 @@ public class CombatTests
 		mScene.OnGameUninitialize();
 		Game._GameMode = Game.GameMode.Endless;
 		StageInfo given = GameData.Singleton.CurrentStage;
-		GameData.Singleton.CurrentStage = GameData.Singleton.EastStageContainer.StageList[0] as StageInfo;
+		GameData.Singleton.CurrentStage = GameData.Singleton.EasyStageContainer.StageList[0] as StageInfo;
 		mScene.OnGameInitialize();
 		GameData.Singleton.CurrentStage = given;
 		Game._RunMode = Game.RunMode.OfflineTest;

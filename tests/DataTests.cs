@@ -21,7 +21,7 @@ public class DataTests
 		Assert.Equal(7, gd.SignContainer.SignList.Count);
 		Assert.True(gd.GangContainer.IsByGangById(1001));
 		Assert.Equal(46, ((ArrayList)mgr.CsvParserCollection["ArmorUpgRequirement.csv"]).Count);
-		foreach (StageContainer sc in new[] { gd.EastStageContainer, gd.NormalStageContainer, gd.HardStageContainer })
+		foreach (StageContainer sc in new[] { gd.EasyStageContainer, gd.NormalStageContainer, gd.HardStageContainer })
 		{
 			StageInfo last = (StageInfo)sc.StageList[4];
 			Assert.True(last.IsLastStage && last.MinSID == 5 && last.PortraitID > 0);
