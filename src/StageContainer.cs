@@ -23,10 +23,10 @@ public class StageContainer : DataLoder
 
     public StageContainer(StageDifficulty d)
     {
-        Sifficulty = d;
+        SDifficulty = d;
     }
 
-    public StageDifficulty Sifficulty
+    public StageDifficulty SDifficulty
     {
         get { return sdifficulty; }
         set { sdifficulty = value; }
@@ -48,21 +48,21 @@ public class StageContainer : DataLoder
 
             string csvName = null;
             //根据难度加载对应的数据
-            if (Sifficulty == StageDifficulty.EASY)
+            if (SDifficulty == StageDifficulty.EASY)
             {
 
                 dbName = DbUtil.TABLE_BATTLE_RESULT_EASY;
                 csvName = "StageInfoEasy.csv";
 
             }
-            else if (Sifficulty == StageDifficulty.NORMAL)
+            else if (SDifficulty == StageDifficulty.NORMAL)
             {
 
                 dbName = DbUtil.TABLE_BATTLE_RESULT_NORMAL;
                 csvName = "StageInfoNormal.csv";
 
             }
-            else if (Sifficulty == StageDifficulty.HARD)
+            else if (SDifficulty == StageDifficulty.HARD)
             {
 
                 dbName = DbUtil.TABLE_BATTLE_RESULT_HARD;
@@ -241,15 +241,15 @@ public class StageContainer : DataLoder
 		{
             // The getter always reloads from PlayerInfo, so the field is only a cache of the last
             // read or write.
-            if (Sifficulty == StageDifficulty.EASY)
+            if (SDifficulty == StageDifficulty.EASY)
             {
                 maxStage =  PlayerInfo.Singleton.StageClearedEasy;
             }
-            else if (Sifficulty == StageDifficulty.NORMAL)
+            else if (SDifficulty == StageDifficulty.NORMAL)
             {
                 maxStage = PlayerInfo.Singleton.StageClearedNormal;
             }
-            else if (Sifficulty == StageDifficulty.HARD)
+            else if (SDifficulty == StageDifficulty.HARD)
             {
                 maxStage = PlayerInfo.Singleton.StageClearedHard;
             }
@@ -260,7 +260,7 @@ public class StageContainer : DataLoder
   		set
   		{
   			maxStage = value;
-            if (Sifficulty == StageDifficulty.EASY)
+            if (SDifficulty == StageDifficulty.EASY)
             {
                 PlayerInfo.Singleton.StageClearedEasy = maxStage;
                 // Clearing easy stage 4 or beyond turns on boss mode; this never turns it back
@@ -270,11 +270,11 @@ public class StageContainer : DataLoder
                     GameData.Singleton.BossModeEnabled = true;
                 }
             }
-            else if (Sifficulty == StageDifficulty.NORMAL)
+            else if (SDifficulty == StageDifficulty.NORMAL)
             {
                 PlayerInfo.Singleton.StageClearedNormal = maxStage;
             }
-            else if (Sifficulty == StageDifficulty.HARD)
+            else if (SDifficulty == StageDifficulty.HARD)
             {
                 PlayerInfo.Singleton.StageClearedHard = maxStage;
             }
