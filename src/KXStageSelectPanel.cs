@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Stage select screen: a difficulty tab chooses which of the three scroll views is shown, and each
-/// difficulty's map is built only once the previous one passes Stage12AndStar32.
+/// difficulty's map is built only once the previous one passes IsStageAndStarOpen.
 /// </summary>
 public class KXStageSelectPanel : KXPanel {
     /// <summary>
@@ -59,10 +59,10 @@ public class KXStageSelectPanel : KXPanel {
     protected override void UIStart() {
         SetStageSpriteState();
         BuildStages();
-        // The Normal tab only appears once the Easy container passes Stage12AndStar32, and Hard
+        // The Normal tab only appears once the Easy container passes IsStageAndStarOpen, and Hard
         // likewise depends on Normal, matching the gating in BuildStages.
-        StageSprites[NORAML].gameObject.SetActive(GameData.Singleton.EasyStageContainer.Stage12AndStar32());
-        StageSprites[HARD].gameObject.SetActive(GameData.Singleton.NormalStageContainer.Stage12AndStar32());
+        StageSprites[NORAML].gameObject.SetActive(GameData.Singleton.EasyStageContainer.IsStageAndStarOpen());
+        StageSprites[HARD].gameObject.SetActive(GameData.Singleton.NormalStageContainer.IsStageAndStarOpen());
     }
 
     protected override void PanelShow() {
@@ -87,10 +87,10 @@ public class KXStageSelectPanel : KXPanel {
         // at that moment is not built later by this panel.
         if (GameData.Singleton.IsLoad) {
             StartCoroutine(CreateStageByCsvData(GameData.Singleton.EasyStageContainer, mScrollViews[EASY]));
-            if (GameData.Singleton.EasyStageContainer.Stage12AndStar32()) {
+            if (GameData.Singleton.EasyStageContainer.IsStageAndStarOpen()) {
                 StartCoroutine(CreateStageByCsvData(GameData.Singleton.NormalStageContainer, mScrollViews[NORAML]));
             }
-            if (GameData.Singleton.NormalStageContainer.Stage12AndStar32()) {
+            if (GameData.Singleton.NormalStageContainer.IsStageAndStarOpen()) {
                 StartCoroutine(CreateStageByCsvData(GameData.Singleton.HardStageContainer, mScrollViews[HARD]));
             }
         }

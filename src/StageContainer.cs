@@ -8,7 +8,7 @@ public class StageContainer : DataLoder
 {
 	/// <summary>
 	/// STAGE_OPEN_INDEX and STAGE_OPEN_STAR are the 8 cleared stages and 22 stars checked by
-	/// Stage12AndStar32, despite the method name.
+	/// IsStageAndStarOpen.
 	/// </summary>
 	public const int STAGE_OPEN_INDEX = 8;
 	public const int STAGE_OPEN_STAR = 22;
@@ -119,7 +119,7 @@ public class StageContainer : DataLoder
     }
 
     //判断关卡开到8 总星数到22 才能打怒气boss战
-    public bool Stage12AndStar32()
+    public bool IsStageAndStarOpen()
     {
         if (MaxStage >= 8)
         {
