@@ -121,7 +121,7 @@ public class StageContainer : DataLoder
     //判断关卡开到8 总星数到22 才能打怒气boss战
     public bool IsStageAndStarOpen()
     {
-        if (MaxStage >= 8)
+        if (MaxStage >= STAGE_OPEN_INDEX)
         {
             int star = 0;
             // Sums the best stars of the first MaxStage entries by list index, so StageID must
