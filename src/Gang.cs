@@ -511,11 +511,11 @@ public class Gang : IResolver
         {
             rightPm.CountBaseValue();
         }
-        FinalAtk = CombatantUnit.CountValue(am, smm, leftPm, rightPm, 0);
+        FinalAtk = CombatantUnit.CountValue(am, smm, leftPm, rightPm, CombatantUnit.ATK);
 
-        FinalDef = CombatantUnit.CountValue(am, smm, leftPm, rightPm, 1);
+        FinalDef = CombatantUnit.CountValue(am, smm, leftPm, rightPm, CombatantUnit.DEF);
 
-        FinalHp = CombatantUnit.CountValue(am, smm, leftPm, rightPm, 2);
+        FinalHp = CombatantUnit.CountValue(am, smm, leftPm, rightPm, CombatantUnit.HP);
 
         float bombUp = 0;
 
