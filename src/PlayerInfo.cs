@@ -605,7 +605,7 @@ public class PlayerInfo: DataLoder
 			dailyUpgradeArmor = value;
 			UpdatePlayerInfo(Columns[40],value.ToString());
 			// 检查任务
-			GameData.Singleton.MissionContainer.CheckDailyMissionById(72);
+			GameData.Singleton.MissionContainer.CheckDailyMissionById(MissionContainer.DAILY_UPGRADE_ARMOR);
 		}
 	}
 
@@ -619,7 +619,7 @@ public class PlayerInfo: DataLoder
 			dailyUpgradePet = value;
 			UpdatePlayerInfo(Columns[41],value.ToString());
 			// 检查任务
-			GameData.Singleton.MissionContainer.CheckDailyMissionById(73);
+			GameData.Singleton.MissionContainer.CheckDailyMissionById(MissionContainer.DAILY_UPGRADE_PET);
 		}
 	}
 
@@ -633,7 +633,7 @@ public class PlayerInfo: DataLoder
 			dailyUpgradeSkill = value;
 			UpdatePlayerInfo(Columns[42],value.ToString());
 			// 检查任务
-			GameData.Singleton.MissionContainer.CheckDailyMissionById(74);
+			GameData.Singleton.MissionContainer.CheckDailyMissionById(MissionContainer.DAILY_UPGRADE_SKILL);
 		}
 	}
 
@@ -647,7 +647,7 @@ public class PlayerInfo: DataLoder
 			dailyKillEnemy = value;
 			UpdatePlayerInfo(Columns[43],value.ToString());
 			// 检查任务
-			GameData.Singleton.MissionContainer.CheckDailyMissionById(80);
+			GameData.Singleton.MissionContainer.CheckDailyMissionById(MissionContainer.DAILY_KILL_ENEMY);
 		}
 	}
 
@@ -661,7 +661,7 @@ public class PlayerInfo: DataLoder
 			dailyKillBoss = value;
 			UpdatePlayerInfo(Columns[44],value.ToString());
 			// 检查任务
-			GameData.Singleton.MissionContainer.CheckDailyMissionById(81);
+			GameData.Singleton.MissionContainer.CheckDailyMissionById(MissionContainer.DAILY_KILL_BOSS);
 		}
 	}
 
@@ -675,7 +675,7 @@ public class PlayerInfo: DataLoder
 			dailyConsumeDiamond = value;
 			UpdatePlayerInfo(Columns[45],value.ToString());
 			// 检查任务
-			GameData.Singleton.MissionContainer.CheckDailyMissionById(90);
+			GameData.Singleton.MissionContainer.CheckDailyMissionById(MissionContainer.DAILY_CONSUME_DIAMOND);
 		}
 	}
 	
