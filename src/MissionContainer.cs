@@ -184,7 +184,7 @@ public class MissionContainer : DataLoder
             if (!mission.IsComplete)
             {
                 //简单模式
-                int type = -1;
+                int type = ACTION_NONE_ID;
                 StageDifficulty d = si.SDifficulty;
                 if (d == StageDifficulty.EASY)
                 {

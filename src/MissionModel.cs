@@ -130,7 +130,7 @@ public class MissionModel : IResolver
         set
         {
             condition = value;
-            if (ActionID == 45)
+            if (ActionID == MissionContainer.ACHIEVE_ACTIVATE_ARMOR)
             {
                 completeTotal = 1;
             }
@@ -148,7 +148,7 @@ public class MissionModel : IResolver
     /// </summary>
     public void UpdateMissionDesc()
     {
-        if (ActionID == 45)
+        if (ActionID == MissionContainer.ACHIEVE_ACTIVATE_ARMOR)
         {
             ArmorModel armorModel = GameData.Singleton.GangContainer.GetArmorById(condition);
             if (armorModel != null)
@@ -253,7 +253,7 @@ public class MissionModel : IResolver
     /// </summary>
     public void ChceckEventTime()
     {
-        if (MissionType.Equals("3"))
+        if (MissionType.Equals(MissionContainer.EVENT_MISSION))
         {
             try
             {
