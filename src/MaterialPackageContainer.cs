@@ -67,23 +67,23 @@ public class MaterialPackageContainer : DataLoder{
 	/// and other ids change nothing. Passing a null reason skips all analytics.
 	/// </summary>
 	public void CheckGoods(int materialId , int qty,string reason = ""){
-		if(materialId == 10003){
+		if(materialId == KXMaterial.COIN_ID){
 			PlayerInfo.Singleton.TotalCoin += qty;
 			if(reason != null){
 				DCCoin.gain(reason,"金币",qty,PlayerInfo.Singleton.TotalCoin);
 			}
-		}else if(materialId == 10004){
+		}else if(materialId == KXMaterial.SHIELD_ID){
 			PlayerInfo.Singleton.TotalShield += qty;
-		}else if(materialId == 10005){
+		}else if(materialId == KXMaterial.STAMINA_ID){
 			PlayerInfo.Singleton.CurStamina += qty;
-		}else if(materialId == 10006){
+		}else if(materialId == KXMaterial.BOMB_ID){
 			PlayerInfo.Singleton.TotalBomb += qty;
-		}else if(materialId == 10007){
+		}else if(materialId == KXMaterial.DIAMOND_ID){
 			PlayerInfo.Singleton.TotalDiamond += qty;
 			if(reason != null){
 				DCCoin.gain(reason,"钻石",qty,PlayerInfo.Singleton.TotalDiamond);
 			}
-		}else if(materialId == 20002 || materialId == 20003 || materialId == 20004 || materialId == 30301 || materialId == 30302 || materialId == 30303){
+		}else if(materialId == KXMaterial.RUSH_3_WAVES_ID || materialId == KXMaterial.DEATH_RUSH_3_WAVES_ID || materialId == KXMaterial.DEATH_RALLY_ID || materialId == KXMaterial.EXP_SMALL_ID || materialId == KXMaterial.EXP_MEDIUM_ID || materialId == KXMaterial.EXP_LARGE_ID){
 			ResumeMaterialQty(materialId,qty);
 		}
 		if(reason != null){

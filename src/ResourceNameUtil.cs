@@ -16,11 +16,11 @@ public class ResourceNameUtil
     public static string BuildPurchaseID(int id)
     {
         // Coin and diamond ids have fixed icon names that do not follow the catalog rule.
-        if (id.Equals(10003))
+        if (id.Equals(KXMaterial.COIN_ID))
         {
             return "icon_Coin";
         }
-        else if (id.Equals(10007))
+        else if (id.Equals(KXMaterial.DIAMOND_ID))
         {
             return "icon_Diamond";
         }
