@@ -341,19 +341,19 @@ public class GangContainer : DataLoder {
 		if(ArmorList == null){
 			armorList = (ArrayList)CsvHelper.CsvMgr.GetInstance().CsvParserCollection["ArmorAttribute.csv"];
 		}
-		return (ArmorModel)(object)GetDataModelById(id, armorList);
+		return (ArmorModel)GetDataModelById(id, armorList);
 	}
 	public SuperManModel GetSuperManById(int id){
 		if(SuperManList == null){
 			superManList = (ArrayList)CsvHelper.CsvMgr.GetInstance().CsvParserCollection["SupermanAttribute.csv"];
 		}
-		return (SuperManModel)(object)GetDataModelById(id, superManList);
+		return (SuperManModel)GetDataModelById(id, superManList);
 	}
 	public PetModel GetPetById(int id){
 		if(PetList == null){
 			petList = (ArrayList)CsvHelper.CsvMgr.GetInstance().CsvParserCollection["PetAttribute.csv"];
 		}
-		return (PetModel)(object)GetDataModelById(id, petList);
+		return (PetModel)GetDataModelById(id, petList);
 	}
 
 	/// <summary>
