@@ -124,8 +124,8 @@ public class GangContainer : DataLoder {
 	}
 
 	/// <summary>
-	/// Each character row is read in column order: id, skill level, armor level, kicker level,
-	/// kicker max level, remaining exp. The two kicker values are parsed but never applied.
+	/// Each character row is read in column order: id, skill level, armor level, left pet level,
+	/// right pet level, remaining exp. The two pet levels are parsed but never applied.
 	/// </summary>
 	private void GetDataFormDb(){
 		ArrayList list = db.ReadFullTable(DbUtil.TABLE_PLAYER_PACKAGE_1);
@@ -135,8 +135,8 @@ public class GangContainer : DataLoder {
 				int id = int.Parse(str[index++]);
 				int skillLevel = int.Parse(str[index++]);
 				int armorLevel = int.Parse(str[index++]);
-				int kickerLevel = int.Parse(str[index++]);
-				int kickerMaxLevel = int.Parse(str[index++]);
+				int leftPetLevel = int.Parse(str[index++]);
+				int rightPetLevel = int.Parse(str[index++]);
 				float expLeft = float.Parse(str[index++]);
 
 				Gang gang = GetGangById(id);
