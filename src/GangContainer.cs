@@ -164,7 +164,7 @@ public class GangContainer : DataLoder {
 			Gang gang = gangList[0] as Gang;
 			gang.IsBuy = true;
 
-			InsertGG(gang);
+			InsertGang(gang);
 
 			SelectGang(gang);
 		}
@@ -197,11 +197,11 @@ public class GangContainer : DataLoder {
 		GameData.Singleton.CurrentPetModel = GetPetById(PlayerInfo.Singleton.CurPetId);
 	}
 	#endregion
-	private void InsertGG(Gang gang){
+	private void InsertGang(Gang gang){
 		db.InsertInto(DbUtil.TABLE_PLAYER_PACKAGE_1, gang.GetColumnsValues());
 	}
 
-	private void InsertP(PetModel p){
+	private void InsertPet(PetModel p){
 		db.InsertInto(DbUtil.TABLE_PLAYER_PACKAGE_2, p.GetColumnsValues());
 	}
 
@@ -241,7 +241,7 @@ public class GangContainer : DataLoder {
 			return;
 		}
 		g.IsBuy = true;
-		InsertGG(g);
+		InsertGang(g);
 
 		GameData.Singleton.MissionContainer.CheckActivateArmor();
 	}
@@ -251,7 +251,7 @@ public class GangContainer : DataLoder {
 			return;
 		}
 		p.IsBuy = true;
-		InsertP (p);
+		InsertPet (p);
 		// Goes through the GameData instance rather than this object; the two are the same only if
 		// GameData holds this container.
 		GameData.Singleton.GangContainer.HavePetCount++;
