@@ -584,23 +584,23 @@ public class MissionContainer : DataLoder
             foreach (string[] mission_data in missionList)
             {
                 int p = 0;
-                int mid = int.Parse(mission_data[p++]);
-                bool icom = mission_data[p++].Equals("0") ? false : true;
-                bool igr = mission_data[p++].Equals("0") ? false : true;
-                int pro = int.Parse(mission_data[p++]);
-                int ct = int.Parse(mission_data[p++]);
+                int missionId = int.Parse(mission_data[p++]);
+                bool isComplete = mission_data[p++].Equals("0") ? false : true;
+                bool isGetReward = mission_data[p++].Equals("0") ? false : true;
+                int progress = int.Parse(mission_data[p++]);
+                int total = int.Parse(mission_data[p++]);
 
-                MissionModel mm = GetMissionById(mid);
+                MissionModel mm = GetMissionById(missionId);
                 if (mm != null)
                 {
-                    mm.IsComplete = icom;
-                    mm.IsGetReward = igr;
-                    mm.CompleteProgress = pro;
-                    mm.CompleteTotal = ct;
+                    mm.IsComplete = isComplete;
+                    mm.IsGetReward = isGetReward;
+                    mm.CompleteProgress = progress;
+                    mm.CompleteTotal = total;
                 }
                 else
                 {
-                    KXDebug.LogError("本地数据库存在missionId : " + mid + ",但是服务器csv已经删掉");
+                    KXDebug.LogError("本地数据库存在missionId : " + missionId + ",但是服务器csv已经删掉");
                 }
             }
         }
