@@ -220,7 +220,7 @@ public class MissionContainer : DataLoder
     public void CheckDailyAllMission()
     {
         ArrayList list = getMissionList(DAILY_MISSION);
-        bool hasDatalineData = false;
+        bool anyCompleted = false;
         foreach (MissionModel mission in list)
         {
             if (!mission.IsComplete)
@@ -229,7 +229,7 @@ public class MissionContainer : DataLoder
                 {
                     if (mission.UpdateProgress(PlayerInfo.Singleton.DailyUpgradeArmor))
                     {
-                        hasDatalineData = true;
+                        anyCompleted = true;
                     }
                     
                 }
@@ -237,7 +237,7 @@ public class MissionContainer : DataLoder
                 {
                     if (mission.UpdateProgress(PlayerInfo.Singleton.DailyUpgradePet))
                     {
-                        hasDatalineData = true;
+                        anyCompleted = true;
                     }
                     
                 }
@@ -245,7 +245,7 @@ public class MissionContainer : DataLoder
                 {
                     if (mission.UpdateProgress(PlayerInfo.Singleton.DailyUpgradeSkill))
                     {
-                        hasDatalineData = true;
+                        anyCompleted = true;
                     }
                    
                 }
@@ -253,7 +253,7 @@ public class MissionContainer : DataLoder
                 {
                     if (mission.UpdateProgress(PlayerInfo.Singleton.DailyKillEnemy))
                     {
-                        hasDatalineData = true;
+                        anyCompleted = true;
                     }
                
                 }
@@ -261,7 +261,7 @@ public class MissionContainer : DataLoder
                 {
                     if (mission.UpdateProgress(PlayerInfo.Singleton.DailyKillBoss))
                     {
-                        hasDatalineData = true;
+                        anyCompleted = true;
                     }
                     
                 }
@@ -269,7 +269,7 @@ public class MissionContainer : DataLoder
                 {
                     if (mission.UpdateProgress(PlayerInfo.Singleton.DailyConsumeDiamond))
                     {
-                        hasDatalineData = true;
+                        anyCompleted = true;
                     }
                     
                 }
@@ -279,7 +279,7 @@ public class MissionContainer : DataLoder
 
         // Like the other checks, this only sets DailyNotification; a mission already claimable
         // keeps it set when no mission changed in this call.
-        if (hasDatalineData)
+        if (anyCompleted)
         {
             SetNotification(DAILY_MISSION, true);
         }
