@@ -116,9 +116,9 @@ public class LotteryContainer : DataLoder {
 		ArrayList list = new ArrayList ();
 		if(count == 1){
 			int lowIndex = LotteryUtil.lottery(lowWeights);
-			// Draws from the low group, despite the variable's name.
-			RewardModel midR = lowRewards[lowIndex] as RewardModel;
-			list.Add(midR);
+			// Draws from the low group.
+			RewardModel lowR = lowRewards[lowIndex] as RewardModel;
+			list.Add(lowR);
 		}else if(count == 10){
 			for(int i = 0; i < 9; i++){
 				int midIndex = LotteryUtil.lottery (midWeights);
