@@ -156,10 +156,10 @@ public class Logo : GameState
          // false, so isSign is saved as 1.
          if ((int)timeData["iRet"] == 0)
          {
-            JsonData _tempArray = timeData["list"];
-            if (_tempArray.IsArray && _tempArray.Count > 0)
+            JsonData timeList = timeData["list"];
+            if (timeList.IsArray && timeList.Count > 0)
             {
-               GameData.Singleton.STime = new ServerTime((long)_tempArray[0]["serverTime"]);
+               GameData.Singleton.STime = new ServerTime((long)timeList[0]["serverTime"]);
                int total_sign = 0;
                int continuous_sign = 0;
                KXDebug.Log("上次签到时间 : " + DateUtil.GetTime(last_login_time));
