@@ -73,7 +73,6 @@ public class DateUtil
     /// </summary>
     public static int DateDiffOfSecond(DateTime d1, DateTime d2)
     {
-        TimeSpan ts = d1 - d2;
         return (int)(d1 - d2).TotalSeconds;
     }
 

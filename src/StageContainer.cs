@@ -190,7 +190,6 @@ public class StageContainer : DataLoder
         ArrayList list = db.ReadFullTable(dbName);
         if (list != null)
         {
-            int count = list.Count;
             foreach (string[] result_datas in list)
             {
                 int p = 0;
