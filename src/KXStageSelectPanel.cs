@@ -73,7 +73,7 @@ public class KXStageSelectPanel : KXPanel {
         mLobby.BackId = Lobby.MAIN;
         ShowUI(Lobby.PLAYER_PROPERTY, null);
         ShowUI(Lobby.TITLE, new Title(true, Title.STAGE_SELECT, false));
-        if (KXTutorial.Singleton.IsEventFinished(430, true) && GameData.Singleton.PopContainer.CheckPopup5()) {
+        if (KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID, true) && GameData.Singleton.PopContainer.CheckPopup5()) {
             mLobby.ShowGift(GameData.Singleton.PopContainer.GetPCById(5));
         }
     }

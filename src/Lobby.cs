@@ -238,7 +238,7 @@ public class Lobby : GameState {
 					// The gift popup is only offered when returning to main from stage or boss
 					// selection, and only after tutorial event 430 has finished.
 					if(oldLocation.Equals(STAGE_SELECT.ToString()) || oldLocation.Equals(BOSS_MODE.ToString())){
-						if(KXTutorial.Singleton.IsEventFinished(430,true) && GameData.Singleton.PopContainer.CheckPopup2()){
+						if(KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_MAX_ID,true) && GameData.Singleton.PopContainer.CheckPopup2()){
 							ShowGift(GameData.Singleton.PopContainer.GetPCById(2));
 						}
 					}

@@ -146,7 +146,7 @@ public class LotteryContainer : DataLoder {
 		}
 		midlotteryRewardResut.Clear ();
 
-		if(KXTutorial.Singleton.IsEventFinished(201, true)){
+		if(KXTutorial.Singleton.IsEventFinished(HardcodeTutorialEventSelector.TUTORIAL_FANPAI, true)){
 			//百分比轮盘
 			int lowIndex = LotteryUtil.lottery (lowWeights);
 			lowReward = lowRewards [lowIndex] as RewardModel;
