@@ -44,7 +44,7 @@ public class EnemySkill_02_Summon : Ability
 				EnemyModel model = GameData.Singleton.EnemyContainer.getEnemyValueFromIndex(pAircraft.ParameterId);
 				pAircraft.Towards2Target = false;
 				pAircraft.WaveIndex = self.WaveIndex;
-				pAircraft.SetFaction(EntityFactionLabel.ENEMY);
+				pAircraft.SetFaction((int)Game.Faction.Enemy);
 				string pathPrefabName = "path_default";
 				ActorPath path = PathManager.Singleton.CreatePath (pathPrefabName);
 				if (path == null) {

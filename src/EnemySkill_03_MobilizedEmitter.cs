@@ -100,7 +100,7 @@ public class EnemySkill_03_MobilizedEmitter : Ability
 
 				mAircraft.Towards2Target = false;
 				mAircraft.WaveIndex = self.WaveIndex;
-				mAircraft.SetFaction(EntityFactionLabel.ENEMY);
+				mAircraft.SetFaction((int)Game.Faction.Enemy);
 				string pathPrefabName = "path_default";
 				ActorPath path = PathManager.Singleton.CreatePath (pathPrefabName);
 				if (path == null) {

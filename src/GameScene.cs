@@ -511,7 +511,7 @@ public class GameScene
 		sm.mAttackStateArgs += AttackStateArgs;
 
 		sm.OnGameInitialize();
-		sm.SetFaction(0);
+		sm.SetFaction((int)Game.Faction.Hero);
 		sm.SetInvulnerableDurationTime(5);
 		sm.SetRageDurationTime(5);
 		sm.SetMaxHP(mGang.FinalHp);
@@ -2169,7 +2169,7 @@ public class GameScene
 			if (null == proj) {
 				continue;
 			}
-			if (proj.FactionId == EntityFactionLabel.ENEMY) {
+			if (proj.FactionId == (int)Game.Faction.Enemy) {
 				if (showEffect) {
 					var obj = AssetsManager.Singleton.LoadGameObjectByResType("BulletExplosion",
 							AssetsManager.RestType2PathName(AssetsManager.ResType.Effect),
@@ -2433,7 +2433,7 @@ public class GameScene
                 a.ParameterId = ac.mParameterId;
                 a.Towards2Target = sc.mTowards2Target;
 				a.WaveIndex = sc.mWaveIndex;
-				a.SetFaction(EntityFactionLabel.ENEMY);
+				a.SetFaction((int)Game.Faction.Enemy);
 				a.SetDropInfo(ac.mDropInfo);
 
 				int underscoreIndex = ac.mPrefabName.LastIndexOf("_");

@@ -75,7 +75,7 @@ public class TimingSpawnAircraft : Ability {
 				EnemyModel em = GameData.Singleton.EnemyContainer.getEnemyValueFromIndex (spawnIns.ParameterId);
 				spawnIns.Towards2Target = false;
 				spawnIns.WaveIndex = owner.WaveIndex;
-				spawnIns.SetFaction(EntityFactionLabel.ENEMY);
+				spawnIns.SetFaction((int)Game.Faction.Enemy);
 				ActorPath path = PathManager.Singleton.CreatePath(pathName);
 				if(path==null)
 				{
