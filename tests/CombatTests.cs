@@ -230,6 +230,9 @@ public class CombatTests
 		cd.CountDownTime = 1;
 		RestartEvent restart = null;
 		Game.Singleton.RegisterEventHandler((int)FrameworkGameEvent.RESTART_GAME, e => restart = (RestartEvent)e);
+		// The timer ticks on a pool thread, and this test's sleep holds one: with too few threads
+		// the pool would be slow to add one.
+		System.Threading.ThreadPool.SetMinThreads(8, 8);
 		Run(1);
 		System.Threading.Thread.Sleep(300);
 		Assert.Equal(1f, cd.mProgress.fillAmount);
